@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace BravoVel.Tutorial
+{
+    public class Module
+    {
+        public string Name;
+    }
+}

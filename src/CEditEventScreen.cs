@@ -1,0 +1,7 @@
+/// <summary>
+/// Adds nothing yet; behaves exactly as CGameScreen.
+/// </summary>
+public class CEditEventScreen : CGameScreen
+{
+	
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using FlowCanvas;
+
+public class CHUDScreen {
+	public static CHUDScreen instance;
+
+	public EHudMode HudInterfaceMode;
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Behaviour comes entirely from TechManagementScreen.
+/// </summary>
+public class CTransmissionScreen : TechManagementScreen
+{
+    public override void Initialise()
+    {
+        base.Initialise();
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Camera_Zoom {
+
+	public float ZoomFactor;
+	public static Camera_Zoom instance;
+}

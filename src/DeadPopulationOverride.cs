@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker with no members; it inherits ComponentBase's event-screen lookup.
+/// </summary>
+public class DeadPopulationOverride : ComponentBase
+{
+}

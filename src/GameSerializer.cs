@@ -1,0 +1,6 @@
+using UnityEngine;
+using Newtonsoft.Json;
+using System.Xml.Serialization;
+
+public class GameSerializer {
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+//Helper for controlling the setting, and clamping of an int against a string
+public class IntSetter : StringSetter
+{
+    public bool flipOutput = false;
+    public bool shouldClampMax = false;
+    public int maxVal;
+    public bool shouldClampMin = false;
+    public int minVal;
+
+    protected override void InputText()
+    {
+        int val;
+        if (int.TryParse(input.value, out val))
+        {
+            if (shouldClampMin)
+            {
+                val = Mathf.Max(val, minVal);
+            }
+
+            if (shouldClampMax)
+            {
+                val = Mathf.Min(val, maxVal);
+            }
+
+            // Clamping happens before the sign flip, so with min 0 and flip on, a typed -5 becomes
+            // 0 and is stored as 0.
+            SetValue(flipOutput ? -val : val);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker with no members; it inherits ComponentBase's event-screen lookup.
+/// </summary>
+public class PublicOrder : ComponentBase { }
