@@ -1,4 +1,3 @@
-using ScenarioCreator;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using ScenarioCreator;
 using UnityEngine;
 
 /// <summary>

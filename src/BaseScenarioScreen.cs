@@ -312,7 +312,7 @@ public class BaseScenarioScreen : CGameScreen
     /// <param name="type">Type.</param>
     protected void Escape(CActionManager.ActionType type)
     {
-        if (type == CActionManager.ActionType.BACK)
+        if (type == CActionManager.ActionType.START)
         {
             CUIManager.instance.HideOverlay(this);
         }

@@ -203,4 +203,8 @@ public class CGameManager {
     public static string LoadGameText(string path) {
         return CUtils.LoadData(path);
     }
+
+    public static string GetDisplayDate() {
+        throw new System.NotImplementedException();
+    }
 }

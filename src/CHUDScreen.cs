@@ -1,5 +1,4 @@
 using UnityEngine;
-using FlowCanvas;
 
 public class CHUDScreen {
 	public static CHUDScreen instance;

@@ -1,12 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DiseaseUI;
-using FlowCanvas;
 
 /// <summary>
 /// Holds interface state shared across screens; aaObjects starts empty and is never null.
 /// </summary>
 public class CInterfaceManager {
+	public static CInterfaceManager instance;
 
 	public Vector3 splineStartPosition;
 

@@ -195,7 +195,7 @@ public class CNewScenarioOverlay : COverlayWithActions {
     }
 
     private void ToggleLab(CActionManager.ActionType type) {
-        if(type == CActionManager.ActionType.ENTER && lastSelectedLab != null) {
+        if(type == CActionManager.ActionType.START && lastSelectedLab != null) {
             lastSelectedLab.value = !lastSelectedLab.value;
         }
     }

@@ -15,7 +15,7 @@ public class COverlayWithActions : CGameScreen
 
 	void Escape(CActionManager.ActionType type)
 	{
-		if (type == CActionManager.ActionType.BACK)
+		if (type == CActionManager.ActionType.START)
 		{
 			CUIManager.instance.HideOverlay(this);
 		}

@@ -30,7 +30,7 @@ public class CPrivacyOverlay : CGameScreen
     /// <param name="type">Type.</param>
     void Escape(CActionManager.ActionType type)
     {
-        if (type == CActionManager.ActionType.BACK)
+        if (type == CActionManager.ActionType.START)
         {
             CloseOverlay();
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ScenarioCreator;
 
 /// <summary>
 /// logic for SideBar.
@@ -92,7 +91,7 @@ public class CSideBar : CGameScreen
     /// </summary>
     public void SetGovernmentSections()
     {
-        HashSet<ScenarioCreator.Disease.EDiseaseType> types = ScenarioCreatorAPI.Instance.ScenarioData.GetDiseaseTypes();
+        HashSet<Disease.EDiseaseType> types = ScenarioCreatorAPI.Instance.ScenarioData.GetDiseaseTypes();
         // The first pass counts the active entries, so the second pass can tell which active entry
         // comes last.
         int num = 0;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ScenarioCreator.Missions;
 
 // Screen that assumes that the child elements have setters that can be called to populate it with a local data object.
 public class CSimpleBindingScreen : CGameScreen {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ScenarioCreator;
 
 /// <summary>
 /// Logic for CTaskbar.

@@ -131,7 +131,7 @@ public class CTermsScreen : CGameScreen
     private void Escape(CActionManager.ActionType type)
     {
         // close on escape, only when read terms is active.
-        if (type == CActionManager.ActionType.BACK && ReadTermsObject.activeInHierarchy)
+        if (type == CActionManager.ActionType.START && ReadTermsObject.activeInHierarchy)
         {
             CUIManager.instance.HideOverlay(this);
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ScenarioCreator.Missions;
 
 /// <summary>
 /// The translation screen.

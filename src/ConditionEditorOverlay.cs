@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Unify;
 using UnityEngine;
 
 /// <summary>

@@ -62,9 +62,9 @@ public class ConditionPanel : BlockPanel {
 	/// Adds a new AND row and seeds it with one expression so the row is never empty.
 	/// </summary>
 	public void ClickedAddAnd() {
-		OrBlock child = container.InstantiateBlock<OrBlock>(playSFX: false);
+		OrBlock child = container.InstantiateBlock<OrBlock>(force: false);
 		if (child != null) {
-			child.Expressions.InstantiateBlock<ExpressionBlock>(playSFX: false);
+			child.Expressions.InstantiateBlock<ExpressionBlock>(force: false);
 		}
 		ResetPosition();
 	}
@@ -82,7 +82,7 @@ public class ConditionPanel : BlockPanel {
 			}
 		}
 		if (selfOr != null) {
-			selfOr.Expressions.InstantiateBlock<ExpressionBlock>(playSFX: false);
+			selfOr.Expressions.InstantiateBlock<ExpressionBlock>(force: false);
 		}
 	}
 }

@@ -24,7 +24,7 @@ public class ErrorModal : ModalMessageBox
 		m_instance = this;
 	}
 	void Escape(CActionManager.ActionType type){
-		if(type == CActionManager.ActionType.Back){
+		if(type == CActionManager.ActionType.START){
 			CUIManager.instance.HideOverlay(this);
 		}
 	}

@@ -127,7 +127,7 @@ public class ExpressionBlockContainer : BlockContainer {
 		OrBlock block = transform.parent.parent.GetComponent<OrBlock>();
 		OrBlock above = block.Container.ChildAbove(block) as OrBlock;
 		if (above == null) { return false; }
-		above.Expressions.ParentBlock(child, mark: false);
+		above.Expressions.ParentBlock(child, prepend: false);
 		above.Expressions.Refresh();
 		return true;
 	}
@@ -141,7 +141,7 @@ public class ExpressionBlockContainer : BlockContainer {
 		OrBlock block = transform.parent.parent.GetComponent<OrBlock>();
 		OrBlock below = block.Container.ChildBelow(block) as OrBlock;
 		if (below == null) { return false; }
-		below.Expressions.ParentBlock(child, mark: true);
+		below.Expressions.ParentBlock(child, prepend: true);
 		below.Expressions.Refresh();
 		return true;
 	}

@@ -218,8 +218,8 @@ public class ExpressionEditorOverlay : HandleEditorOverlay {
             List<EventNode> children = new List<EventNode>();
             List<EventNode> randomNodeChildren = new List<EventNode>();
 
-            randomNodeChildren.Add(new EventNode("literal","0","minimum"));
-            randomNodeChildren.Add(new EventNode("literal","1","maximum"));
+            randomNodeChildren.Add(new EventNode("literal","0", label: "minimum"));
+            randomNodeChildren.Add(new EventNode("literal","1", label: "maximum"));
             children.Add(new EventNode("function","random",randomNodeChildren));
             children.Add(new EventNode("literal","0.5"));
 

@@ -39,4 +39,12 @@ public class INetwork {
 
 		PLAYER,
 	}
+
+	public virtual void RPC(int channel, INetworkView view, string method, ERPCTarget targets, params object[] parameters) {
+		throw new System.NotImplementedException();
+	}
+
+	public virtual void RPC(int channel, INetworkView view, string method, IPlayerInfo player, params object[] parameters) {
+		throw new System.NotImplementedException();
+	}
 }

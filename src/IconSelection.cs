@@ -12,6 +12,9 @@ public class IconSelection
     public UIButton removeButton;
     public UITexture preview;
 
+    public static readonly Vector2 SingleResolution = new Vector2(78, 78);
+    public static readonly TextureFormat IconTextureFormat = TextureFormat.ARGB32;
+
     /// <summary>
     /// Can only be true when a remove button exists, and setting it also shows or hides that
     /// button.

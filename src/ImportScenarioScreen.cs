@@ -1,11 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine.Assertions;
-using UnityEngine.EventSystems;
 using System.Linq;
 using AnimationOrTween;
-using Lib.ModTool.View;
 using BravoVel.UGC;
 using Steamworks;
 
@@ -342,7 +339,7 @@ public class ImportScenarioScreen : CGameScreen
                             scenarioCreatorAPI.LocalForceImport(export);
 
                             // Create publish
-                            scenarioCreatorAPI.LocalCreatePublish(selectedCellPublishID.ToString(), steamUGCHandler.GetCachedUGCFileVisibility(selectedCellPublishID), steamUGCHandler.GetCachedUGCTags(selectedCellPublishID));
+                            scenarioCreatorAPI.LocalCreatePublish(selectedCellPublishID.ToString(), (VisibilityStatus)steamUGCHandler.GetCachedUGCFileVisibility(selectedCellPublishID), steamUGCHandler.GetCachedUGCTags(selectedCellPublishID));
 
                             // The imported export is checked against the existing title so the
                             // user can choose between overwrite, keep both or cancel.
@@ -561,7 +558,7 @@ public class ImportScenarioScreen : CGameScreen
 
     void Escape(CActionManager.ActionType actionType)
     {
-        if (actionType == CActionManager.ActionType.BACK)
+        if (actionType == CActionManager.ActionType.START)
         {
             // Backing out stops any workshop downloads still running before the overlay closes.
             steamUGCHandler.CancelDownloads();

@@ -35,7 +35,7 @@ public class MessageModal : ModalMessageBox
     }
     void Escape(CActionManager.ActionType type)
     {
-        if (type == CActionManager.ActionType.Back)
+        if (type == CActionManager.ActionType.START)
         {
             CUIManager.instance.HideOverlay(this);
         }

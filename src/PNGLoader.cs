@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using System.IO;
-using RCTDataStructures;
 
 public class PNGLoader : MonoBehaviour
 {

@@ -1,8 +1,6 @@
-using GameChef.Datasource;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Networking;
 
 [Serializable]
 public class PublishData {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RCTDataStructures;
 
 public class ScenarioButton : MonoBehaviour {
 

@@ -325,6 +325,10 @@ public class ScenarioCreatorAPI
 		return defaultCountries.Find(c => c.id == cid);
 	}
 
+	public bool BrowserEnabled() {
+		return UniFileBrowser.use != null;
+	}
+
     //Map of all available default techs by techID
     public Dictionary<string, Technology> allTechs = new Dictionary<string, Technology>();
     //Map of all techs by disease type

@@ -139,7 +139,7 @@ public class ScenarioUGCDetail
     {
         id = publishId;
         title = steamUGCHandler.GetCachedUGCFileTitle(publishId);
-        visibility = steamUGCHandler.GetCachedUGCFileVisibility(publishId);
+        visibility = (VisibilityStatus)steamUGCHandler.GetCachedUGCFileVisibility(publishId);
         dateUpdated = steamUGCHandler.GetCachedUGCFileUpdatedDate(publishId);
         tags = (steamUGCHandler.GetCachedUGCTags(publishId) as List<string>);
         description = steamUGCHandler.GetCachedUGCFileDescription(publishId);

@@ -61,7 +61,7 @@ public class TabManager : MonoBehaviour
     /// Opening an id that is already open also logs the "not found" warning, because both
     /// conditions share one branch.
     /// </summary>
-    public void OpenTabMenu(string id, bool setToggle)
+    public void OpenTabMenu(string id, bool setToggle = false)
     {
         Debug.Log($"OPEN TAB: {id}");
         if (tabMenus.ContainsKey(id) && !openMenus.Contains(id))

@@ -7,5 +7,10 @@ namespace BravoVel
         public static TutorialSystem Instance;
 
         public int TutorialState;
+
+        public static bool IsModuleSectionComplete(string section)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -890,7 +890,7 @@ namespace BravoVel.UGC
 						ulong punBytesDownloaded = 0;
 						ulong punBytesTotal = 0;
                 
-						if (SteamUGC.GetItemDownloadInfo (new PublishedFileId_t (withPublishID), ref punBytesDownloaded, ref punBytesTotal)) {
+						if (SteamUGC.GetItemDownloadInfo (new PublishedFileId_t (withPublishID), out punBytesDownloaded, out punBytesTotal)) {
 								// Returns null until Steam knows the total size, so the caller
 								// must treat null as "unknown", not as zero. For example,
 								// 5,000,000 of 20,000,000 bytes gives 0.25.
@@ -911,7 +911,7 @@ namespace BravoVel.UGC
 						ulong punBytesTotal = 0;
                 
 						if (currentFileUpdateDescriptor != null) {
-								EItemUpdateStatus processingStatus = SteamUGC.GetItemUpdateProgress (currentFileUpdateDescriptor.ugcHandle, ref punBytesProcessed, ref punBytesTotal);
+								EItemUpdateStatus processingStatus = SteamUGC.GetItemUpdateProgress (currentFileUpdateDescriptor.ugcHandle, out punBytesProcessed, out punBytesTotal);
 								// Returns 0, not null, when an update is active but its size is
 								// not yet known; null means no update is being tracked.
 								return (punBytesTotal > 0 ? ((float)punBytesProcessed / (float)punBytesTotal) : 0);
@@ -922,7 +922,7 @@ namespace BravoVel.UGC
 				/**
 				 * 	Subscribes to a UGC file which indicates to the user that they are happy to download UGC that isn't theirs. The built in steam UI can be used for this too.              
 				 */
-				public void SubscribeUGC (ulong forPublishID, OnUGCSubscribeComplete onSubscribeCompleteCallback)
+				public void SubscribeUGC (ulong forPublishID, OnUGCSubscribeComplete onSubscribeCompleteCallback = null)
 				{
 						// The shared callback is replaced even if a previous subscribe is still
 						// pending, so only the newest caller is told.
@@ -943,7 +943,7 @@ namespace BravoVel.UGC
 				/**
 				 * 	Unsubscribes from a UGC file.             
 				 */
-				public void UnsubscribeUGC (ulong forPublishID, OnUGCUnsubscribeComplete onUnsubscribeCompleteCallback)
+				public void UnsubscribeUGC (ulong forPublishID, OnUGCUnsubscribeComplete onUnsubscribeCompleteCallback = null)
 				{ 
 						onUGCUnsubscribeComplete = onUnsubscribeCompleteCallback;
 
@@ -1314,7 +1314,7 @@ namespace BravoVel.UGC
 								
 								for (uint index = 0; index < (int)result.m_unNumResultsReturned; index++) {
 										SteamUGCDetails_t details = new SteamUGCDetails_t ();
-										if (SteamUGC.GetQueryUGCResult (result.m_handle, index, ref details)) {
+										if (SteamUGC.GetQueryUGCResult (result.m_handle, index, out details)) {
 												// Failed or banned items are dropped, so the
 												// returned arrays can be shorter than the number of
 												// results Steam sent.

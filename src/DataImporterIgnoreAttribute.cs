@@ -1,0 +1,9 @@
+using System;
+
+/// <summary>
+/// DataImporter.UnserializeData leaves fields with this attribute untouched.
+/// </summary>
+[AttributeUsage(AttributeTargets.Field)]
+public class DataImporterIgnoreAttribute : Attribute
+{
+}

@@ -1,0 +1,4 @@
+public static class Defaults
+{
+    public const int SCENARIO_ICON_TEXTURE_SIZE = 184;
+}

@@ -1,0 +1,7 @@
+public enum ETabActionType
+{
+    OpenTab,
+    OpenScreen,
+    OpenOverlay,
+    CallFunction
+}

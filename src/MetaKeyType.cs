@@ -1,0 +1,6 @@
+public enum MetaKeyType
+{
+    PublicEmail,
+    PrivateEmail,
+    EventStats
+}

@@ -1,0 +1,7 @@
+public enum VisibilityStatus
+{
+    Public = 0,
+    FriendsOnly = 1,
+    Private = 2,
+    None = 3
+}

@@ -1,0 +1,4 @@
+// Stand-in for the game program (not rebuilt): how a game is played online.
+public enum EOnlineType
+{
+}
