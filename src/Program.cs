@@ -10,6 +10,7 @@ using UnityEngine;
 public static class Program
 {
 	public const string UIRootName = "UI Root (2D)";
+	public const string TermsVersion = "1.0";
 
 	static readonly Tuple<string, Type>[] screens =
 	{
@@ -67,6 +68,15 @@ public static class Program
 		Tuple.Create("Create_New_Action_Modal", typeof(GameItemCreateNewOverlay)),
 	};
 
+	// The parts of a message box that its code finds by name.
+	static readonly Tuple<string, Type>[] modalParts =
+	{
+		Tuple.Create("Text_Header", typeof(UILabel)),
+		Tuple.Create("Text_Content", typeof(UILabel)),
+		Tuple.Create("Button_Action_A", typeof(UIButton)),
+		Tuple.Create("Button_Action_B", typeof(UIButton)),
+	};
+
 	public static void Main(string[] args)
 	{
 		Start();
@@ -96,7 +106,14 @@ public static class Program
 		camera.AddComponent<Camera>();
 		Place<UICamera>(camera);
 		foreach (Tuple<string, Type> screen in screens)
-			SceneStandIn.Fill(Child(camera, screen.Item1).AddComponent(screen.Item2));
+		{
+			GameObject go = Child(camera, screen.Item1);
+			if (typeof(ModalMessageBox).IsAssignableFrom(screen.Item2))
+				foreach (Tuple<string, Type> part in modalParts)
+					Child(go, part.Item1).AddComponent(part.Item2);
+			SceneStandIn.Fill(go.AddComponent(screen.Item2));
+		}
+		camera.transform.Find("Terms_Overlay").GetComponent<CTermsScreen>().termsVersion = TermsVersion;
 		Place<MinimapView>(Child(root, "Minimap"));
 		Place<CUIManager>(root);
 		Place<Main>(root);
@@ -108,7 +125,7 @@ public static class Program
 
 	static GameObject Child(GameObject parent, string name)
 	{
-		GameObject go = new GameObject(name);
+		GameObject go = new GameObject(name) { blank = true };
 		go.transform.SetParent(parent.transform);
 		return go;
 	}

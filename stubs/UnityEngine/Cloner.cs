@@ -120,35 +120,43 @@ namespace UnityEngine
         public static void Fill(Component component)
         {
             chain.Add(component);
-            try
-            {
-                foreach (FieldInfo f in Serialized.Fields(component.GetType()))
-                {
-                    object value = f.GetValue(component);
-                    Type t = f.FieldType;
-                    if (value is Object o && o) continue;
-                    if (value != null && !(value is Object)) continue;
-                    if (t == typeof(string)) f.SetValue(component, "");
-                    else if (t.IsArray) f.SetValue(component, Array.CreateInstance(t.GetElementType(), 0));
-                    else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(component, Activator.CreateInstance(t));
-                    else if (t == typeof(GameObject)) f.SetValue(component, BlankChild(component, f.Name));
-                    else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract)
-                    {
-                        Component ancestor = chain.LastOrDefault(a => t.IsInstanceOfType(a));
-                        if (ancestor != null) f.SetValue(component, ancestor);
-                        else if (t == typeof(Transform)) f.SetValue(component, BlankChild(component, f.Name).transform);
-                        else f.SetValue(component, Engine.AddComponent(BlankChild(component, f.Name), t, true));
-                    }
-                    else if (Serialized.IsSerializableClass(t) && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(component, Activator.CreateInstance(t));
-                }
-            }
+            try { Fill(component, component.transform); }
             finally { chain.RemoveAt(chain.Count - 1); }
         }
 
-        private static GameObject BlankChild(Component owner, string name)
+        /// <summary>Fills the fields of a component or of a [Serializable] class it holds; blank objects go under owner.</summary>
+        private static void Fill(object component, Transform owner)
+        {
+            foreach (FieldInfo f in Serialized.Fields(component.GetType()))
+            {
+                object value = f.GetValue(component);
+                Type t = f.FieldType;
+                if (value is Object o && o) continue;
+                if (value != null && !(value is Object)) continue;
+                if (t == typeof(string)) f.SetValue(component, "");
+                else if (t.IsArray) f.SetValue(component, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(component, Activator.CreateInstance(t));
+                else if (t == typeof(GameObject)) f.SetValue(component, BlankChild(owner, f.Name));
+                else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract)
+                {
+                    Component ancestor = chain.LastOrDefault(a => t.IsInstanceOfType(a));
+                    if (ancestor != null) f.SetValue(component, ancestor);
+                    else if (t == typeof(Transform)) f.SetValue(component, BlankChild(owner, f.Name).transform);
+                    else f.SetValue(component, Engine.AddComponent(BlankChild(owner, f.Name), t, true));
+                }
+                else if (Serialized.IsSerializableClass(t) && t.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    object instance = Activator.CreateInstance(t);
+                    f.SetValue(component, instance);
+                    Fill(instance, BlankChild(owner, f.Name).transform);
+                }
+            }
+        }
+
+        private static GameObject BlankChild(Transform owner, string name)
         {
             GameObject child = new GameObject(name) { blank = true };
-            child.transform.SetParent(owner.transform, false);
+            child.transform.SetParent(owner, false);
             return child;
         }
     }

@@ -32,7 +32,7 @@ namespace UnityEngine
             switch (words[0])
             {
                 case "screens": foreach (Transform t in Root()) output.WriteLine(t.name + (t.gameObject.activeSelf ? " shown" : "")); break;
-                case "show": Show(Lookup(arg, output, false), "", output); break;
+                case "show": Show(Lookup(arg, output, false), arg.Contains('/') ? arg.Substring(0, arg.LastIndexOf('/') + 1) : "", output); break;
                 case "click": Click(Lookup(arg, output, true), -1); break;
                 case "rclick": Click(Lookup(arg, output, true), -2); break;
                 case "set": Set(Lookup(arg, output, true), rest, output); break;

@@ -112,6 +112,8 @@ namespace UnityEngine
         {
             List<Component> found = new List<Component>();
             Collect(this, type, includeInactive, found);
+            if (found.Count == 0 && blank && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && (includeInactive || activeInHierarchy))
+                found.Add(GetComponent(type));
             return found.ToArray();
         }
         private static void Collect(GameObject go, Type type, bool includeInactive, List<Component> found)

@@ -65,7 +65,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        internal static bool quitRequested;
+        public static bool quitRequested { get; internal set; }
         private static string Base { get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".scenario-creator"); } }
         private static string Folder(string name) { string p = Path.Combine(Base, name); Directory.CreateDirectory(p); return p; }
         public static string dataPath { get { return Folder("data"); } }
