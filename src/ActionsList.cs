@@ -67,6 +67,7 @@ public class ActionsList : GameItemList
 
 	public override void DeleteElements()
 	{
+		Panel.actions.Clear();
 		base.DeleteElements();
 	}
 	#endregion
@@ -109,11 +110,8 @@ public class ActionsList : GameItemList
 		dup.ParentList = this;
 		AddElement(dup);
 
+		// Select adds the copy to the panel's action list, through CGovActionsBase.ActionSelected.
 		Select(dup);
-
-        // The panel's action list must be updated alongside the UI list. ClickedDelete keeps the
-        // same pairing.
-        Panel.actions.Add(newAction);
 	}
 
 	public override void ClickedDelete()

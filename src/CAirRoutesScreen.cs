@@ -200,13 +200,13 @@ public class CAirRoutesScreen : CBaseCountryScreen
             if (float.TryParse(UIInput.current.value, out imp))
             {
                 // The value shown is the inverse of frequency and has a floor of 1: an input of 4
-                // gives frequency 0.25, and 0 is reset to 1. Text that does not parse sets
-                // frequency to 100.
+                // gives frequency 0.25, and 0 is reset to 1. Text that does not parse counts as
+                // the floor.
                 if (imp<1){imp=1; UIInput.current.value="1";}
                 tRoute.frequency = 1f / imp;
             }
 			else{
-            	tRoute.frequency=100f;
+            	tRoute.frequency=1f;
             }
 		}
 	}
@@ -230,6 +230,7 @@ public class CAirRoutesScreen : CBaseCountryScreen
         // The route is found by the row last clicked, set through SetLastRoute, not by the
         // dropdown that fired.
         TravelRoute tRoute = FindRouteOrReciprocal(CurrentCountry.id, lastRouteSelected);
+        AirRoutePrefab rp = NGUITools.FindInParents<AirRoutePrefab>(UIDropdownPopupList.current.List.transform);
 
         if (tRoute!=null && CurrentCountry.id == tRoute.source.id)
         {
@@ -255,10 +256,11 @@ public class CAirRoutesScreen : CBaseCountryScreen
         else
         {
             Debug.Log("Adding new route prefab");
-            AirRoutePrefab rp = NGUITools.FindInParents<AirRoutePrefab>(UIDropdownPopupList.current.List.transform);
             CreateRoute(rp.gameObject, FindCountryForID(selectedRouteDestination));
 			
         }
+        // The row finds its route by the other end's id, so it follows the change.
+        rp.countryID = selectedRouteDestination;
 
 		UpdateAllDestinationDropdowns();	
 	}

@@ -141,7 +141,7 @@ public class CBaseTriggerOverlay : HandleEditorOverlay
 		// Titles are renumbered from 1 so no gap is left after a removal.
 		for (int i = 0; i < list.Count; i++)
 		{
-			list[i].SetTitle("<Code>" + translationTag, (i + 1).ToString());
+			list[i].SetTitle(translationTag, (i + 1).ToString());
 		}
 	}
 }

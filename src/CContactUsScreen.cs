@@ -17,6 +17,7 @@ public class CContactUsScreen : COverlayWithActions
 	public UIToggle optInToggle;
 	public UIDropdownPopupList reportCatagoryList;
 	public float submitCooldown;
+	public static string supportUrl = "https://www.studio.example/gamesupport.php";
 
 	public string defaultEmail;
 	public string defaultCatagoryTag;
@@ -65,7 +66,7 @@ public class CContactUsScreen : COverlayWithActions
 		sendButton.isEnabled = false;
 
 		WWWForm form = new WWWForm();
-		string url = "https://www.studio.example/gamesupport.php";					//Live Link
+		string url = supportUrl;					//Live Link
 
 		form.AddField("email", emailInput.value);
 		// The newsletter flag is never set in the shown code, so this always sends 0.
@@ -150,7 +151,7 @@ public class CContactUsScreen : COverlayWithActions
 
 	IEnumerator Cooldown()
 	{
-		mpConfirm.ForceShow(CLocalisationManager.GetText("FE_Bug_Report_Title"), CLocalisationManager.GetText("FE_Bug_Report_Text"), null);
+		mpConfirm.ForceShowRaw(CLocalisationManager.GetText("FE_Bug_Report_Title"), CLocalisationManager.GetText("FE_Bug_Report_Text"), delegate { mpConfirm.m_declineButton.gameObject.SetActive(true); });
 		mpConfirm.m_declineButton.gameObject.SetActive(false);
 
         mbSendCooldown = true;

@@ -191,6 +191,7 @@ public class CEditorOverlay : CNewScenarioOverlay {
             sidebarOverlay.scenarioButton.GetComponent<UIToggle>().value = true;
         }
         ScenarioCreatorAPI.Instance.useDefaultWorld = true;
+        ScenarioCreatorAPI.Instance.SetAllCountriesToDefault();
         sidebarOverlay.SetWorldActive(false);
     }
 
@@ -207,7 +208,8 @@ public class CEditorOverlay : CNewScenarioOverlay {
         if(currentScreen.name == "Gov_Actions_Necroa" ||
            currentScreen.name == "Gov_Actions_Neurax" ||
            currentScreen.name == "Gov_Actions_Simian" ||
-           currentScreen.name == "Gov_Actions_Standard" ) {
+           currentScreen.name == "Gov_Actions_Standard" ||
+           currentScreen.name == "Gov_Actions_Vampire" ) {
             CUIManager.instance.SetActiveScreen("Meta_Data_Panel");
             sidebarOverlay.scenarioButton.GetComponent<UIToggle>().value = true;
         }

@@ -494,6 +494,10 @@ public class CEventScreen : CGameScreen
 			advancedModeToggle.enabled = false;
 			AddEventDelegates();
 		}
+		else
+		{
+			enableAllEventsAdvanced.value = false;
+		}
 	}
 
 	private void AllEventsAdvancedEnable()

@@ -93,6 +93,8 @@ public class CGovActionsBase : CSimpleBindingScreen
 
         EventDelegate.Add(newsHelperList.onSelect, NewsHelperSelected);
         newsToggle.selectionCallback += SetNewsObjects;
+        // The list is rebuilt on a language change so the localised names refresh.
+        CLocalisationManager.languageChangeEvent += HandleLanguageChangeEvent;
     }
 
     protected override void RemoveEventDelegates()
@@ -108,6 +110,7 @@ public class CGovActionsBase : CSimpleBindingScreen
         EventDelegate.Remove(newsHelperList.onSelect, NewsHelperSelected);
 
         newsToggle.selectionCallback -= SetNewsObjects;
+        CLocalisationManager.languageChangeEvent -= HandleLanguageChangeEvent;
     }
 
     protected override void InitialiseUIFromData()
@@ -133,8 +136,6 @@ public class CGovActionsBase : CSimpleBindingScreen
     public override void Enter()
     {
         base.Enter();
-        // The list is rebuilt on a language change so the localised names refresh.
-        CLocalisationManager.languageChangeEvent += HandleLanguageChangeEvent;
         SetActions();
     }
 
@@ -189,9 +190,8 @@ public class CGovActionsBase : CSimpleBindingScreen
 
     public void ClearActions()
     {
+        // Both lists are emptied only if the user confirms, in ActionsList.DeleteElements.
         actionsList.ClickedDeleteAll();
-        // This list is emptied at once, while the UI list is emptied only if the user confirms.
-        actions.Clear();
     }
 
     public void ActionSelected(GovernmentAction action)
@@ -250,10 +250,9 @@ public class CGovActionsBase : CSimpleBindingScreen
     public void CopyAction(GovernmentAction action)
     {
         action = actionsList.DuplicateExistingAction(action);
-        // The action is already in the UI list under its new name, and it gets a new id so it does
-        // not match its source.
+        // The action is already in the UI list and in actions (selecting it added it) under its new
+        // name, and it gets a new id so it does not match its source.
         action.id = Guid.NewGuid().ToString();
-        actions.Add(action);
     }
 
     public void OnOverlayClosed()

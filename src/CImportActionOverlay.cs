@@ -147,6 +147,7 @@ public class CImportActionOverlay : CGameScreen
 		// destroyed.
 		SelectActionListFromType(t, t == editingActionType);
 		selectedActions.Clear();
+		SetCheckValues();
 	}
 
 	protected void SelectActionListFromType(GovernmentAction.EActionDiseaseType type, bool useDefault)

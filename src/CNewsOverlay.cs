@@ -150,9 +150,9 @@ public class CNewsOverlay : HandleEditorOverlay
 
 	protected void OnIconUploaded(UITexture texture, Texture2D icon, string fileName)
 	{
-		// Removes the previously uploaded icon before registering the new one under "custom_" plus
-		// the file name, the same key that is stored in popupIcon.
-		ScenarioCreatorAPI.Instance.ExportData.RemoveUserUploadedIcon("custom_" + icon.name);
+		// Removes the previously uploaded icon, under the key stored in popupIcon, before
+		// registering the new one under "custom_" plus the file name.
+		ScenarioCreatorAPI.Instance.ExportData.RemoveUserUploadedIcon(this.outcomeRoot.popupIcon);
 		this.outcomeRoot.popupIcon = "custom_" + fileName;
 		texture.mainTexture = icon;
 		ScenarioCreatorAPI.Instance.ExportData.AddUserUploadedIcon("custom_" + fileName, icon);

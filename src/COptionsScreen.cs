@@ -117,6 +117,7 @@ public class COptionsScreen : COverlayWithActions
         // Language takes effect straight away, without waiting for Apply, and is not rolled back
         // when the changes are declined.
         OptionsManager.instance.SetLanguage(UIDropdownPopupList.current.Value);
+        targetOptions.language = UIDropdownPopupList.current.Value;
         CLocalisationManager.ActiveLanguage = UIDropdownPopupList.current.Value;
     }
 

@@ -239,7 +239,7 @@ public class CScenarioScreen : CGameScreen
 		{
 			if (!acceptPublicEmail)
 			{
-				currentlySelectedInput = UIInput.current;
+				currentlySelectedInput = UIInput.selection;
 				
 				// The public email field is found by its parent's object name in the scene.
 				// Renaming that object silently turns off the warning.

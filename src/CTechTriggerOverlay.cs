@@ -215,11 +215,11 @@ public class CTechTriggerOverlay : CBaseTriggerOverlay
 	{
 		if (trigger.TriggerCondition.techTrigger.triggered)
 		{
-			this.DeleteFromList("UI_Tech_Number", this.triggered, trigger);
+			this.DeleteFromList("UI_Trait_Number", this.triggered, trigger);
 		}
 		else
 		{
-			this.DeleteFromList("UI_Tech_Number", this.nonTriggered, trigger);
+			this.DeleteFromList("UI_Trait_Number", this.nonTriggered, trigger);
 		}
 		List<ParameterCondition> list = new List<ParameterCondition>(this.paramRoot.parameterConditions);
 		list.Remove(trigger.TriggerCondition);

@@ -123,6 +123,7 @@ public class CTranslationScreen : CSimpleBindingScreen
         {
             setter.Initialise(data);
         }
+        defaultLanguage = data.scenDefaultLanguage;
         // An empty main language means the scenario was never locked. The screen falls back to
         // English, stays unlocked and hides the tag sections.
         if (string.IsNullOrEmpty(data.scenMainLanguage))
@@ -139,7 +140,6 @@ public class CTranslationScreen : CSimpleBindingScreen
         else
         {
             masterLanguage = data.scenMainLanguage;
-            defaultLanguage = data.scenDefaultLanguage;
 
             SetMasterLocked(true);
 
@@ -354,7 +354,7 @@ public class CTranslationScreen : CSimpleBindingScreen
             if (CLocalisationManager.HasImportedLanguage(l))
             {
                 count++;
-                defaultLanguageList.AddElement(l, true, l, false, true);
+                defaultLanguageList.AddElement(CLocalisationManager.GetLocalisedLanguageName(l), true, l, false, true);
             }
         }
 

@@ -19,8 +19,8 @@ public static class CUtils
 
 	/// <summary>
 	/// Puts free text on one line for the data and language files: a line break (\r\n, \n or \r)
-	/// becomes the two characters \n, and a double quote becomes \" so that it does not end a
-	/// quoted language value. Null gives null.
+	/// becomes the two characters \n, a double quote becomes \" so that it does not end a
+	/// quoted language value, and a backslash becomes \\. Null gives null.
 	/// </summary>
 	public static string SanitiseString(string text)
 	{
@@ -49,6 +49,10 @@ public static class CUtils
 			{
 				sb.Append("\\\"");
 			}
+			else if (ch == '\\')
+			{
+				sb.Append("\\\\");
+			}
 			else
 			{
 				sb.Append(ch);
@@ -58,8 +62,8 @@ public static class CUtils
 	}
 
 	/// <summary>
-	/// The inverse of SanitiseString: \n becomes a line break and \" a double quote; any other
-	/// backslash is kept as it is.
+	/// The inverse of SanitiseString: \n becomes a line break, \" a double quote and \\ a
+	/// backslash; any other backslash is kept as it is.
 	/// </summary>
 	public static string DesanitiseString(string text)
 	{
@@ -81,9 +85,9 @@ public static class CUtils
 					i++;
 					continue;
 				}
-				if (next == '"')
+				if (next == '"' || next == '\\')
 				{
-					sb.Append('"');
+					sb.Append(next);
 					i++;
 					continue;
 				}

@@ -268,11 +268,9 @@ public class ExpressionEditorOverlay : HandleEditorOverlay {
 	            var eventVariable = ScenarioCreatorAPI.Instance.GetEventVariable(firstOperandNode.Data, firstOperandNode.Label);
 
 	            if (eventVariable != null && !eventVariable.NumberType) {
-	                // Non-numeric trees always reset the comparator to "=", so a loaded "!=" is
-	                // not shown in the comparator label here.
 	                this.SetNonNumericMode();
 	                this.nonNumericExpression.SyntaxTree = value;
-	                Comparator = "=";
+	                Comparator = value.Data;
 	                return;
 	            }
 	        }

@@ -396,8 +396,8 @@ public class ExpressionEditorSubpanel : MonoBehaviour {
             else {
                 // var, literal or a random
                 row.variable.Scope = this.Scope;
-                // Only the first row of each side may hold a non-numeric variable.
-                row.variable.AllowNonNumeric = (rowCount == 0);
+                // Only the first row of the left side may hold a non-numeric variable.
+                row.variable.AllowNonNumeric = (this.isLeft && rowCount == 0);
                 row.variable.SyntaxTree = elem;
             }
         }

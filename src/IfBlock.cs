@@ -98,6 +98,7 @@ public class IfBlock : OutcomeBlock
             effects.SyntaxTree = value.Find("effects");
             condition.SyntaxTree = value.Find("condition");
             elses.SyntaxTree = value.Find("elses");
+            Else = elses.Last as ElseBlock;
         }
     }
 

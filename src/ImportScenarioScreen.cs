@@ -321,6 +321,10 @@ public class ImportScenarioScreen : CGameScreen
                 // Cleared here so Update stops overwriting the progress of 1 set above.
                 isDownloadingMainFile = false;
 
+                // Loaded now, so that its icons, which load over the next frames, are in it when
+                // the user accepts.
+                var export = ScenarioCreatorAPI.Instance.GetExportDataFromSteamUGCPath(folderPath, isLegacy);
+
                 // The import runs only when the user accepts the loading overlay, not when the
                 // download finishes.
                 EventDelegate onAcceptButtonClick = null;
@@ -329,7 +333,6 @@ public class ImportScenarioScreen : CGameScreen
                     // Process our imported data
                     try
                     {
-                        var export = ScenarioCreatorAPI.Instance.GetExportDataFromSteamUGCPath(folderPath, isLegacy);
                         if (export != null)
                         {
                             // Get Api instance
@@ -385,9 +388,6 @@ public class ImportScenarioScreen : CGameScreen
                                             }
                                         });
 
-                                        // The copy gets default publish data before it is saved
-                                        // under its new name.
-                                        scenarioCreatorAPI.ExportPublishData = scenarioCreatorAPI.DefaultPublishData();
                                         scenarioCreatorAPI.LocalSaveExport(currentlySelectedCell.ScenarioTitle + "_" + suffix.ToString(), export);
                                     }
                                     else //Cancel
@@ -399,7 +399,6 @@ public class ImportScenarioScreen : CGameScreen
                                 // cancel, overwrite and keep both.
                                 appendOverwriteModal.ForceShowRaw(title, message, onButtonClickCallback, "UI_Cancel", "UI_Import_Overwrite", "UI_Import_Append");
                             } else {
-                                scenarioCreatorAPI.ExportPublishData = scenarioCreatorAPI.DefaultPublishData();
                                 scenarioCreatorAPI.LocalSaveExport(currentlySelectedCell.ScenarioTitle, export);
                             }
                             
@@ -533,9 +532,6 @@ public class ImportScenarioScreen : CGameScreen
             currentPageIndex,
             new AccountID_t()
             );
-
-        // This call is made after the filtered query on the same page index.
-        steamUGCHandler.QueryAllUGCContent(EUGCQuery.k_EUGCQuery_RankedByVote, string.Empty, null, true, currentPageIndex, 0);
     }
 
     void OnRefreshScenariosTableButtonClick()

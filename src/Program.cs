@@ -7,7 +7,7 @@ using UnityEngine;
 /// names them, and the managers. Then the engine's host runs frames and reads commands until
 /// Application.Quit or the end of the input.
 /// </summary>
-public static class Program
+public static partial class Program
 {
 	public const string UIRootName = "UI Root (2D)";
 	public const string TermsVersion = "1.0";
@@ -88,6 +88,12 @@ public static class Program
 	/// </summary>
 	public static GameObject Start()
 	{
+		string server = Environment.GetEnvironmentVariable(WebServerStandIn.Setting);
+		if (!string.IsNullOrEmpty(server))
+		{
+			ScenarioCreatorAPI.m_ElvotixScenarioServer = server;
+			CContactUsScreen.supportUrl = server + "gamesupport.php";
+		}
 		GameObject managers = new GameObject("Managers");
 		managers.SetActive(false);
 		Place<TabManager>(managers);
@@ -102,6 +108,8 @@ public static class Program
 
 		GameObject root = new GameObject(UIRootName);
 		root.SetActive(false);
+		// Before the screens, so that it is the minimap CUIManager finds, not a screen's blank one.
+		MinimapView minimap = Place<MinimapView>(Child(root, "Minimap"));
 		GameObject camera = Child(root, "Camera");
 		camera.AddComponent<Camera>();
 		Place<UICamera>(camera);
@@ -113,8 +121,7 @@ public static class Program
 					Child(go, part.Item1).AddComponent(part.Item2);
 			SceneStandIn.Fill(go.AddComponent(screen.Item2));
 		}
-		camera.transform.Find("Terms_Overlay").GetComponent<CTermsScreen>().termsVersion = TermsVersion;
-		Place<MinimapView>(Child(root, "Minimap"));
+		GiveScene(root, camera, minimap);
 		Place<CUIManager>(root);
 		Place<Main>(root);
 

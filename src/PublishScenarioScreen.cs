@@ -488,6 +488,7 @@ public class PublishScenarioScreen : BaseScenarioScreen
                     // After a successful unpublish the selection is cleared, so later actions have
                     // no file until one is picked.
                     m_filename = string.Empty;
+                    HandleGeneric();
                 }));
             }
             else if (isMyFile)

@@ -1165,8 +1165,8 @@ public class ScenarioCreatorAPI
             };
             combinedUpdateCallback += publishCallback;
             steamUGCHandler.onUGCWorshopLegalAgreement = onUGCWorkshopLegalAgreement;
-			int publishIDParsed = 0;
-			if(int.TryParse(uploadedPublish.publishId, out publishIDParsed))
+			ulong publishIDParsed = 0;
+			if(ulong.TryParse(uploadedPublish.publishId, out publishIDParsed))
 			{
 				steamUGCHandler.UpdateItem((ulong)publishIDParsed, fileParams, updateComment, combinedUpdateCallback);
 			}
@@ -1191,8 +1191,8 @@ public class ScenarioCreatorAPI
 		uploadedFilename = filename;		
 		LocalSavePublish(uploadedFilename, uploadedPublish);
 		
-		int publishIDParsed = 0;
-        if (int.TryParse(uploadedPublish.publishId, out publishIDParsed))
+		ulong publishIDParsed = 0;
+        if (ulong.TryParse(uploadedPublish.publishId, out publishIDParsed))
         {
 			steamUGCHandler.UpdateItemVisibility((ulong)publishIDParsed, (SteamUGCHandler.PublishedFileVisibility)visibility, visibilityCallback);
 		}
@@ -1229,18 +1229,20 @@ public class ScenarioCreatorAPI
 			{
 				if(uploadedPublish != null)
 				{
-					uploadedPublish.hasPublished = 0;
-					uploadedPublish.publishId = string.Empty;
-					uploadedPublish.visibility = VisibilityStatus.None;
-					LocalSavePublish(uploadedFilename, uploadedPublish);
+					// A copy is cleared, so the server step that follows still finds the publish ID.
+					PublishData unpublished = LocalLoadPublish(uploadedFilename);
+					unpublished.hasPublished = 0;
+					unpublished.publishId = string.Empty;
+					unpublished.visibility = VisibilityStatus.None;
+					LocalSavePublish(uploadedFilename, unpublished);
 				}
 			}
 
             unpublishCallback(publishID, success, isMyFile);
 			
 		};
-        int publishIDParsed = 0;
-        if (int.TryParse(uploadedPublish.publishId, out publishIDParsed))
+        ulong publishIDParsed = 0;
+        if (ulong.TryParse(uploadedPublish.publishId, out publishIDParsed))
         {
 			steamUGCHandler.UnsubscribeUGC((ulong)publishIDParsed);
 			steamUGCHandler.UpdateItemVisibility((ulong)publishIDParsed, SteamUGCHandler.PublishedFileVisibility.Private, isUnpublishedCallback);
@@ -1253,8 +1255,8 @@ public class ScenarioCreatorAPI
 	public void RemoteMetaDataImport(string filename, SteamUGCHandler.OnUGCMetaDataQueryCompleted onMetaDataCallBack)
 	{
 		PublishData publishData = LocalLoadPublish(filename);
-		int publishId = 0;
-		if(int.TryParse(publishData.publishId, out publishId))
+		ulong publishId = 0;
+		if(ulong.TryParse(publishData.publishId, out publishId))
 		{
 			steamUGCHandler.QueryItemMetaData((ulong)publishId, delegate(ulong[] publishIds, string[] metaDatas, uint totalResults) {
 				if(onMetaDataCallBack != null)
@@ -1549,7 +1551,6 @@ public class ScenarioCreatorAPI
             PNGLoader.instance.LocalLoadPNG(png, dir, result.AddUserUploadedIcon);
         }
 
-        currentlyEditingScenarioFileName = filename;
         return result;
     }
 
@@ -1695,6 +1696,7 @@ public class ScenarioCreatorAPI
             m_exportData.govNeuraxDataText = null;
             m_exportData.govNecroaDataText = null;
             m_exportData.govSimianDataText = null;
+            m_exportData.govVampireDataText = null;
         }
         else
         {
@@ -1919,6 +1921,7 @@ public class ScenarioCreatorAPI
 	public void LocalSavePublish(string filename, PublishData publish)
 	{
         filename = Path.GetFileName(filename);
+        if (filename == currentlyEditingScenarioFileName) { m_publishData = publish; }
         string defaultLocation = GetScenarioDataPath();
 
         string dir = Path.Combine(defaultLocation, filename);
@@ -1983,7 +1986,7 @@ public class ScenarioCreatorAPI
         filename = Path.GetFileName(filename);
         string defaultLocation = GetScenarioDataPath();
         string dir = Path.Combine(defaultLocation, filename);
-        return Directory.Exists(dir);
+        return filename.Length > 0 && Directory.Exists(dir);
     }
 
     public bool LocalScenarioInfoExists(string filename)
@@ -2044,7 +2047,7 @@ public class ScenarioCreatorAPI
 		List<string> foundLanguageTags = tags.Where(t => languageTags.Contains(t, StringComparer.CurrentCultureIgnoreCase)).ToList();
 		
 		m_publishData.categoryTag = foundCategoryTags.Count > 0 ? foundCategoryTags[0] : string.Empty;
-		m_publishData.languageTags = languageTags;
+		m_publishData.languageTags = foundLanguageTags;
 		
 	}
 

@@ -76,14 +76,14 @@ public class SeaRoutePrefab : RecycleHelper
 
 	/// <summary>
 	/// The importance typed in, as the air routes screen reads it: below 1 is set back to 1, and
-	/// text that is not a number counts as 0.01 (frequency 100).
+	/// text that is not a number counts as 1.
 	/// </summary>
 	private float ReadImportance()
 	{
 		float importance;
 		if (!float.TryParse(routeImportance.value, out importance))
 		{
-			return 0.01f;
+			return 1f;
 		}
 		if (importance < 1f)
 		{

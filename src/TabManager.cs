@@ -331,31 +331,20 @@ public class TabManager : MonoBehaviour
         while (PNGLoader.iconsLoading > 0)
             yield return null;
 
-        // Upload failure is also handled here by a second retry prompt, separate from the
-        // onScenarioPublishFailed event.
+        // The outcome goes to the handlers that RepublishFile subscribed.
         ScenarioCreatorAPI.Instance.RemotePublishAndUpdate(filename, payload, comment, (publishID, success,isMyFile) =>
         {
             if (success)
             {
                 ScenarioCreatorAPI.Instance.ElvotixPublishAndUpdate(StatusModal.Instance, () =>
                 {
-                    Debug.Log("SCENARIO UPDATED");
-                    StatusModal.Instance.ForceHide();
+                    ScenarioCreatorAPI.Instance.onScenarioUpdated();
                 }
                 );
             }
             else
             {
-                StatusModal.Instance.ForceHide();
-                Debug.Log("SCENARIO PUBLISH FAILED");
-                ConfirmationModal.Instance.ForceShow("UI_Publish_Retry_Title", "UI_Publish_Retry_Content", (b) =>
-                {
-                    if (b)
-                    {
-                        StatusModal.Instance.ForceShow("UI_Progress_Message_Status", "UI_Publish_Scen");
-                        StartCoroutine(DoRepublish(filename, _last_comment));
-                    }
-                }, "UI_Yes", "UI_No");
+                ScenarioCreatorAPI.Instance.onScenarioPublishFailed();
             }
         }
         );

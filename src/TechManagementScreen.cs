@@ -777,16 +777,11 @@ public class TechManagementScreen : BaseDiseaseScreen {
 			}
 		}
 
-		// Rebuilding the disease type regenerates the default techs. The techs of other grid types
-		// are captured before this call and put back afterwards, so only this tree is reset.
-		ScenarioCreatorAPI.Instance.SetNewDiseaseType( c.diseaseType);
-	
-		// The disease is fetched again because the call above may replace the current disease
-		// object.
-		c = GetCurrentlySelectedDisease();
-		foreach (var item in c.technologies) {
+		// Copies of this disease type's default techs are added to the techs of other grid types
+		// captured above, so only this tree is reset.
+		foreach (var item in ScenarioCreatorAPI.Instance.GetDiseaseTechs( c.diseaseType)) {
 			if (item.gridType == type) {
-				technologies.Add (item);
+				technologies.Add (item.Clone());
 			}
 		}
 
@@ -978,9 +973,9 @@ public class TechManagementScreen : BaseDiseaseScreen {
 	private void updateIcon(IconSelection selection, string iconFilename, UITexture hexIcon) {
 		// clear the icon since it does not show
 		if( selection.preview == this.OverlayIconSelection.preview &&
-			iconFilename == "tech_1" ||
+			(iconFilename == "tech_1" ||
 			 iconFilename == "tech_2" ||
-			 iconFilename == "tech_3") {
+			 iconFilename == "tech_3")) {
 			selection.preview.mainTexture = null;
 			return;
 		} else if(ScenarioCreatorAPI.Instance.ExportData.HasUserDefinedIcon(iconFilename)) {
@@ -1056,13 +1051,13 @@ public class TechManagementScreen : BaseDiseaseScreen {
     }
 
 	protected void OnTechGridIndexSubmitted() {
-		// int.Parse throws on text that is not a number. The value is clamped to the range 0 to
+		// int.Parse throws on text that is not a number. The value is clamped to the range 1 to
 		// HEXES_IN_GRID inclusive.
 		int index = int.Parse(TechGrid.value);
-        if (index < 0) 
+        if (index < 1) 
         {
             Debug.Log("TODO: popup - this position is outside the range of the grid");
-            index = 0;
+            index = 1;
         }
         else if (index > TechTree.HEXES_IN_GRID) 
         {
@@ -1087,9 +1082,9 @@ public class TechManagementScreen : BaseDiseaseScreen {
 		if (newTexture.texture != null) {
 			char mySeparator = '\\';
 			
-			// The file name is split off at the last backslash only, which matches Windows paths.
-			// If there is no backslash, LastIndexOf gives -1 and the whole path is used.
-			int fileNameStart = filePath.LastIndexOf(mySeparator);
+			// The file name is split off at the last backslash or slash. If there is neither,
+			// LastIndexOfAny gives -1 and the whole path is used.
+			int fileNameStart = filePath.LastIndexOfAny(new[] { mySeparator, pathChar });
 			string fileName = filePath.Substring(fileNameStart + 1, filePath.Length - fileNameStart -1);
 			
 			// The image is rejected when it is larger than 78x78 or its format is not ARGB32.

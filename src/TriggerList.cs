@@ -29,9 +29,8 @@ public class TriggerList : RecycleHelper{
 		list.AddListElements(string.Empty, names, values);
 	}
 	public void SetTitle(string text, string number){
-		// The text and number arguments do not go into the label directly: the number replaces
-		// "%s" in the localised title.
-		labelTranslate.text = CLocalisationManager.GetText("UI_Trait_Number").Replace("%s", number);
+		// The number replaces "%s" in the localised title.
+		labelTranslate.text = CLocalisationManager.GetText(text).Replace("%s", number);
 	}
 	public void SetListValue(string val){
 		list.SetByValue(val);

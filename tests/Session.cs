@@ -22,6 +22,8 @@ public sealed class Session
 	{
 		this.home = sameHome ? Environment.GetEnvironmentVariable("HOME") : Directory.CreateTempSubdirectory("scenario-creator-test").FullName;
 		Environment.SetEnvironmentVariable("HOME", this.home);
+		// As in a user's home: without it .NET gives no local application data folder, and the scenarios land in "/".
+		Directory.CreateDirectory(Path.Combine(this.home, ".local", "share"));
 		Steamworks.SteamApps.SetSubscribedForTests(owned);
 		Program.Start();
 		ConsoleHost.Settle();

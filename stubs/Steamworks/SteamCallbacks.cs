@@ -41,6 +41,9 @@ namespace Steamworks
         /// <summary>Queues a callback whose value <paramref name="produce"/> makes when RunCallbacks delivers it.</summary>
         internal static void PostLater<T>(Func<T> produce) { lock (gate) queue.Add((0, typeof(T), () => produce())); }
 
+        /// <summary>Whether answers wait for the next RunCallbacks.</summary>
+        internal static bool Pending { get { lock (gate) return queue.Count > 0; } }
+
         internal static void Await(ulong call, IDelivery target) { lock (gate) awaiting[call] = target; }
         internal static void Forget(ulong call, IDelivery target)
         {

@@ -87,7 +87,7 @@ namespace Steamworks
         public override string ToString() { return m_HAuthTicket.ToString(CultureInfo.InvariantCulture); }
     }
 
-    public enum EResult { k_EResultOK = 1, k_EResultFileNotFound = 9 }
+    public enum EResult { k_EResultOK = 1, k_EResultFileNotFound = 9, k_EResultIOFailure = 15 }
 
     [Flags]
     public enum EItemState

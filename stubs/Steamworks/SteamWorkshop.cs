@@ -560,13 +560,20 @@ namespace Steamworks
 
         // ---- creating and updating items ----
 
-        /// <summary>Creates an empty private item owned by the local user; the workshop legal agreement counts as accepted.</summary>
+        /// <summary>Creates an empty private item owned by the local user; the workshop legal agreement counts as accepted. When the workshop folder cannot be written, the result is k_EResultIOFailure.</summary>
         public static SteamAPICall_t CreateItem(AppId_t nConsumerAppId, EWorkshopFileType eFileType)
         {
             uint now = LocalWorkshop.Now();
-            LocalWorkshop.Item item = new LocalWorkshop.Item { Id = LocalWorkshop.NewItemId(), Owner = SteamUser.LocalSteamId, App = nConsumerAppId.m_AppId, Created = now, Updated = now };
-            LocalWorkshop.Save(item);
-            return Dispatcher.Queue(new CreateItemResult_t { m_eResult = EResult.k_EResultOK, m_nPublishedFileId = new PublishedFileId_t(item.Id) });
+            try
+            {
+                LocalWorkshop.Item item = new LocalWorkshop.Item { Id = LocalWorkshop.NewItemId(), Owner = SteamUser.LocalSteamId, App = nConsumerAppId.m_AppId, Created = now, Updated = now };
+                LocalWorkshop.Save(item);
+                return Dispatcher.Queue(new CreateItemResult_t { m_eResult = EResult.k_EResultOK, m_nPublishedFileId = new PublishedFileId_t(item.Id) });
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+            {
+                return Dispatcher.Queue(new CreateItemResult_t { m_eResult = EResult.k_EResultIOFailure });
+            }
         }
 
         public static UGCUpdateHandle_t StartItemUpdate(AppId_t nConsumerAppId, PublishedFileId_t nPublishedFileID)

@@ -29,13 +29,17 @@ namespace UnityEngine
             if (words.Length == 0) return;
             string arg = words.Length > 1 ? words[1] : "";
             string rest = words.Length > 2 ? words[2] : "";
+            string path = line.Trim().Substring(words[0].Length).Trim(); // the rest of the line, as object names hold spaces
             switch (words[0])
             {
                 case "screens": foreach (Transform t in Root()) output.WriteLine(t.name + (t.gameObject.activeSelf ? " shown" : "")); break;
-                case "show": Show(Lookup(arg, output, false), arg.Contains('/') ? arg.Substring(0, arg.LastIndexOf('/') + 1) : "", output); break;
-                case "click": Click(Lookup(arg, output, true), -1); break;
-                case "rclick": Click(Lookup(arg, output, true), -2); break;
-                case "set": Set(Lookup(arg, output, true), rest, output); break;
+                case "show": Show(Lookup(path, output, false), path.Contains('/') ? path.Substring(0, path.LastIndexOf('/') + 1) : "", output); break;
+                case "click": Click(Lookup(path, output, true), -1); break;
+                case "rclick": Click(Lookup(path, output, true), -2); break;
+                case "set": // the longest start of the line that names an object is the path, as names hold spaces
+                    int cut = path.Length;
+                    while ((cut = path.LastIndexOf(' ', cut - 1)) > 0 && Lookup(path.Substring(0, cut), TextWriter.Null, false) == null) { }
+                    Set(Lookup(cut > 0 ? path.Substring(0, cut) : arg, output, true), cut > 0 ? path.Substring(cut + 1) : rest, output); break;
                 case "menu": Menu(arg, rest, output); break;
                 case "key": Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
                 case "wait": for (int i = int.TryParse(arg, out int n) ? n : 30; i > 0; i--) Engine.RunFrame(); break;
@@ -49,10 +53,11 @@ namespace UnityEngine
         public static void Settle()
         {
             for (int i = 0; i < 5 && !Application.quitRequested; i++) Engine.RunFrame();
-            for (int i = 0; i < 600 && Engine.busy && !Application.quitRequested; i++)
+            // Frames spent waiting on a web request do not count, up to half a minute of waiting.
+            for (int i = 0, waits = 0; i < 600 && Engine.busy && !Application.quitRequested; i++)
             {
                 Engine.RunFrame();
-                if (Engine.waitingOnRequest) System.Threading.Thread.Sleep(5);
+                if (Engine.waitingOnRequest && waits++ < 3000) { System.Threading.Thread.Sleep(10); i--; }
             }
         }
 
@@ -104,12 +109,14 @@ namespace UnityEngine
         /// <summary>Acts as a menu item: a TabItem with the action type and data, clicked, so the program's own menu code runs.</summary>
         private static void Menu(string actionType, string data, TextWriter output)
         {
-            Type tabItem = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("TabItem")).FirstOrDefault(t => t != null);
+            Type tabItem = Root().GetComponentsInChildren<MonoBehaviour>(true).Select(c => c.GetType().Assembly).Distinct()
+                .Select(a => a.GetType("TabItem")).FirstOrDefault(t => t != null);
             GameObject go = new GameObject("Menu_Item");
             go.SetActive(false);
             go.transform.SetParent(Root());
             go.AddComponent<UIButton>();
             Component item = go.AddComponent(tabItem);
+            tabItem.GetField("button").SetValue(item, go.GetComponent<UIButton>());
             SceneStandIn.Fill(item);
             FieldInfo type = tabItem.GetField("actionType");
             string[] parts = data.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);

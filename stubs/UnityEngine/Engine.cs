@@ -21,10 +21,10 @@ namespace UnityEngine
 
         private class Invocation { public MonoBehaviour target; public string method; public float at, repeat; }
 
-        /// <summary>True while a coroutine waits on a request, a short timer or another coroutine, or an invocation is due soon.</summary>
+        /// <summary>True while a coroutine waits on a request, a short timer or another coroutine, an invocation is due soon, or a Steam answer waits for SteamAPI.RunCallbacks.</summary>
         public static bool busy
         {
-            get { return behaviours.Any(mb => mb.coroutines.Any(c => c.Busy())) || invocations.Any(i => i.at - Time.time < 10f); }
+            get { return behaviours.Any(mb => mb.coroutines.Any(c => c.Busy())) || invocations.Any(i => i.at - Time.time < 10f) || Steamworks.Dispatcher.Pending; }
         }
         public static bool waitingOnRequest
         {
@@ -161,7 +161,7 @@ namespace UnityEngine
             {
                 foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
                 bool wasActive = go.activeInHierarchy;
-                foreach (Component c in go.components.ToList()) DestroyComponent(c, wasActive);
+                foreach (Component c in go.components.Where(c => !(c is Transform)).ToList()) DestroyComponent(c, wasActive);
                 if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
                 roots.Remove(go);
                 go.destroyed = true;
@@ -256,7 +256,8 @@ namespace UnityEngine
 
         internal bool Busy()
         {
-            return !done && (waitingOn is WWW w ? !w.isDone : waitingOn is WaitForSeconds ? resumeAt - Time.time < 10f : true);
+            // A finished request still needs the frame in which the coroutine resumes.
+            return !done && (waitingOn is WaitForSeconds ? resumeAt - Time.time < 10f : true);
         }
 
         internal bool Started(IEnumerator routine) { return ReferenceEquals(first, routine); }

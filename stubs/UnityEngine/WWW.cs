@@ -68,7 +68,8 @@ namespace UnityEngine
                 Uri uri = new Uri(url);
                 if (uri.IsFile)
                 {
-                    data = File.ReadAllBytes(uri.LocalPath);
+                    // "file:///" + an absolute path ("file:////tmp/a.png") reads that path, as in Unity; Uri takes it for a UNC share.
+                    data = File.ReadAllBytes(uri.IsUnc ? "/" + Uri.UnescapeDataString(url.Substring(5).TrimStart('/')) : uri.LocalPath);
                     return;
                 }
                 HttpRequestMessage request = new HttpRequestMessage(post == null ? HttpMethod.Get : HttpMethod.Post, uri) { Content = post };

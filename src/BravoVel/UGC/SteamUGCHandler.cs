@@ -685,11 +685,11 @@ namespace BravoVel.UGC
 				//Called when the UGC has been created on Steam servers so the pipeline can now begin uploading
 				void SteamUGCItemCreated (CreateItemResult_t result, bool ioFailure)
 				{
-						// On failure the caller's callback is never invoked; the parameters are
-						// simply dropped.
 						if (!ioFailure && result.m_eResult == EResult.k_EResultOK) {
 								UpdateItem (result.m_nPublishedFileId.m_PublishedFileId, currentFileParams, "Initial upload", currentFileParams.onUploadCompleteCallback);
-						} 
+						} else if (currentFileParams.onUploadCompleteCallback != null) {
+								currentFileParams.onUploadCompleteCallback (result.m_nPublishedFileId.m_PublishedFileId, false, false);
+						}
 						// Cleared after use, so a creation result that arrives late finds null
 						// parameters and would throw in UpdateItem.
 						currentFileParams = null;
@@ -718,8 +718,8 @@ namespace BravoVel.UGC
 								itemUpdateParams.folderPath = itemUpdateParams.folderPath + "/";
 						}	
 						// Each setter is applied only if its field is set. If any setter returns
-						// false the nesting stops, nothing is submitted, and the callback is never
-						// called.
+						// false the nesting stops, nothing is submitted, and the callback reports
+						// the failure.
 						if (String.IsNullOrEmpty (itemUpdateParams.folderPath) || SteamUGC.SetItemContent (ugcUpdateHandle, itemUpdateParams.folderPath)) {		
 								if (String.IsNullOrEmpty (itemUpdateParams.previewPath) || SteamUGC.SetItemPreview (ugcUpdateHandle, itemUpdateParams.previewPath)) {
 										if (String.IsNullOrEmpty (itemUpdateParams.title) || SteamUGC.SetItemTitle (ugcUpdateHandle, itemUpdateParams.title)) {
@@ -753,6 +753,7 @@ namespace BravoVel.UGC
 																				// the Workshop, not just log text.
 																				SteamAPICall_t hSteamAPICall = SteamUGC.SubmitItemUpdate (ugcUpdateHandle, updateNotes);
 																				ugcItemUpdatedCallResult.Set (hSteamAPICall, null);
+																				return;
 																		}
                 
 																}
@@ -761,6 +762,10 @@ namespace BravoVel.UGC
 												}
 										}
 								}
+						}
+						// A refused setter is a local failure on the caller's own item.
+						if (onUploadCompleteCallback != null) {
+								onUploadCompleteCallback (forPublishID, false, true);
 						}
 				}
 
@@ -845,13 +850,12 @@ namespace BravoVel.UGC
 				}
 
 				/// <summary>
-				/// Runs in sequence: unsubscribe, then set Private, then delete. If the unsubscribe
-				/// fails its callback never runs and the delete never starts. The visibility result
-				/// is not checked; the delete is attempted even if making it private failed.
+				/// Unsubscribes and sets Private, then deletes. Neither the unsubscribe nor the
+				/// visibility result is checked; the delete is attempted even if they failed.
 				/// </summary>
 				public void DeleteItem (ulong forPublishID, OnUGCItemUpdatedResult onDeleteItemCallback)
 				{
-						UnsubscribeUGC (forPublishID, delegate(ulong _forPublishId) {
+						UnsubscribeUGC (forPublishID);
 								UpdateItemVisibility (forPublishID, PublishedFileVisibility.Private, delegate(ulong __forPublishId, bool success, bool notMyFileError) {
 										onUGCDeleteItem = onDeleteItemCallback;
 										                
@@ -862,7 +866,6 @@ namespace BravoVel.UGC
 										ugcItemDeletedCallResult.Set (SteamRemoteStorage.DeletePublishedFile (new PublishedFileId_t (forPublishID)), null);
 				               
 								});
-						});
 						
 				}
 

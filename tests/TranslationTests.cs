@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job 23: the translations panel.</summary>
+public class TranslationTests
+{
+	static string Folder(string name) => Path.Combine(ScenarioCreatorAPI.Instance.GetScenarioDataPath(), name);
+
+	/// <summary>A new scenario saved as "Mine", its main language locked on the translations panel.</summary>
+	static Session Locked()
+	{
+		Session session = new Session();
+		session.Do("click Terms_Overlay/acceptToggle", "click Terms_Overlay/acceptButton", "click Title_Screen/createScenarioButton", "click New_Overlay/createScenarioButton",
+			"menu CallFunction SaveScenario", "set Save_Overlay/m_filenameInput Mine", "click Save_Overlay/m_saveButton", "click Error_Modal/Button_Action_A",
+			"menu OpenScreen Translations_Panel", "click Translations_Panel/masterLanguageLockButton", "click Confirmation_Modal/Button_Action_B");
+		return session;
+	}
+
+	/// <summary>Clicks a language row's button, answers the file dialog with the path and closes the message.</summary>
+	static void WithFile(Session session, string path, params string[] commands)
+	{
+		Console.SetIn(new StringReader(path + "\n"));
+		session.Do(commands);
+		session.Do("click Error_Modal/Button_Action_A");
+	}
+
+	static void ExportAndImportGerman(Session session, string file)
+	{
+		WithFile(session, file, "click Translations_Panel/variableTable/01_Language_German/enableButton", "click Confirmation_Modal/Button_Action_B");
+		File.WriteAllText(file, File.ReadAllText(file).Replace("\"Bolivia\" = \" \";", "\"Bolivia\" = \"Bolivien\";"));
+		WithFile(session, file, "click Translations_Panel/variableTable/01_Language_German/importButton");
+	}
+
+	/// <summary>The path of the dropdown row that holds the value, as "show" prints it.</summary>
+	static string Row(Session session, string list, string value)
+	{
+		string line = session.Do("show " + list).Split(Environment.NewLine).First(l => l.EndsWith(" - Element - " + value + ": button enabled"));
+		return line.Substring(0, line.IndexOf(": "));
+	}
+
+	[Fact]
+	public void LockedScenarioExportsALanguageAndImportsItsEditedFileBack()
+	{
+		Isolated.Run(() =>
+		{
+			Session session = Locked();
+			Assert.Equal("label \"English\"", session.Widget("Translations_Panel/lockdLanguageName"));
+			Assert.True(File.Exists(Path.Combine(Folder("Mine"), "en.txt")));
+
+			string file = Path.Combine(session.home, "german.txt");
+			ExportAndImportGerman(session, file);
+			Assert.Contains("\"Brazil\" = \" \";", File.ReadAllText(file));
+			Assert.Equal("Bolivien", CLocalisationManager.GetImportedLanguagePairs("German")["bolivia"]);
+			Assert.Contains("\"bolivia\" = \"Bolivien\";", File.ReadAllText(Path.Combine(Folder("Mine"), "de.txt")));
+		});
+		Isolated.Run(() =>
+		{
+			Session session = new Session(sameHome: true);
+			session.Do("click Title_Screen/loadScenarioButton", "set Load_Overlay/m_filenameInput Mine", "click Load_Overlay/m_loadButton", "menu OpenScreen Translations_Panel");
+			Assert.Equal("Bolivien", CLocalisationManager.GetImportedLanguagePairs("German")["bolivia"]);
+			Assert.Equal("label \"English\"", session.Widget("Translations_Panel/lockdLanguageName"));
+			Assert.Equal("button enabled", session.Widget("Translations_Panel/variableTable/01_Language_German/importButton"));
+		});
+	}
+
+	[Fact]
+	public void DefaultLanguageAndTagsChosenAreSaved() => Isolated.Run(() =>
+	{
+		Session session = Locked();
+		ExportAndImportGerman(session, Path.Combine(session.home, "german.txt"));
+
+		string german = Row(session, "Translations_Panel/defaultLanguageList", "German");
+		Assert.Equal("label \"Deutsch\"", session.Widget(german + "/nameLabel"));
+		session.Do("click " + german, "click Translations_Panel/languageTagTable/English",
+			"menu CallFunction SaveScenario", "click Error_Modal/Button_Action_A");
+		Assert.Contains(" scen_default_language:German", File.ReadAllLines(Path.Combine(Folder("Mine"), "scenario.txt")));
+		Assert.EndsWith(" language_tags:German", File.ReadAllText(Path.Combine(Folder("Mine"), "publish.txt")));
+	});
+
+	[Fact]
+	public void LockingTheNextScenarioDoesNotTakeTheDefaultLanguageOfTheOneBefore() => Isolated.Run(() =>
+	{
+		Session session = Locked();
+		ExportAndImportGerman(session, Path.Combine(session.home, "german.txt"));
+		session.Do("click " + Row(session, "Translations_Panel/defaultLanguageList", "German"),
+			"menu CallFunction NewScenario", "click Confirmation_Modal/Button_Action_A", "click New_Overlay/createScenarioButton",
+			"menu CallFunction SaveScenario", "set Save_Overlay/m_filenameInput Next", "click Save_Overlay/m_saveButton", "click Error_Modal/Button_Action_A",
+			"menu OpenScreen Translations_Panel", "click Translations_Panel/masterLanguageLockButton", "click Confirmation_Modal/Button_Action_B");
+		Assert.Contains(" scen_default_language:", File.ReadAllLines(Path.Combine(Folder("Next"), "scenario.txt")));
+	});
+
+	[Fact]
+	public void ScenarioImportedFromTheWorkshopIsTaggedOnlyWithItsLanguages() => Isolated.Run(() =>
+	{
+		using WebServerStandIn server = WebServerStandIn.Start();
+		Session session = Locked();
+		ExportAndImportGerman(session, Path.Combine(session.home, "german.txt"));
+		session.Do("menu CallFunction BackToStartMenu", "click Confirmation_Modal/Button_Action_A", "click Title_Screen/publishScenarioButton",
+			"click Publish_Overlay/m_scenarioListContainer/Scenario Button", "click Publish_Overlay/m_publishButton", "key Escape",
+			"menu OpenOverlay Import_Overlay", "click Import_Overlay/scenariosTable/CustomScenario_0", "click Import_Overlay/downloadScenarioButton", "click Loading_Modal_Overlay/acceptButton");
+		Assert.EndsWith(" language_tags:German", File.ReadAllText(Path.Combine(Folder("ui_untitled_scenario"), "publish.txt")));
+	});
+
+	[Fact]
+	public void ImportingAFileWithoutTextsShowsTheImportError() => Isolated.Run(() =>
+	{
+		Session session = Locked();
+		string file = Path.Combine(session.home, "german.txt");
+		WithFile(session, file, "click Translations_Panel/variableTable/01_Language_German/enableButton", "click Confirmation_Modal/Button_Action_B");
+		File.WriteAllText(file, "# nothing translated\n");
+		Console.SetIn(new StringReader(file + "\n"));
+		session.Do("click Translations_Panel/variableTable/01_Language_German/importButton");
+		Assert.Equal("label \"ui_import_error_text\"", session.Widget("Confirmation_Modal/Text_Content"));
+		Assert.False(File.Exists(Path.Combine(Folder("Mine"), "de.txt")));
+	});
+
+	[Fact]
+	public void LockingAnUnsavedScenarioAsksToSaveFirst() => Isolated.Run(() =>
+	{
+		Session session = new Session();
+		session.Do("click Terms_Overlay/acceptToggle", "click Terms_Overlay/acceptButton", "click Title_Screen/createScenarioButton", "click New_Overlay/createScenarioButton",
+			"menu OpenScreen Translations_Panel", "click Translations_Panel/masterLanguageLockButton");
+		Assert.Equal("label \"ui_message_save_needed_text\"", session.Widget("Confirmation_Modal/Text_Content"));
+		session.Do("click Confirmation_Modal/Button_Action_B");
+		Assert.True(session.Shown("Save_Overlay"));
+		Assert.Equal("button enabled", session.Widget("Translations_Panel/masterLanguageLockButton"));
+	});
+}
