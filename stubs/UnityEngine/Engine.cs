@@ -213,10 +213,6 @@ namespace UnityEngine
         {
             invocations.RemoveAll(i => i.target == target && (method == null || i.method == method));
         }
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return invocations.Any(i => i.target == target && i.method == method);
-        }
     }
 
     public class YieldInstruction { }

@@ -8,15 +8,11 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, DXT1 = 10, DXT5 = 12, BGRA32 = 14 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode;
-        public TextureWrapMode wrapMode;
     }
 
     /// <summary>Pixels kept bottom row first, as Unity keeps them; PNG read and written for real.</summary>
@@ -38,8 +34,6 @@ namespace UnityEngine
             pixels = Enumerable.Repeat(new Color(1, 1, 1, 1), w * h).ToArray();
         }
 
-        public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-        public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
         public Color[] GetPixels() { return (Color[])pixels.Clone(); }
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
@@ -55,7 +49,6 @@ namespace UnityEngine
         }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
-        public bool Resize(int w, int h) { Reset(w, h); return true; }
 
         public bool LoadImage(byte[] data)
         {
@@ -225,7 +218,6 @@ namespace UnityEngine
         public void SetTexture(string property, Texture value) { properties[property] = value; }
         public Texture GetTexture(string property) { return properties.TryGetValue(property, out object v) ? (Texture)v : null; }
         public void SetVector(string property, Vector4 value) { properties[property] = value; }
-        public Vector4 GetVector(string property) { return properties.TryGetValue(property, out object v) ? (Vector4)v : Vector4.zero; }
         public void SetFloat(string property, float value) { properties[property] = value; }
     }
 

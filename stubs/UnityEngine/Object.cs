@@ -8,13 +8,11 @@ using System.Reflection;
 namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-    public enum HideFlags { None, HideAndDontSave = 61 }
 
     public class Object
     {
         private string objectName = "";
         internal bool destroyed;
-        public HideFlags hideFlags;
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
 
@@ -29,7 +27,6 @@ namespace UnityEngine
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && !this; }
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
-        public int GetInstanceID() { return GetHashCode(); }
 
         public static Object Instantiate(Object original) { return Cloner.Clone(original, null); }
         public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent); }
@@ -41,7 +38,6 @@ namespace UnityEngine
         public static void Destroy(Object obj, float delay) { Engine.DestroyLater(obj); }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object obj) { }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
@@ -181,11 +177,6 @@ namespace UnityEngine
             for (Transform t = transform; t != null; t = t.parent) received |= Engine.Send(t.gameObject, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver");
         }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (Transform t in transform.GetComponentsInChildren<Transform>()) Engine.Send(t.gameObject, methodName, value);
-        }
-        public bool CompareTag(string other) { return tag == other; }
     }
 
     public class Component : Object
@@ -205,8 +196,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.SendMessage(methodName, value, options); }
         public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, null, options); }
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.SendMessageUpwards(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.BroadcastMessage(methodName, value, options); }
-        public bool CompareTag(string other) { return gameObject.tag == other; }
     }
 
     public class Behaviour : Component
@@ -230,8 +219,6 @@ namespace UnityEngine
         internal bool awoken, started;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-        public bool useGUILayout = true;
-
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
         public Coroutine StartCoroutine(string methodName, object value = null)
         {
@@ -245,11 +232,5 @@ namespace UnityEngine
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToList()) c.Stop(); }
 
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -13,10 +13,7 @@ namespace UnityEngine
         public const float Step = 1f / 30f;
         public static float time { get; private set; }
         public static float deltaTime { get { return Step; } }
-        public static float unscaledDeltaTime { get { return Step; } }
         public static float realtimeSinceStartup { get { return time; } }
-        public static float unscaledTime { get { return time; } }
-        public static float timeScale = 1f;
         public static int frameCount { get { return Engine.frameCount; } }
         internal static void Advance() { time += Step; }
     }
@@ -38,8 +35,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         private static readonly Queue<KeyCode> queued = new Queue<KeyCode>();
         public static Vector3 mousePosition;
-        public static bool anyKeyDown { get { return down.Count > 0; } }
-        public static bool anyKey { get { return held.Count > 0; } }
 
         /// <summary>The host's call: the key goes down in the next frame and up in the one after.</summary>
         public static void Press(KeyCode key) { queued.Enqueue(key); }
@@ -58,10 +53,7 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static float GetAxis(string axisName) { return 0f; }
     }
-
-    public enum RuntimePlatform { LinuxPlayer = 13 }
 
     public static class Application
     {
@@ -71,13 +63,8 @@ namespace UnityEngine
         public static string dataPath { get { return Folder("data"); } }
         public static string persistentDataPath { get { return Folder("persistent"); } }
         public static string temporaryCachePath { get { return Folder("cache"); } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static string version { get { return "1.0"; } }
         public static int targetFrameRate { get; set; }
-        public static bool runInBackground { get; set; }
         public static void Quit() { quitRequested = true; }
         public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
     }
@@ -182,8 +169,6 @@ namespace UnityEngine
             result.name = Path.GetFileNameWithoutExtension(file);
             return type.IsInstanceOfType(result) ? result : null;
         }
-        public static void UnloadAsset(Object asset) { }
-        public static void UnloadUnusedAssets() { }
     }
 
     public static class Debug
@@ -192,15 +177,11 @@ namespace UnityEngine
         public static readonly List<string> errors = new List<string>();
         public static void Log(object message) { Console.WriteLine(message); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { errors.Add(Convert.ToString(message)); Console.Error.WriteLine("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception e) { LogError(e); }
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) LogError(message); }
     }
 
     public static class SystemInfo
@@ -230,12 +211,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute(int lines = 3) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute(int minLines = 3, int maxLines = 3) { } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute

@@ -47,8 +47,6 @@ namespace UnityEngine
             set { localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
         }
         public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
-        public Vector3 localEulerAngles { get; set; }
-        public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
         public Vector3 forward { get { return Vector3.forward; } }
         public Vector3 up { get { return Vector3.up; } }
         public Vector3 right { get { return Vector3.right; } }
@@ -65,7 +63,6 @@ namespace UnityEngine
         }
 
         public Transform GetChild(int index) { return children[index]; }
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (parentTransform == null) return;
@@ -73,9 +70,7 @@ namespace UnityEngine
             parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
         }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public bool IsChildOf(Transform other) { for (Transform t = this; t != null; t = t.parentTransform) if (t == other) return true; return false; }
-        public void DetachChildren() { foreach (Transform child in children.ToList()) child.SetParent(null); }
 
         /// <summary>A path of child names; on a blank object (scene stand-in) a missing child is added blank.</summary>
         public Transform Find(string path)
