@@ -65,14 +65,6 @@ public class UIToggle : MonoBehaviour
 
 	public bool value { get { return mIsActive; } set { Set(value); } }
 
-	/// <summary>The switched-on toggle of a group, or null.</summary>
-	public static UIToggle GetActiveToggle(int group)
-	{
-		foreach (UIToggle t in list.ToArray())
-			if (t && t.group == group && t.mIsActive) return t;
-		return null;
-	}
-
 	/// <summary>Changes the state; when it changes, switches off the rest of the group (if on) and fires onChange with current set.</summary>
 	public void Set(bool state, bool notify = true)
 	{
@@ -165,23 +157,6 @@ public class UIInput : MonoBehaviour
 		get { return selection == this; }
 		set { if (value) selection = this; else if (selection == this) selection = null; }
 	}
-
-	/// <summary>Typing: each character passes onValidate (char 0 rejects it) and characterLimit, then the value is set.</summary>
-	public void Insert(string text)
-	{
-		string s = mValue;
-		foreach (char c in text ?? "")
-		{
-			if (characterLimit > 0 && s.Length >= characterLimit) break;
-			char ch = c;
-			if (onValidate != null) ch = onValidate(s, s.Length, ch);
-			if (ch != 0) s += ch;
-		}
-		value = s;
-	}
-
-	/// <summary>Enter: fires onSubmit with current set.</summary>
-	public void Submit() { Fire(onSubmit); }
 
 	void UpdateLabel()
 	{

@@ -38,7 +38,6 @@ public class UIGrid : MonoBehaviour
 	/// <summary>The child transforms in grid order (active ones only when hideInactive), by name when sorted.</summary>
 	public List<Transform> children { get { return NGUITools.TableChildren(transform, hideInactive, sorted); } }
 
-	public List<Transform> GetChildList() { return children; }
 
 	public void Reposition()
 	{
@@ -65,7 +64,6 @@ public class UIScrollView : MonoBehaviour
 	}
 
 	/// <summary>Content is not measured, so it never needs to scroll.</summary>
-	public bool shouldMoveHorizontally { get { return false; } }
 	public bool shouldMoveVertically { get { return false; } }
 
 	public void ResetPosition() { SetDragAmount(0f, 0f, true); }

@@ -69,7 +69,6 @@ public class UITweener : MonoBehaviour
 		finally { current = prev; }
 	}
 
-	public void PlayForward() { Play(true); }
 	public void PlayReverse() { Play(false); }
 }
 

@@ -165,7 +165,6 @@ public class UIAtlas : MonoBehaviour
 	[SerializeField] List<UISpriteData> mSprites = new List<UISpriteData>();
 	[SerializeField] Texture mTexture;
 
-	public List<UISpriteData> spriteList { get { return mSprites; } set { mSprites = value ?? new List<UISpriteData>(); } }
 	public Texture texture { get { return mTexture; } set { mTexture = value; } }
 
 	/// <summary>The sprite of that name, or null when the atlas has none.</summary>
