@@ -127,23 +127,6 @@ public class CUIManager : MonoBehaviour
 		return mCurrentScreen != null && mCurrentScreen.name == screenName;
 	}
 
-	/// <summary>
-	/// Every registered screen and overlay, in the order they were found.
-	/// </summary>
-	public IList<CGameScreen> GetAllScreens()
-	{
-		RegisterScreens();
-		return mAllScreens.AsReadOnly();
-	}
-
-	/// <summary>
-	/// The overlays now shown, bottom first.
-	/// </summary>
-	public IList<CGameScreen> GetShownOverlays()
-	{
-		return mOverlays.AsReadOnly();
-	}
-
 	//---------------------------------------------------------------------
 	//		Screens
 	//---------------------------------------------------------------------

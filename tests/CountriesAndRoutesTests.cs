@@ -7,7 +7,7 @@ public class CountriesAndRoutesTests
 
 	static Session WorldScenario(string screen, string country)
 	{
-		Session s = LabsAndDiseaseTests.NewScenario("worldToggle");
+		Session s = Session.NewScenario("worldToggle");
 		s.Do("menu OpenScreen " + screen, "click " + screen + "/countryTable/" + country);
 		return s;
 	}

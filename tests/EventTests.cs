@@ -21,9 +21,8 @@ public class EventTests
 	/// <summary>A new scenario with the events lab, on the event screen (its default categories still open), with these events.</summary>
 	static Session Events(params string[] names)
 	{
-		Session s = new Session();
-		s.Do("click Terms_Overlay/acceptToggle", "click Terms_Overlay/acceptButton", "click Title_Screen/createScenarioButton",
-			"click New_Overlay/eventsToggle", "click New_Overlay/createScenarioButton", "menu OpenScreen Event_Standard");
+		Session s = Session.NewScenario("eventsToggle");
+		s.Do("menu OpenScreen Event_Standard");
 		foreach (string name in names)
 			s.Do("click " + List + "table/ZZ_Action_Add", "set Create_New_Event_Modal/nameEntry " + name);
 		return s;

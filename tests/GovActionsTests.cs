@@ -10,14 +10,6 @@ public class GovActionsTests
 	const string ImportList = "click Import_Actions_Overlay/actionDiseaseList/containerTable/";
 
 	/// <summary>A new scenario with the government lab on.</summary>
-	static Session NewScenario()
-	{
-		Session s = new Session();
-		s.Do("click Terms_Overlay/acceptToggle", "click Terms_Overlay/acceptButton", "click Title_Screen/createScenarioButton",
-			"click New_Overlay/governmentToggle", "click New_Overlay/createScenarioButton");
-		return s;
-	}
-
 	/// <summary>The program started again on the same home folder, with the named scenario loaded.</summary>
 	static Session Reloaded(string name)
 	{
@@ -39,7 +31,7 @@ public class GovActionsTests
 	{
 		Isolated.Run(() =>
 		{
-			Session s = NewScenario();
+			Session s = Session.NewScenario("governmentToggle");
 			s.Do("menu OpenScreen Gov_Actions_Standard", "click " + Standard + "table/ZZ_Action_Add", "set Gov_Actions_Standard/actionNameInput Lockdown",
 				"click " + Standard + "table/Game Item: Close Ports", "click " + Standard + "ClickedDuplicate",
 				"click " + Standard + "table/Game Item: Fund Cure Research", "click " + Standard + "ClickedDelete");
@@ -63,7 +55,7 @@ public class GovActionsTests
 	[Fact]
 	public void ActionsChosenFromAnotherListAreImportedOnceUnderNewIds() => Isolated.Run(() =>
 	{
-		Session s = NewScenario();
+		Session s = Session.NewScenario("governmentToggle");
 		s.Do("menu OpenScreen Gov_Actions_Necroa", "click Gov_Actions_Necroa/importActionButton",
 			ImportList + "00_03 - Element - NEURAX", "click Import_Actions_Overlay/selectionButton", ImportList + "00_04 - Element - SIMIAN_FLU");
 		// Nothing is ticked on the list just shown, so the tick is off and the next press selects all.
@@ -79,7 +71,7 @@ public class GovActionsTests
 	public void ClearIsAskedFirstAndResetBringsBackTheShippedActions() => Isolated.Run(() =>
 	{
 		string[] shipped = { "Close Airports", "Close Ports", "Hand Washing Campaign", "Fund Cure Research" };
-		Session s = NewScenario();
+		Session s = Session.NewScenario("governmentToggle");
 		s.Do("menu OpenScreen Gov_Actions_Standard", "click Gov_Actions_Standard/clearAllButton", "click Confirmation_Modal/Button_Action_B");
 		Assert.Equal(shipped, Names(Type.STANDARD));
 
@@ -97,7 +89,7 @@ public class GovActionsTests
 	{
 		Isolated.Run(() =>
 		{
-			Session s = NewScenario();
+			Session s = Session.NewScenario("governmentToggle");
 			s.Do("menu CallFunction SaveScenario", "set Save_Overlay/m_filenameInput LabOff", "click Save_Overlay/m_saveButton", "click Error_Modal/Button_Action_A",
 				"menu OpenOverlay Editor_Overlay", "click Editor_Overlay/governmentToggle", "click Confirmation_Modal/Button_Action_A", "key Escape",
 				"menu CallFunction SaveScenario");
@@ -113,7 +105,7 @@ public class GovActionsTests
 	[Fact]
 	public void APanelHearsLanguageChangesOnlyWhileItIsShown() => Isolated.Run(() =>
 	{
-		Session s = NewScenario();
+		Session s = Session.NewScenario("governmentToggle");
 		s.Do("menu OpenScreen Gov_Actions_Standard", "menu OpenScreen Gov_Actions_Necroa", "menu OpenScreen Gov_Actions_Standard");
 		Assert.Equal(1, PanelsListening());
 		s.Do("menu OpenScreen Meta_Data_Panel");

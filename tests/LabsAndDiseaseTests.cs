@@ -4,21 +4,12 @@ using Xunit;
 public class LabsAndDiseaseTests
 {
 	/// <summary>A new scenario with the labs named (diseaseToggle, worldToggle, governmentToggle, eventsToggle) on.</summary>
-	internal static Session NewScenario(params string[] labs)
-	{
-		Session s = new Session();
-		s.Do("click Terms_Overlay/acceptToggle", "click Terms_Overlay/acceptButton", "click Title_Screen/createScenarioButton");
-		s.Do(labs.Select(lab => "click New_Overlay/" + lab).ToArray());
-		s.Do("click New_Overlay/createScenarioButton");
-		return s;
-	}
-
 	static Country Brazil { get { return ScenarioCreatorAPI.Instance.Countries.Find(c => c.id == "brazil"); } }
 
 	[Fact]
 	public void TurningTheWorldLabOffWithAChangedCountryAsksThenRestoresTheDefaults() => Isolated.Run(() =>
 	{
-		Session s = NewScenario("worldToggle");
+		Session s = Session.NewScenario("worldToggle");
 		s.Do("menu OpenScreen Country_Data_Panel", "click Country_Data_Panel/countryTable/brazil", "set Country_Data_Panel/countryName Brasil");
 
 		s.Do("menu OpenOverlay Editor_Overlay", "click Editor_Overlay/worldToggle");
@@ -35,7 +26,7 @@ public class LabsAndDiseaseTests
 	[Fact]
 	public void TurningTheGovernmentLabOffLeavesTheVampireActionsScreen() => Isolated.Run(() =>
 	{
-		Session s = NewScenario("governmentToggle");
+		Session s = Session.NewScenario("governmentToggle");
 		s.Do("menu OpenScreen Gov_Actions_Vampire", "menu OpenOverlay Editor_Overlay", "click Editor_Overlay/governmentToggle", "click Confirmation_Modal/Button_Action_A");
 
 		Assert.False(s.Shown("Gov_Actions_Vampire"));
@@ -45,7 +36,7 @@ public class LabsAndDiseaseTests
 	[Fact]
 	public void PickingAnotherDiseaseTypeChangesThePanelItsAbilitiesAndTheEvents() => Isolated.Run(() =>
 	{
-		Session s = NewScenario("diseaseToggle", "eventsToggle");
+		Session s = Session.NewScenario("diseaseToggle", "eventsToggle");
 		s.Do("menu OpenScreen Event_Standard", "click Select_Default_Events_Overlay/acceptButton",
 			"click Event_Standard/eventList/table/ZZ_Action_Add", "set Create_New_Event_Modal/nameEntry Outbreak");
 		Assert.Equal(new[] { Disease.EDiseaseType.BACTERIA }, ScenarioCreatorAPI.Instance.GameEvents.Single().typeCondition.types);

@@ -6,13 +6,6 @@ using Xunit;
 /// <summary>Jobs 24 to 27: options, help and contact, menu actions, analytics.</summary>
 public class OptionsAndMenuTests
 {
-	static Session Started()
-	{
-		Session session = new Session();
-		session.Do("click Terms_Overlay/acceptToggle", "click Terms_Overlay/acceptButton");
-		return session;
-	}
-
 	/// <summary>What the program printed (logs, opened URLs) while the commands ran.</summary>
 	static string Printed(Session session, params string[] commands)
 	{
@@ -35,7 +28,7 @@ public class OptionsAndMenuTests
 	{
 		Isolated.Run(() =>
 		{
-			Session session = Started();
+			Session session = new Session().AcceptTerms();
 			session.Do("menu OpenOverlay Options_Overlay", "click Options_Overlay/languageList/containerTable/00_02 - Element - German",
 				"click Options_Overlay/resolutionList/containerTable/01_03 - Element - 1024x768", "click Options_Overlay/fullscreenToggle/on",
 				"click Options_Overlay/audioToggle/off", "click Options_Overlay/allowElvotixUploadToggle/off", "click Options_Overlay/apply");
@@ -62,7 +55,7 @@ public class OptionsAndMenuTests
 	[Fact]
 	public void DecliningAVideoChangePutsTheScreenBackAndKeepsNothing() => Isolated.Run(() =>
 	{
-		Session session = Started();
+		Session session = new Session().AcceptTerms();
 		session.Do("menu OpenOverlay Options_Overlay", "click Options_Overlay/resolutionList/containerTable/01_02 - Element - 800x600", "click Options_Overlay/apply");
 		Assert.Equal(800, Screen.width);
 		session.Do("click Confirmation_Modal/Button_Action_B");
@@ -73,7 +66,7 @@ public class OptionsAndMenuTests
 	[Fact]
 	public void HelpLinksOpenOnlyWhenConfirmed() => Isolated.Run(() =>
 	{
-		Session session = Started();
+		Session session = new Session().AcceptTerms();
 		session.Do("menu OpenOverlay Help_Overlay");
 
 		Assert.DoesNotContain("OpenURL", Printed(session, "click Help_Overlay/steamWorkshopButton", "click Confirmation_Modal/Button_Action_B"));
@@ -87,7 +80,7 @@ public class OptionsAndMenuTests
 	public void ContactFormIsSentToTheSupportUrlAndThePrivacyOverlayLeadsBack() => Isolated.Run(() =>
 	{
 		using WebServerStandIn server = WebServerStandIn.Start();
-		Session session = Started();
+		Session session = new Session().AcceptTerms();
 		SendContactForm(session);
 
 		WebServerStandIn.Request sent = Assert.Single(server.Requests);
@@ -108,7 +101,7 @@ public class OptionsAndMenuTests
 	public void ContactConfirmationShowsItsTextsOnceLocalisedAndLeavesTheNoButtonToLaterPrompts() => Isolated.Run(() =>
 	{
 		using WebServerStandIn server = WebServerStandIn.Start();
-		Session session = Started();
+		Session session = new Session().AcceptTerms();
 		// A language whose table holds the confirmation's texts.
 		File.WriteAllText(Path.Combine(session.home, "thanks.txt"), "\"FE_Bug_Report_Title\" = \"Thank You\";\n\"FE_Bug_Report_Text\" = \"Report Sent\";\n");
 		CLocalisationManager.AddLanguage("Thanks", "Thanks", Path.GetRelativePath(Path.Combine(Resources.Root, "Data", "Languages"), Path.Combine(session.home, "thanks")));
@@ -125,7 +118,7 @@ public class OptionsAndMenuTests
 	[Fact]
 	public void MenuNewBackToStartAndQuitAskFirstOnceAScenarioIsOpen() => Isolated.Run(() =>
 	{
-		Session session = Started();
+		Session session = new Session().AcceptTerms();
 		session.Do("menu CallFunction NewScenario");
 		Assert.False(session.Shown("Confirmation_Modal"));
 		Assert.True(session.Shown("New_Overlay"));
@@ -152,7 +145,7 @@ public class OptionsAndMenuTests
 	[Fact]
 	public void MenuOpensAUrlWhenConfirmedAndTheMainGameOnlyWhenItIsThere() => Isolated.Run(() =>
 	{
-		Session session = Started();
+		Session session = new Session().AcceptTerms();
 		Assert.DoesNotContain("OpenURL", Printed(session, "menu CallFunction OpenURL http://example.com/guide", "click Confirmation_Modal/Button_Action_B"));
 		Assert.Contains("OpenURL: http://example.com/guide", Printed(session, "menu CallFunction OpenURL http://example.com/guide", "click Confirmation_Modal/Button_Action_A"));
 		Assert.Contains("Binary Not found", Printed(session, "menu CallFunction OpenMainGame"));
@@ -162,7 +155,7 @@ public class OptionsAndMenuTests
 	public void AnalyticsEventsAreSentForANewScenarioASaveAndAPublish() => Isolated.Run(() =>
 	{
 		using WebServerStandIn server = WebServerStandIn.Start();
-		Session session = Started();
+		Session session = new Session().AcceptTerms();
 		string created = Printed(session, "click Title_Screen/createScenarioButton", "click New_Overlay/diseaseToggle", "click New_Overlay/createScenarioButton");
 		Assert.Contains("GA: screen PC Disease lab selected under scenario selection screen", created);
 		Assert.Contains("GA: screen PC Scenario Created", created);

@@ -10,7 +10,7 @@ public class OverviewTests
 	[Fact]
 	public void DateMultiplierDifficultyEmailsAndStartCountryEndInScenarioData() => Isolated.Run(() =>
 	{
-		Session s = LabsAndDiseaseTests.NewScenario();
+		Session s = Session.NewScenario();
 		s.Do("click " + Panel + "dateToggle/on", "click " + Panel + "monthsList/containerTable/00_03 - Element - March",
 			"set " + Panel + "startYear 2030", "set " + Panel + "startDay 31", "set " + Panel + "scenarioMultiplier 150",
 			"click " + Panel + "difficultyLockToggle/on", "click " + Panel + "brutal/off",
@@ -39,7 +39,7 @@ public class OverviewTests
 	[Fact]
 	public void ThePublicEmailWarningIsAskedOnceWhileTheFieldHasFocus() => Isolated.Run(() =>
 	{
-		Session s = LabsAndDiseaseTests.NewScenario();
+		Session s = Session.NewScenario();
 		s.Do("click " + Panel + "01AAAAA_Public_Email/publicEmail", "wait 10");
 
 		Assert.True(s.Shown("Rejection_Modal"));

@@ -7,16 +7,6 @@ using ActionType = GovernmentAction.EActionDiseaseType;
 public class ScenarioDataTests
 {
 	/// <summary>A new scenario with the given labs ("disease", "world", "government", "events") on.</summary>
-	static Session NewScenario(params string[] labs)
-	{
-		Session s = new Session();
-		s.Do("click Terms_Overlay/acceptToggle", "click Terms_Overlay/acceptButton", "click Title_Screen/createScenarioButton");
-		foreach (string lab in labs)
-			s.Do("click New_Overlay/" + lab + "Toggle");
-		s.Do("click New_Overlay/createScenarioButton");
-		return s;
-	}
-
 	static void SaveAs(Session s, string name)
 	{
 		s.Do("menu OpenOverlay Save_Overlay", "set Save_Overlay/m_filenameInput " + name, "click Save_Overlay/m_saveButton");
@@ -29,7 +19,7 @@ public class ScenarioDataTests
 	[Fact]
 	public void NewWithTheDiseaseLabOpensTheOverviewWithTheDiseaseAndTheDefaults() => Isolated.Run(() =>
 	{
-		Session s = NewScenario("disease");
+		Session s = Session.NewScenario("diseaseToggle");
 		ScenarioCreatorAPI api = ScenarioCreatorAPI.Instance;
 
 		Assert.True(s.Shown("Meta_Data_Panel"));
@@ -53,7 +43,7 @@ public class ScenarioDataTests
 	[Fact]
 	public void CreateOnTheTitleScreenWithAScenarioOpenAsksFirst() => Isolated.Run(() =>
 	{
-		Session s = NewScenario("world");
+		Session s = Session.NewScenario("worldToggle");
 		s.Do("menu OpenScreen Country_Data_Panel", "click Country_Data_Panel/countryTable/japan", "set Country_Data_Panel/countryName Nippon");
 		s.Do("menu OpenScreen Title_Screen", "click Title_Screen/createScenarioButton");
 
@@ -69,7 +59,7 @@ public class ScenarioDataTests
 	[Fact]
 	public void SaveAsWritesTheChangedSectionsAndAsksBeforeOverwriting() => Isolated.Run(() =>
 	{
-		Session s = NewScenario("disease", "world");
+		Session s = Session.NewScenario("diseaseToggle", "worldToggle");
 		s.Do("set Meta_Data_Panel/privateEmail author@example.com");
 		SaveAs(s, "First");
 
@@ -93,7 +83,7 @@ public class ScenarioDataTests
 	{
 		Isolated.Run(() =>
 		{
-			Session s = NewScenario("disease", "world", "government", "events");
+			Session s = Session.NewScenario("diseaseToggle", "worldToggle", "governmentToggle", "eventsToggle");
 			s.Do("menu OpenScreen Country_Data_Panel", "click Country_Data_Panel/countryTable/france", "set Country_Data_Panel/countryName Francia",
 				"menu OpenScreen Event_Standard", "click Event_Standard/eventList/table/ZZ_Action_Add", "set Create_New_Event_Modal/nameEntry Outbreak",
 				"menu OpenScreen Gov_Actions_Standard", "click Gov_Actions_Standard/actionsList/table/ZZ_Action_Add", "set Gov_Actions_Standard/actionNameInput Lockdown");
@@ -129,7 +119,7 @@ public class ScenarioDataTests
 	public void SavingFromTheMenuAfterAPublishSavesTheOpenScenarioWithItsWorkshopLink() => Isolated.Run(() =>
 	{
 		using WebServerStandIn server = WebServerStandIn.Start();
-		Session s = NewScenario("world");
+		Session s = Session.NewScenario("worldToggle");
 		SaveAs(s, "Open");
 		s.Do("click Error_Modal/Button_Action_A");
 		SaveAs(s, "Other");
@@ -152,7 +142,7 @@ public class ScenarioDataTests
 	[Fact]
 	public void DeleteRemovesTheFolderAndItsMetadataFile() => Isolated.Run(() =>
 	{
-		Session s = NewScenario();
+		Session s = Session.NewScenario();
 		s.Do("set Meta_Data_Panel/privateEmail author@example.com");
 		SaveAs(s, "Gone");
 		s.Do("click Error_Modal/Button_Action_A", "menu OpenOverlay Load_Overlay", "click Load_Overlay/m_scenarioListContainer/Scenario Button",
@@ -166,7 +156,7 @@ public class ScenarioDataTests
 	[Fact]
 	public void LoadAndDeleteNeedTheNameOfASavedScenario() => Isolated.Run(() =>
 	{
-		Session s = NewScenario();
+		Session s = Session.NewScenario();
 		SaveAs(s, "Kept");
 		s.Do("click Error_Modal/Button_Action_A", "menu OpenOverlay Load_Overlay");
 

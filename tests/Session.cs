@@ -29,6 +29,23 @@ public sealed class Session
 		ConsoleHost.Settle();
 	}
 
+	/// <summary>The terms accepted, as every session past the start needs.</summary>
+	public Session AcceptTerms()
+	{
+		Do("click Terms_Overlay/acceptToggle", "click Terms_Overlay/acceptButton");
+		return this;
+	}
+
+	/// <summary>A new scenario made from the title screen, with the named lab toggles ("diseaseToggle", ...) switched on.</summary>
+	public static Session NewScenario(params string[] labToggles)
+	{
+		Session s = new Session().AcceptTerms();
+		s.Do("click Title_Screen/createScenarioButton");
+		s.Do(labToggles.Select(toggle => "click New_Overlay/" + toggle).ToArray());
+		s.Do("click New_Overlay/createScenarioButton");
+		return s;
+	}
+
 	/// <summary>Carries out the commands and gives what they printed.</summary>
 	public string Do(params string[] commands)
 	{

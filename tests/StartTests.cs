@@ -56,7 +56,7 @@ public class StartTests
 		{
 			Session session = new Session(sameHome: true);
 			Assert.True(session.Shown("Terms_Overlay"));
-			session.Do("click Terms_Overlay/acceptToggle", "click Terms_Overlay/acceptButton");
+			session.AcceptTerms();
 			Assert.False(session.Shown("Terms_Overlay"));
 		});
 		Isolated.Run(() =>

@@ -11,9 +11,8 @@ public class TechTreeTests
 	/// <summary>A new scenario with the disease lab on (a bacteria), its transmission tree open.</summary>
 	static Session NewScenario()
 	{
-		Session s = new Session();
-		s.Do("click Terms_Overlay/acceptToggle", "click Terms_Overlay/acceptButton", "click Title_Screen/createScenarioButton",
-			"click New_Overlay/diseaseToggle", "click New_Overlay/createScenarioButton", "menu OpenScreen Transmissions_Panel");
+		Session s = Session.NewScenario("diseaseToggle");
+		s.Do("menu OpenScreen Transmissions_Panel");
 		return s;
 	}
 

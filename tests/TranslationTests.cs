@@ -12,9 +12,8 @@ public class TranslationTests
 	/// <summary>A new scenario saved as "Mine", its main language locked on the translations panel.</summary>
 	static Session Locked()
 	{
-		Session session = new Session();
-		session.Do("click Terms_Overlay/acceptToggle", "click Terms_Overlay/acceptButton", "click Title_Screen/createScenarioButton", "click New_Overlay/createScenarioButton",
-			"menu CallFunction SaveScenario", "set Save_Overlay/m_filenameInput Mine", "click Save_Overlay/m_saveButton", "click Error_Modal/Button_Action_A",
+		Session session = Session.NewScenario();
+		session.Do("menu CallFunction SaveScenario", "set Save_Overlay/m_filenameInput Mine", "click Save_Overlay/m_saveButton", "click Error_Modal/Button_Action_A",
 			"menu OpenScreen Translations_Panel", "click Translations_Panel/masterLanguageLockButton", "click Confirmation_Modal/Button_Action_B");
 		return session;
 	}
@@ -120,9 +119,8 @@ public class TranslationTests
 	[Fact]
 	public void LockingAnUnsavedScenarioAsksToSaveFirst() => Isolated.Run(() =>
 	{
-		Session session = new Session();
-		session.Do("click Terms_Overlay/acceptToggle", "click Terms_Overlay/acceptButton", "click Title_Screen/createScenarioButton", "click New_Overlay/createScenarioButton",
-			"menu OpenScreen Translations_Panel", "click Translations_Panel/masterLanguageLockButton");
+		Session session = Session.NewScenario();
+		session.Do("menu OpenScreen Translations_Panel", "click Translations_Panel/masterLanguageLockButton");
 		Assert.Equal("label \"ui_message_save_needed_text\"", session.Widget("Confirmation_Modal/Text_Content"));
 		session.Do("click Confirmation_Modal/Button_Action_B");
 		Assert.True(session.Shown("Save_Overlay"));

@@ -16,7 +16,7 @@ public class WorkshopTests
 		string icon = Path.Combine(s.home, "icon.png");
 		File.WriteAllBytes(icon, new Texture2D(8, 8).EncodeToPNG());
 		System.Console.SetIn(new StringReader(icon + "\n"));
-		s.Do("click Terms_Overlay/acceptToggle", "click Terms_Overlay/acceptButton");
+		s.AcceptTerms();
 		s.Do(first);
 		s.Do("click Title_Screen/createScenarioButton", "click New_Overlay/createScenarioButton",
 			"click Meta_Data_Panel/ScenarioIconSelection/uploadButton",
@@ -249,7 +249,7 @@ public class WorkshopTests
 		Session s = new Session();
 		for (int i = 0; i < 51; i++)
 			Steamworks.SteamUGC.CreateItem(Steamworks.SteamUtils.GetAppID(), Steamworks.EWorkshopFileType.k_EWorkshopFileTypeFirst);
-		s.Do("click Terms_Overlay/acceptToggle", "click Terms_Overlay/acceptButton", "menu OpenOverlay Import_Overlay");
+		s.AcceptTerms().Do("menu OpenOverlay Import_Overlay");
 		string first = s.Widget("Import_Overlay/pageDetailsLabel");
 
 		s.Do("click Import_Overlay/nextPageButton");
