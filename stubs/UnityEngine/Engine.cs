@@ -19,7 +19,7 @@ namespace UnityEngine
         /// <summary>Runs at the start of each frame, before Start and Update: the host's input.</summary>
         public static event Action beforeFrame;
 
-        private class Invocation { public MonoBehaviour target; public string method; public float at, repeat; }
+        private class Invocation { public MonoBehaviour target; public string method; public float at; }
 
         /// <summary>True while a coroutine waits on a request, a short timer or another coroutine, an invocation is due soon, or a Steam answer waits for SteamAPI.RunCallbacks.</summary>
         public static bool busy
@@ -49,7 +49,7 @@ namespace UnityEngine
             foreach (Invocation inv in invocations.ToList())
             {
                 if (inv.at > Time.time || !invocations.Contains(inv)) continue;
-                if (inv.repeat < 0) invocations.Remove(inv); else inv.at += Math.Max(inv.repeat, Time.deltaTime);
+                invocations.Remove(inv);
                 if (inv.target) Call(inv.target, inv.method);
             }
             ResumeCoroutines(false);
@@ -205,9 +205,9 @@ namespace UnityEngine
                     if (!c.done && c.Ready(endOfFrame)) c.Advance();
         }
 
-        internal static void Invoke(MonoBehaviour target, string method, float delay, float repeat)
+        internal static void Invoke(MonoBehaviour target, string method, float delay)
         {
-            invocations.Add(new Invocation { target = target, method = method, at = Time.time + delay, repeat = repeat });
+            invocations.Add(new Invocation { target = target, method = method, at = Time.time + delay });
         }
         internal static void CancelInvoke(MonoBehaviour target, string method)
         {

@@ -231,6 +231,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToList()) c.Stop(); }
 
-        public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time, -1f); }
+        public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
     }
 }
