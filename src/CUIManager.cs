@@ -246,17 +246,6 @@ public class CUIManager : MonoBehaviour
 			Hide(mOverlays[mOverlays.Count - 1]);
 	}
 
-	/// <summary>
-	/// Passes a click that no widget took to the topmost overlay, or to the screen when no
-	/// overlay is shown.
-	/// </summary>
-	public void OnUnhandledClick()
-	{
-		CGameScreen target = mOverlays.Count > 0 ? mOverlays[mOverlays.Count - 1] : mCurrentScreen;
-		if (target != null)
-			target.OnUnhandledClick();
-	}
-
 	//---------------------------------------------------------------------
 	//		Private Functions
 	//---------------------------------------------------------------------
@@ -270,10 +259,7 @@ public class CUIManager : MonoBehaviour
 			return;
 		}
 		if (overlay == mCurrentScreen)
-		{
-			Debug.LogWarning("CUIManager: " + overlay.name + " is the active screen, not shown as an overlay");
 			return;
-		}
 
 		mOverlays.Insert(Mathf.Min(index, mOverlays.Count), overlay);
 		overlay.gameObject.SetActive(true);
@@ -331,9 +317,8 @@ public class CUIManager : MonoBehaviour
 
 			mAllScreens.Add(screen);
 			CGameScreen existing;
-			if (mScreens.TryGetValue(screen.name, out existing) && existing != null)
-				Debug.LogWarning("CUIManager: two screens named '" + screen.name + "'; the first is kept");
-			else
+			// Of two screens with one name, the first is kept.
+			if (!mScreens.TryGetValue(screen.name, out existing) || existing == null)
 				mScreens[screen.name] = screen;
 		}
 

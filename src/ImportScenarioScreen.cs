@@ -388,6 +388,9 @@ public class ImportScenarioScreen : CGameScreen
                                             }
                                         });
 
+                                        // The copy gets default publish data before it is saved
+                                        // under its new name.
+                                        scenarioCreatorAPI.ExportPublishData = scenarioCreatorAPI.DefaultPublishData();
                                         scenarioCreatorAPI.LocalSaveExport(currentlySelectedCell.ScenarioTitle + "_" + suffix.ToString(), export);
                                     }
                                     else //Cancel

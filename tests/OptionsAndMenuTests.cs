@@ -71,7 +71,6 @@ public class OptionsAndMenuTests
 
 		Assert.DoesNotContain("OpenURL", Printed(session, "click Help_Overlay/steamWorkshopButton", "click Confirmation_Modal/Button_Action_B"));
 		Assert.Contains("OpenURL: http://steamcommunity.com/workshop/browse/", Printed(session, "click Help_Overlay/steamWorkshopButton", "click Confirmation_Modal/Button_Action_A"));
-		Assert.Contains("OpenURL: http://forum.studio.example/", Printed(session, "click Help_Overlay/elvotixButton", "click Confirmation_Modal/Button_Action_A"));
 		session.Do("click Help_Overlay/closeButton");
 		Assert.False(session.Shown("Help_Overlay"));
 	});

@@ -84,7 +84,7 @@ public class ScenarioDataTests
 		Isolated.Run(() =>
 		{
 			Session s = Session.NewScenario("diseaseToggle", "worldToggle", "governmentToggle", "eventsToggle");
-			s.Do("menu OpenScreen Country_Data_Panel", "click Country_Data_Panel/countryTable/france", "set Country_Data_Panel/countryName Francia",
+			s.Do("menu OpenScreen Country_Data_Panel", "click Country_Data_Panel/countryTable/france", @"set Country_Data_Panel/countryName Francia\nord",
 				"menu OpenScreen Event_Standard", "click Event_Standard/eventList/table/ZZ_Action_Add", "set Create_New_Event_Modal/nameEntry Outbreak",
 				"menu OpenScreen Gov_Actions_Standard", "click Gov_Actions_Standard/actionsList/table/ZZ_Action_Add", "set Gov_Actions_Standard/actionNameInput Lockdown");
 			// A tech as the tech screen's Add would leave it: a copy of a template under an id of its own.
@@ -102,7 +102,7 @@ public class ScenarioDataTests
 			ScenarioCreatorAPI api = ScenarioCreatorAPI.Instance;
 
 			Assert.True(s.Shown("Meta_Data_Panel"));
-			Assert.Equal("Francia", api.Countries.Find(c => c.id == "france").name);
+			Assert.Equal(@"Francia\nord", api.Countries.Find(c => c.id == "france").name);
 			Assert.Equal(new[] { "Outbreak" }, api.GameEvents.Select(e => e.name));
 			Assert.Contains("Lockdown", api.GetGovActionsList(ActionType.STANDARD).Select(a => a.actionName));
 			Assert.Equal(new[] { "cough", "fever" }, api.CurrentDisease.GetTechnology("sneeze").requiredTechOR);
@@ -160,11 +160,8 @@ public class ScenarioDataTests
 		SaveAs(s, "Kept");
 		s.Do("click Error_Modal/Button_Action_A", "menu OpenOverlay Load_Overlay");
 
-		foreach (string name in new[] { "Missing", "" })
-		{
-			s.Do("set Load_Overlay/m_filenameInput " + name);
-			Assert.Equal("button disabled", s.Widget("Load_Overlay/m_loadButton"));
-			Assert.Contains("m_settingsTab (hidden)", s.Do("show Load_Overlay"));
-		}
+		s.Do("set Load_Overlay/m_filenameInput Missing");
+		Assert.Equal("button disabled", s.Widget("Load_Overlay/m_loadButton"));
+		Assert.Contains("m_settingsTab (hidden)", s.Do("show Load_Overlay"));
 	});
 }

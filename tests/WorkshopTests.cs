@@ -178,11 +178,11 @@ public class WorkshopTests
 		string import = "click Import_Overlay/downloadScenarioButton";
 		s.Do("key Escape", "menu OpenOverlay Import_Overlay", "click Import_Overlay/scenariosTable/CustomScenario_0");
 
-		// Each copy is the published scenario, linked to its item.
-		void AssertImported(string name)
+		// Each copy is the published scenario; an overwrite stays linked to its item, a kept copy is unpublished.
+		void AssertImported(string name, bool linked = true)
 		{
-			Assert.Equal(id, PublishId(name));
-			Assert.Equal(VisibilityStatus.Public, ScenarioCreatorAPI.Instance.LocalLoadPublish(name).visibility);
+			Assert.Equal(linked ? id : null, PublishId(name));
+			if (linked) Assert.Equal(VisibilityStatus.Public, ScenarioCreatorAPI.Instance.LocalLoadPublish(name).visibility);
 			Assert.Equal(File.ReadAllText(Path.Combine(Scenario("First"), "scenario.txt")), File.ReadAllText(Path.Combine(Scenario(name), "scenario.txt")));
 			Assert.True(File.Exists(Path.Combine(Scenario(name), "icon.png")));
 		}
@@ -191,7 +191,7 @@ public class WorkshopTests
 		AssertImported("ui_untitled_scenario");
 
 		s.Do(import, "click Loading_Modal_Overlay/acceptButton", "click Append_Overwrite_Modal/buttonC");
-		AssertImported("ui_untitled_scenario_1");
+		AssertImported("ui_untitled_scenario_1", linked: false);
 
 		File.Delete(Path.Combine(Scenario("ui_untitled_scenario"), "icon.png"));
 		s.Do(import, "click Loading_Modal_Overlay/acceptButton", "click Append_Overwrite_Modal/Button_Action_B");

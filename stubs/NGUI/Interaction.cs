@@ -54,7 +54,6 @@ public class UIToggle : MonoBehaviour
 
 	/// <summary>Toggles with the same non-zero group form a radio group: switching one on switches the others off.</summary>
 	public int group;
-	public bool optionCanBeNone;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	[SerializeField] bool mIsActive;
 
@@ -81,11 +80,11 @@ public class UIToggle : MonoBehaviour
 		finally { current = prev; }
 	}
 
-	/// <summary>A click flips the state; a switched-on member of a group stays on unless optionCanBeNone.</summary>
+	/// <summary>A click flips the state; a switched-on member of a group stays on.</summary>
 	public void OnClick()
 	{
 		if (!enabled) return;
-		if (mIsActive && group != 0 && !optionCanBeNone) return;
+		if (mIsActive && group != 0) return;
 		value = !mIsActive;
 	}
 }

@@ -6,16 +6,11 @@ using UnityEngine;
 public class UITable : MonoBehaviour
 {
 	public delegate void OnReposition();
-	public enum Sorting { None, Alphabetic }
-
-	/// <summary>Alphabetic by default: the screens name rows so that name order is the order wanted.</summary>
-	public Sorting sorting = Sorting.Alphabetic;
-	public bool hideInactive = true;
 	public bool repositionNow;
 	[NonSerialized] public OnReposition onReposition;
 
-	/// <summary>The child transforms in table order (active ones only when hideInactive), by name when Alphabetic.</summary>
-	public List<Transform> children { get { return NGUITools.TableChildren(transform, hideInactive, sorting == Sorting.Alphabetic); } }
+	/// <summary>The active child transforms in table order: by name, as the screens name rows so that name order is the order wanted.</summary>
+	public List<Transform> children { get { return NGUITools.TableChildren(transform, true); } }
 
 	public void Reposition()
 	{
@@ -31,12 +26,11 @@ public class UIGrid : MonoBehaviour
 	public delegate void OnReposition();
 
 	public bool sorted;
-	public bool hideInactive = true;
 	public bool repositionNow;
 	[NonSerialized] public OnReposition onReposition;
 
-	/// <summary>The child transforms in grid order (active ones only when hideInactive), by name when sorted.</summary>
-	public List<Transform> children { get { return NGUITools.TableChildren(transform, hideInactive, sorted); } }
+	/// <summary>The active child transforms in grid order, by name when sorted.</summary>
+	public List<Transform> children { get { return NGUITools.TableChildren(transform, sorted); } }
 
 
 	public void Reposition()

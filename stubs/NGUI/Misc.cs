@@ -1,4 +1,4 @@
-// Stand-in for NGUI (a UI toolkit for Unity): UICamera's event statics (touch id, hovered/selected object, current camera), tooltips, tweens that finish at once (running onFinished), and types the program only names.
+// Stand-in for NGUI (a UI toolkit for Unity): UICamera's event statics (touch id, hovered/selected object, current camera), tooltips that show nothing, tweens that finish at once (running onFinished), and types the program only names.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -46,47 +46,26 @@ public class UICamera : MonoBehaviour
 
 public class UITooltip : MonoBehaviour
 {
-	/// <summary>The text last asked to be shown (null after Hide).</summary>
-	public static string shownText { get; private set; }
-
-	public static void ShowText(string text) { shownText = string.IsNullOrEmpty(text) ? null : text; }
-	public static void Hide() { shownText = null; }
+	public static void ShowText(string text) { }
+	public static void Hide() { }
 }
 
 public class UITweener : MonoBehaviour
 {
-	/// <summary>The tween whose onFinished is running; null otherwise.</summary>
-	public static UITweener current;
-
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
-	/// <summary>Nothing is animated: playing finishes at once and runs onFinished with current set.</summary>
-	public void Play(bool forward)
-	{
-		UITweener prev = current;
-		current = this;
-		try { EventDelegate.Execute(onFinished); }
-		finally { current = prev; }
-	}
+	/// <summary>Nothing is animated: playing finishes at once and runs onFinished.</summary>
+	public void Play(bool forward) { EventDelegate.Execute(onFinished); }
 
 	public void PlayReverse() { Play(false); }
 }
 
 public class UIPlayTween : MonoBehaviour
 {
-	/// <summary>The player whose onFinished is running; null otherwise.</summary>
-	public static UIPlayTween current;
-
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
-	/// <summary>Nothing is animated: playing finishes at once and runs onFinished with current set.</summary>
-	public void Play(bool forward)
-	{
-		UIPlayTween prev = current;
-		current = this;
-		try { EventDelegate.Execute(onFinished); }
-		finally { current = prev; }
-	}
+	/// <summary>Nothing is animated: playing finishes at once and runs onFinished.</summary>
+	public void Play(bool forward) { EventDelegate.Execute(onFinished); }
 
 	/// <summary>A click on its object plays it.</summary>
 	public void OnClick() { Play(true); }

@@ -40,13 +40,13 @@ public static class NGUITools
 
 	public static T FindInParents<T>(GameObject go) where T : Component { return go ? FindInParents<T>(go.transform) : null; }
 
-	internal static List<Transform> TableChildren(Transform parent, bool activeOnly, bool byName)
+	internal static List<Transform> TableChildren(Transform parent, bool byName)
 	{
 		List<Transform> list = new List<Transform>();
 		for (int i = 0; i < parent.childCount; i++)
 		{
 			Transform t = parent.GetChild(i);
-			if (t && (!activeOnly || t.gameObject.activeSelf)) list.Add(t);
+			if (t && t.gameObject.activeSelf) list.Add(t);
 		}
 		if (byName) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
 		return list;

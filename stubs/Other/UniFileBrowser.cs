@@ -6,11 +6,10 @@ public class UniFileBrowser
     public static UniFileBrowser use = new UniFileBrowser();
 
     public string defaultFileName = "";
-    string[] fileExtensions = new string[0];
     Action windowCloseMessage;
 
-    public void SetFileExtensions(string[] extensions) { fileExtensions = extensions ?? new string[0]; }
-    public void SetFileExtensions(string extension) { SetFileExtensions(new[] { extension }); }
+    public void SetFileExtensions(string[] extensions) { }
+    public void SetFileExtensions(string extension) { }
 
     /// <summary>Called whenever a window closes, whether a file was chosen or not.</summary>
     public void SendWindowCloseMessage(Action closeMessage) { windowCloseMessage = closeMessage; }

@@ -12,7 +12,7 @@ namespace Steamworks
     /// <summary>
     /// The local workshop, in ~/.scenario-creator/workshop:
     /// items/&lt;id&gt;/item.json (details), items/&lt;id&gt;/content/ (the uploaded folder), items/&lt;id&gt;/preview.* (the preview);
-    /// installed/&lt;id&gt;/ (the local user's downloaded copy); user.json (the local user's subscriptions, votes and installs);
+    /// installed/&lt;id&gt;/ (the local user's downloaded copy); user.json (the local user's subscriptions and installs);
     /// counters.json (the next item id and file handle). Item ids start above int.MaxValue, as Steam's do.
     /// </summary>
     internal static class LocalWorkshop
@@ -36,14 +36,11 @@ namespace Steamworks
             public ulong ContentHandle;
             public ulong PreviewHandle;
             public string PreviewFile = "";
-            public uint VotesUp;
-            public uint VotesDown;
         }
 
         internal sealed class User
         {
             public List<ulong> Subscribed = new List<ulong>();
-            public Dictionary<ulong, bool> Votes = new Dictionary<ulong, bool>();
             public Dictionary<ulong, int> Installed = new Dictionary<ulong, int>();
         }
 
@@ -157,7 +154,6 @@ namespace Steamworks
             if (Directory.Exists(InstallDir(id))) Directory.Delete(InstallDir(id), true);
             User user = LoadUser();
             user.Subscribed.Remove(id);
-            user.Votes.Remove(id);
             user.Installed.Remove(id);
             SaveUser(user);
         }
@@ -167,7 +163,6 @@ namespace Steamworks
             string description = item.Description ?? "";
             // Without SetReturnLongDescription Steam returns only the start of the description.
             if (!longDescription && description.Length > 255) description = description.Substring(0, 255);
-            uint total = item.VotesUp + item.VotesDown;
             return new SteamUGCDetails_t
             {
                 m_nPublishedFileId = new PublishedFileId_t(item.Id),
@@ -182,10 +177,6 @@ namespace Steamworks
                 m_rgchTags = string.Join(",", item.Tags ?? new List<string>()),
                 m_hFile = new UGCHandle_t(item.ContentHandle),
                 m_hPreviewFile = new UGCHandle_t(item.PreviewHandle),
-                m_unVotesUp = item.VotesUp,
-                m_unVotesDown = item.VotesDown,
-                // The share of up votes; 0 with no votes.
-                m_flScore = total == 0 ? 0f : (float)item.VotesUp / total,
             };
         }
     }
@@ -196,7 +187,7 @@ namespace Steamworks
         const int ResultsPerPage = 50;
         const int TitleMaxBytes = 128, DescriptionMaxBytes = 8000, MetadataMaxBytes = 5000;
 
-        enum QueryKind { Details, User, All }
+        enum QueryKind { Details, User }
 
         sealed class Query
         {
@@ -204,9 +195,6 @@ namespace Steamworks
             public PublishedFileId_t[] Ids;
             public AccountID_t Account;
             public uint Page;
-            public string SearchText;
-            public readonly List<string> RequiredTags = new List<string>();
-            public bool MatchAnyTag;
             public bool ReturnMetadata;
             public bool ReturnLongDescription;
             public List<(SteamUGCDetails_t details, string metadata, string previewUrl)> Results;
@@ -325,11 +313,9 @@ namespace Steamworks
             return NewQuery(new Query { Kind = QueryKind.User, Account = unAccountID, Page = unPage });
         }
 
-        /// <summary>Every public item, ranked by up votes less down votes (the one ranking src asks for).</summary>
         public static UGCQueryHandle_t CreateQueryAllUGCRequest(EUGCQuery eQueryType, EUGCMatchingUGCType eMatchingeMatchingUGCTypeFileType, AppId_t nCreatorAppID, AppId_t nConsumerAppID, uint unPage)
         {
-            if (eQueryType != EUGCQuery.k_EUGCQuery_RankedByVote) throw new NotImplementedException();
-            return NewQuery(new Query { Kind = QueryKind.All, Page = unPage });
+            throw new NotImplementedException();
         }
 
         public static bool SetReturnMetadata(UGCQueryHandle_t handle, bool bReturnMetadata)
@@ -348,37 +334,10 @@ namespace Steamworks
             return true;
         }
 
-        /// <summary>Matches items whose title or description contains the text, ignoring case.</summary>
-        public static bool SetSearchText(UGCQueryHandle_t handle, string pSearchText)
-        {
-            Query query = Get(handle);
-            if (query == null || query.Kind == QueryKind.Details) return false;
-            query.SearchText = pSearchText;
-            return true;
-        }
-
-        public static bool AddRequiredTag(UGCQueryHandle_t handle, string pTagName)
-        {
-            Query query = Get(handle);
-            if (query == null || query.Kind == QueryKind.Details || string.IsNullOrEmpty(pTagName)) return false;
-            query.RequiredTags.Add(pTagName);
-            return true;
-        }
-
-        public static bool SetMatchAnyTag(UGCQueryHandle_t handle, bool bMatchAnyTag)
-        {
-            Query query = Get(handle);
-            if (query == null || query.Kind != QueryKind.All) return false;
-            query.MatchAnyTag = bMatchAnyTag;
-            return true;
-        }
-
-        /// <summary>Accepted and ignored: it only applies to trend rankings, and the vote ranking src asks for is not one.</summary>
-        public static bool SetRankedByTrendDays(UGCQueryHandle_t handle, uint unDays)
-        {
-            Query query = Get(handle);
-            return query != null && query.Kind == QueryKind.All;
-        }
+        public static bool SetSearchText(UGCQueryHandle_t handle, string pSearchText) { throw new NotImplementedException(); }
+        public static bool AddRequiredTag(UGCQueryHandle_t handle, string pTagName) { throw new NotImplementedException(); }
+        public static bool SetMatchAnyTag(UGCQueryHandle_t handle, bool bMatchAnyTag) { throw new NotImplementedException(); }
+        public static bool SetRankedByTrendDays(UGCQueryHandle_t handle, uint unDays) { throw new NotImplementedException(); }
 
         /// <summary>Runs the query now; its SteamUGCQueryCompleted_t comes on the next RunCallbacks.</summary>
         public static SteamAPICall_t SendQueryUGCRequest(UGCQueryHandle_t handle)
@@ -400,21 +359,8 @@ namespace Steamworks
             }
             else
             {
-                IEnumerable<LocalWorkshop.Item> items = LocalWorkshop.All();
-                if (query.Kind == QueryKind.User)
-                    items = items.Where(i => new CSteamID(i.Owner).GetAccountID() == query.Account && LocalWorkshop.Visible(i))
-                                 .OrderByDescending(i => i.Created).ThenByDescending(i => i.Id);
-                else
-                    items = items.Where(i => i.Visibility == ERemoteStoragePublishedFileVisibility.k_ERemoteStoragePublishedFileVisibilityPublic)
-                                 .OrderByDescending(i => (long)i.VotesUp - i.VotesDown).ThenByDescending(i => i.Updated).ThenByDescending(i => i.Id);
-                if (!string.IsNullOrEmpty(query.SearchText))
-                    items = items.Where(i => (i.Title ?? "").IndexOf(query.SearchText, StringComparison.OrdinalIgnoreCase) >= 0
-                                          || (i.Description ?? "").IndexOf(query.SearchText, StringComparison.OrdinalIgnoreCase) >= 0);
-                if (query.RequiredTags.Count > 0)
-                    items = items.Where(i => query.MatchAnyTag
-                        ? query.RequiredTags.Any(t => i.Tags.Contains(t, StringComparer.OrdinalIgnoreCase))
-                        : query.RequiredTags.All(t => i.Tags.Contains(t, StringComparer.OrdinalIgnoreCase)));
-                matches = items.ToList();
+                matches = LocalWorkshop.All().Where(i => new CSteamID(i.Owner).GetAccountID() == query.Account && LocalWorkshop.Visible(i))
+                                 .OrderByDescending(i => i.Created).ThenByDescending(i => i.Id).ToList();
                 total = (uint)matches.Count;
                 int page = (int)Math.Max(1u, query.Page);
                 results.AddRange(matches.Skip((page - 1) * ResultsPerPage).Take(ResultsPerPage).Select(i => Row(query, i)));
@@ -479,7 +425,7 @@ namespace Steamworks
 
         public static bool ReleaseQueryUGCRequest(UGCQueryHandle_t handle) { return queries.Remove(handle.m_UGCQueryHandle); }
 
-        // ---- subscriptions and votes ----
+        // ---- subscriptions ----
 
         static IEnumerable<ulong> SubscribedIds()
         {
@@ -524,39 +470,8 @@ namespace Steamworks
             return Dispatcher.Queue(new RemoteStorageUnsubscribePublishedFileResult_t { m_eResult = result, m_nPublishedFileId = nPublishedFileID });
         }
 
-        /// <summary>Records the local user's vote, replacing an earlier one, and updates the item's counts.</summary>
-        public static SteamAPICall_t SetUserItemVote(PublishedFileId_t nPublishedFileID, bool bVoteUp)
-        {
-            ulong id = nPublishedFileID.m_PublishedFileId;
-            LocalWorkshop.Item item = LocalWorkshop.LoadVisible(id);
-            EResult result = EResult.k_EResultFileNotFound;
-            if (item != null)
-            {
-                LocalWorkshop.User user = LocalWorkshop.LoadUser();
-                if (user.Votes.TryGetValue(id, out bool wasUp))
-                {
-                    if (wasUp) item.VotesUp--; else item.VotesDown--;
-                }
-                if (bVoteUp) item.VotesUp++; else item.VotesDown++;
-                user.Votes[id] = bVoteUp;
-                LocalWorkshop.Save(item);
-                LocalWorkshop.SaveUser(user);
-                result = EResult.k_EResultOK;
-            }
-            return Dispatcher.Queue(new SetUserItemVoteResult_t { m_eResult = result, m_nPublishedFileId = nPublishedFileID });
-        }
-
-        public static SteamAPICall_t GetUserItemVote(PublishedFileId_t nPublishedFileID)
-        {
-            ulong id = nPublishedFileID.m_PublishedFileId;
-            GetUserItemVoteResult_t result = new GetUserItemVoteResult_t { m_nPublishedFileId = nPublishedFileID, m_eResult = EResult.k_EResultFileNotFound };
-            if (LocalWorkshop.LoadVisible(id) != null)
-            {
-                result.m_eResult = EResult.k_EResultOK;
-                if (LocalWorkshop.LoadUser().Votes.TryGetValue(id, out bool up)) { result.m_bVotedUp = up; result.m_bVotedDown = !up; }
-            }
-            return Dispatcher.Queue(result);
-        }
+        public static SteamAPICall_t SetUserItemVote(PublishedFileId_t nPublishedFileID, bool bVoteUp) { throw new NotImplementedException(); }
+        public static SteamAPICall_t GetUserItemVote(PublishedFileId_t nPublishedFileID) { throw new NotImplementedException(); }
 
         // ---- creating and updating items ----
 
@@ -700,13 +615,10 @@ namespace Steamworks
     {
         public static SteamAPICall_t GetPublishedFileDetails(PublishedFileId_t unPublishedFileId, uint unMaxSecondsOld)
         {
-            LocalWorkshop.Item item = LocalWorkshop.LoadVisible(unPublishedFileId.m_PublishedFileId);
-            return Dispatcher.Queue(item == null
-                ? new RemoteStorageGetPublishedFileDetailsResult_t { m_eResult = EResult.k_EResultFileNotFound }
-                : new RemoteStorageGetPublishedFileDetailsResult_t { m_eResult = EResult.k_EResultOK, m_ulSteamIDOwner = item.Owner });
+            throw new NotImplementedException();
         }
 
-        /// <summary>Deletes one of the local user's items with its content, installed copy, subscription and vote; RemoteStoragePublishedFileDeleted_t follows too.</summary>
+        /// <summary>Deletes one of the local user's items with its content, installed copy and subscription; RemoteStoragePublishedFileDeleted_t follows too.</summary>
         public static SteamAPICall_t DeletePublishedFile(PublishedFileId_t unPublishedFileId)
         {
             LocalWorkshop.Item item = LocalWorkshop.Load(unPublishedFileId.m_PublishedFileId);

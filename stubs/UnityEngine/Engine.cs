@@ -16,8 +16,6 @@ namespace UnityEngine
         private static readonly BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
         public static int frameCount { get; private set; }
-        /// <summary>Runs at the start of each frame, before Start and Update: the host's input.</summary>
-        public static event Action beforeFrame;
 
         private class Invocation { public MonoBehaviour target; public string method; public float at; }
 
@@ -42,7 +40,6 @@ namespace UnityEngine
             frameCount++;
             Time.Advance();
             Input.BeginFrame();
-            if (beforeFrame != null) beforeFrame();
             foreach (MonoBehaviour mb in Live())
                 if (!mb.started) { mb.started = true; Call(mb, "Start"); }
             foreach (MonoBehaviour mb in Live()) Call(mb, "Update");

@@ -76,7 +76,6 @@ namespace UnityEngine
         public Transform transform { get { return (Transform)components[0]; } }
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy { get { return !destroyed && active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
-        public bool isStatic { get; set; }
 
         internal void SetActiveSilently() { active = true; }
 
@@ -126,12 +125,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return default(T);
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> found = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent) found.AddRange(t.gameObject.components.OfType<T>());
-            return found.ToArray();
         }
 
         public static GameObject Find(string path)
@@ -192,7 +185,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return gameObject.GetComponentsInParent<T>(includeInactive); }
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.SendMessage(methodName, value, options); }
         public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, null, options); }
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.SendMessageUpwards(methodName, value, options); }

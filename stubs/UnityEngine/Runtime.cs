@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get { return Step; } }
         public static float realtimeSinceStartup { get { return time; } }
-        public static int frameCount { get { return Engine.frameCount; } }
         internal static void Advance() { time += Step; }
     }
 
@@ -71,8 +70,7 @@ namespace UnityEngine
 
     public struct Resolution
     {
-        public int width, height, refreshRate;
-        public override string ToString() { return width + " x " + height; }
+        public int width, height;
     }
 
     public static class Screen
@@ -80,12 +78,11 @@ namespace UnityEngine
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
         public static bool fullScreen { get; set; }
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
         public static Resolution[] resolutions
         {
             get { return new[] { Res(800, 600), Res(1024, 768), Res(1280, 720), Res(1366, 768), Res(1600, 900), Res(1920, 1080) }; }
         }
-        private static Resolution Res(int w, int h) { return new Resolution { width = w, height = h, refreshRate = 60 }; }
+        private static Resolution Res(int w, int h) { return new Resolution { width = w, height = h }; }
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
@@ -113,11 +110,6 @@ namespace UnityEngine
         }
         private static void Set(string key, string value) { Values[key] = value; Save(); }
         public static void Save() { File.WriteAllLines(FilePath, Values.Select(p => p.Key + "\t" + Uri.EscapeDataString(p.Value))); }
-        /// <summary>Forgets what was read, so the file is read again (a restart of the program).</summary>
-        public static void Reload() { values = null; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
         public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, value); }
@@ -213,7 +205,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {

@@ -69,7 +69,6 @@ namespace UnityEngine
             parentTransform.children.Remove(this);
             parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
         }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
         public bool IsChildOf(Transform other) { for (Transform t = this; t != null; t = t.parentTransform) if (t == other) return true; return false; }
 
         /// <summary>A path of child names; on a blank object (scene stand-in) a missing child is added blank.</summary>

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -13,7 +12,6 @@ namespace UnityEngine
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         internal readonly List<Tuple<string, byte[], string, string>> files = new List<Tuple<string, byte[], string, string>>();
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-        public void AddField(string fieldName, int value) { AddField(fieldName, value.ToString()); }
         public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
         {
             files.Add(Tuple.Create(fieldName, contents, fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
@@ -39,12 +37,9 @@ namespace UnityEngine
         private readonly Task task;
         private byte[] data = new byte[0];
         public string url { get; private set; }
-        public string error { get; private set; }
-        public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
 
         public WWW(string url) : this(url, (HttpContent)null) { }
         public WWW(string url, WWWForm form) : this(url, form.Content()) { }
-        public WWW(string url, byte[] postData) : this(url, new ByteArrayContent(postData)) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, WithHeaders(postData, headers)) { }
 
         private WWW(string url, HttpContent post)
@@ -76,18 +71,12 @@ namespace UnityEngine
                 using (HttpResponseMessage response = await client.SendAsync(request))
                 {
                     data = await response.Content.ReadAsByteArrayAsync();
-                    foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers.Concat(response.Content.Headers))
-                        responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
-                    responseHeaders["STATUS"] = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
-                    if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
             }
-            catch (Exception e) { error = e.Message; }
+            catch (Exception e) { Debug.LogWarning(url + ": " + e.Message); }
         }
 
         public bool isDone { get { return task.IsCompleted; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public float uploadProgress { get { return isDone ? 1f : 0f; } }
         public byte[] bytes { get { task.Wait(); return data; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture
