@@ -25,6 +25,7 @@ public class CGameScreen : MonoBehaviour
 	public bool blockTaskbar = false;
 	public float mfFadeOutTime = -1f; // time in seconds to fade instead of disappear; -1 = off
 	public float mfFadeInTime = -1f; // time in seconds to fade instead of disappear; -1 = off
+	private int m_lastRun; // counts the runs of DoActionWithoutEvents started
 
 	// Need to implement this function to do any setup needed on all child objects
 	// of this game screen..
@@ -94,13 +95,16 @@ public class CGameScreen : MonoBehaviour
 	IEnumerator DoActionWithoutEvents(System.Action toRun )
     {
 		// Delegates are removed first so that setting UI values from data does not fire change
-		// handlers. They are re-added only after the values are set.
+		// handlers. Only the last run started re-adds them, so a run started from inside another
+		// (a fill that selects a country) has set its values before they come back.
+		int run = ++m_lastRun;
 		RemoveEventDelegates();
         // Waits until the end of the frame before applying values.
         yield return new WaitForEndOfFrame();
 		if (toRun != null)
 			toRun();
-		AddEventDelegates();
+		if (run == m_lastRun)
+			AddEventDelegates();
 	}
 	//---------------------------------------------------------------------
 	//

@@ -53,6 +53,17 @@ public class CountriesAndRoutesTests
 	});
 
 	[Fact]
+	public void ANameAndAnImportanceStayAsTypedAfterAVisitToAnotherScreen() => Isolated.Run(() =>
+	{
+		Session s = WorldScenario("Air_Routes_Panel", "brazil");
+		s.Do("set " + Air + "Route: france/routeImportance 2.5", "menu OpenScreen Country_Data_Panel", "click Country_Data_Panel/countryTable/germany",
+			"set Country_Data_Panel/countryName Deutschland", "menu OpenScreen Air_Routes_Panel", "menu OpenScreen Country_Data_Panel");
+
+		Assert.Equal("Deutschland", ScenarioCreatorAPI.Instance.Countries.Find(c => c.id == "germany").name);
+		Assert.Equal(new[] { "brazil>france:0.4", "brazil>japan:0.05" }, AirRoutesOf("brazil"));
+	});
+
+	[Fact]
 	public void AnAirRouteImportanceThatIsNotANumberCountsAsTheFloorOfOne() => Isolated.Run(() =>
 	{
 		Session s = WorldScenario("Air_Routes_Panel", "egypt");
