@@ -272,6 +272,9 @@ public class CAirRoutesScreen : CBaseCountryScreen
         TravelRoute tRoute = FindRouteOrReciprocal(baseCountry.id, cid);
 		ScenarioCreatorAPI.Instance.SelectedAirRoutes.Remove(tRoute);
 		
+		// The recycled row comes back from the next AddRouteToTable, whose SetByValue must not fire these.
+		EventDelegate.Remove(route.routeImportance.onChange, OnRouteImportanceChanged);
+		EventDelegate.Remove(route.destination.onSelect, OnRouteDestinationSelected);
 		route.Recycle();
 		
 		routeObjects.Remove(route);

@@ -64,6 +64,15 @@ public class CountriesAndRoutesTests
 	});
 
 	[Fact]
+	public void AnAddAfterADeleteMakesNoRouteUntilADestinationIsPicked() => Isolated.Run(() =>
+	{
+		Session s = WorldScenario("Air_Routes_Panel", "egypt");
+		s.Do("click " + Air + "Route: germany/removeButton", "click Air_Routes_Panel/addRouteButton");
+
+		Assert.Equal(new[] { "egypt>france:0.025" }, AirRoutesOf("egypt"));
+	});
+
+	[Fact]
 	public void AnAirRouteImportanceThatIsNotANumberCountsAsTheFloorOfOne() => Isolated.Run(() =>
 	{
 		Session s = WorldScenario("Air_Routes_Panel", "egypt");
