@@ -519,8 +519,13 @@ public class ScenarioCreatorAPI
 		
 		m_countries = tempList;
 
+		// Only the reset country's own air routes go back to the shipped ones; the routes of the
+		// others stay as edited, which their countries' airRoutes do not hold.
+		List<TravelRoute> airRoutes = m_selectedAirRoutes.FindAll(r => r.source.id != country.id);
+		airRoutes.AddRange(tmpCountry.airRoutes);
 		InitialiseDefaultSeaRoutes(m_countries);
 		InitialiseSelectedRoutes(m_countries);
+		m_selectedAirRoutes = airRoutes;
 	}
 	
 	public void FinialiseNewScenario()

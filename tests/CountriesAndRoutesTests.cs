@@ -73,6 +73,17 @@ public class CountriesAndRoutesTests
 	});
 
 	[Fact]
+	public void ResettingACountryResetsItsOwnAirRoutesAlone() => Isolated.Run(() =>
+	{
+		Session s = WorldScenario("Air_Routes_Panel", "egypt");
+		s.Do("click Air_Routes_Panel/addRouteButton", "click " + Air + "Route: -/destination/toggleButton", "click " + Air + "Route: -/destination/containerTable/Element - japan",
+			"click " + Air + "Route: germany/removeButton", "click Air_Routes_Panel/countryTable/japan", "click " + Air + "Route: -/removeButton", "click Air_Routes_Panel/countryResetButton");
+
+		Assert.Equal(new[] { "egypt>france:0.025", "egypt>japan:0.025" }, AirRoutesOf("egypt"));
+		Assert.Contains("japan>-:0.025", AirRoutesOf("japan"));
+	});
+
+	[Fact]
 	public void AnAirRouteImportanceThatIsNotANumberCountsAsTheFloorOfOne() => Isolated.Run(() =>
 	{
 		Session s = WorldScenario("Air_Routes_Panel", "egypt");
