@@ -53,6 +53,37 @@ public class CountriesAndRoutesTests
 	});
 
 	[Fact]
+	public void ANameAndAnImportanceStayAsTypedAfterAVisitToAnotherScreen() => Isolated.Run(() =>
+	{
+		Session s = WorldScenario("Air_Routes_Panel", "brazil");
+		s.Do("set " + Air + "Route: france/routeImportance 2.5", "menu OpenScreen Country_Data_Panel", "click Country_Data_Panel/countryTable/germany",
+			"set Country_Data_Panel/countryName Deutschland", "menu OpenScreen Air_Routes_Panel", "menu OpenScreen Country_Data_Panel");
+
+		Assert.Equal("Deutschland", ScenarioCreatorAPI.Instance.Countries.Find(c => c.id == "germany").name);
+		Assert.Equal(new[] { "brazil>france:0.4", "brazil>japan:0.05" }, AirRoutesOf("brazil"));
+	});
+
+	[Fact]
+	public void AnAddAfterADeleteMakesNoRouteUntilADestinationIsPicked() => Isolated.Run(() =>
+	{
+		Session s = WorldScenario("Air_Routes_Panel", "egypt");
+		s.Do("click " + Air + "Route: germany/removeButton", "click Air_Routes_Panel/addRouteButton");
+
+		Assert.Equal(new[] { "egypt>france:0.025" }, AirRoutesOf("egypt"));
+	});
+
+	[Fact]
+	public void ResettingACountryResetsItsOwnAirRoutesAlone() => Isolated.Run(() =>
+	{
+		Session s = WorldScenario("Air_Routes_Panel", "egypt");
+		s.Do("click Air_Routes_Panel/addRouteButton", "click " + Air + "Route: -/destination/toggleButton", "click " + Air + "Route: -/destination/containerTable/Element - japan",
+			"click " + Air + "Route: germany/removeButton", "click Air_Routes_Panel/countryTable/japan", "click " + Air + "Route: -/removeButton", "click Air_Routes_Panel/countryResetButton");
+
+		Assert.Equal(new[] { "egypt>france:0.025", "egypt>japan:0.025" }, AirRoutesOf("egypt"));
+		Assert.Contains("japan>-:0.025", AirRoutesOf("japan"));
+	});
+
+	[Fact]
 	public void AnAirRouteImportanceThatIsNotANumberCountsAsTheFloorOfOne() => Isolated.Run(() =>
 	{
 		Session s = WorldScenario("Air_Routes_Panel", "egypt");
