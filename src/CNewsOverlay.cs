@@ -150,9 +150,9 @@ public class CNewsOverlay : HandleEditorOverlay
 
 	protected void OnIconUploaded(UITexture texture, Texture2D icon, string fileName)
 	{
-		// Removes the previously uploaded icon, under the key stored in popupIcon, before
-		// registering the new one under "custom_" plus the file name.
-		ScenarioCreatorAPI.Instance.ExportData.RemoveUserUploadedIcon(this.outcomeRoot.popupIcon);
+		// Releases an icon uploaded earlier in this edit before registering the new one under
+		// "custom_" plus the file name.
+		this.ReleaseIcon(this.outcomeRoot.popupIcon);
 		this.outcomeRoot.popupIcon = "custom_" + fileName;
 		texture.mainTexture = icon;
 		ScenarioCreatorAPI.Instance.ExportData.AddUserUploadedIcon("custom_" + fileName, icon);
@@ -186,6 +186,7 @@ public class CNewsOverlay : HandleEditorOverlay
 		{
 			outcome.popupTitle = new ParameterisedString(string.Empty);
 			outcome.popupMessage = new ParameterisedString(string.Empty);
+			outcome.popupIcon = string.Empty;
 			outcome.newsMessages = new List<ParameterisedString>
 			{
 				new ParameterisedString(string.Empty)
@@ -241,7 +242,32 @@ public class CNewsOverlay : HandleEditorOverlay
 		set
 		{
 			CNewsOverlay.XMLFromTree(value, this.outcomeRoot);
+			this.appliedIcon = this.outcomeRoot.popupIcon;
 			this.SetData(this.outcomeRoot);
+		}
+	}
+
+	public override void ClickedApply()
+	{
+		this.ReleaseIcon(this.appliedIcon);
+		base.ClickedApply();
+	}
+
+	public override void ClickedClose()
+	{
+		this.ReleaseIcon(this.outcomeRoot.popupIcon);
+		base.ClickedClose();
+	}
+
+	/// <summary>
+	/// Releases the icon only once the edit has replaced the one the outcome was opened with: the
+	/// handle refers to that one until Apply, and keeps it on Cancel.
+	/// </summary>
+	private void ReleaseIcon(string icon)
+	{
+		if (this.outcomeRoot.popupIcon != this.appliedIcon)
+		{
+			ScenarioCreatorAPI.Instance.ExportData.RemoveUserUploadedIcon(icon);
 		}
 	}
 
@@ -264,11 +290,11 @@ public class CNewsOverlay : HandleEditorOverlay
 		this.popupManager.SetObjectState(this.popupText.gameObject, b);
 		this.popupManager.SetObjectState(this.popupIconGrid.gameObject, b);
 		this.popupManager.SetObjectState(this.popupIconObject.gameObject, b);
-		// Switching off the popup unregisters its custom icon and clears the fields. Switching it
-		// on falls back to "popup_disease" when no icon is set.
+		// Switching off the popup releases an icon uploaded in this edit and clears the fields.
+		// Switching it on falls back to "popup_disease" when no icon is set.
 		if (!b)
 		{
-			ScenarioCreatorAPI.Instance.ExportData.RemoveUserUploadedIcon(this.outcomeRoot.popupIcon);
+			this.ReleaseIcon(this.outcomeRoot.popupIcon);
 			this.popupTitle.SetState(string.Empty);
 			this.popupText.SetState(string.Empty);
 			this.popupIconGrid.SetState(null);
@@ -314,6 +340,8 @@ public class CNewsOverlay : HandleEditorOverlay
 	public UITable variableTable;
 
 	protected EventOutcome outcomeRoot;
+
+	private string appliedIcon;
 
 	protected List<VariableSetter> variableList;
 }

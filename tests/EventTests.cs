@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
@@ -29,6 +28,21 @@ public class EventTests
 	}
 
 	static string Event(string name) => List + "table/Game Item: " + name;
+
+	/// <summary>Writes a PNG of each name into the home folder and gives their paths to the file dialog, one an upload.</summary>
+	static void Icons(Session s, params string[] names)
+	{
+		foreach (string name in names)
+			File.WriteAllBytes(Path.Combine(s.home, name + ".png"), new Texture2D(8, 8).EncodeToPNG());
+		System.Console.SetIn(new StringReader(string.Join("\n", names.Select(name => Path.Combine(s.home, name + ".png"))) + "\n"));
+	}
+
+	/// <summary>Sets a news on the outcome's first effect with the next icon of the file dialog.</summary>
+	static string[] NewsWithIcon(string outcome) => new[] { "click " + outcome + "effects/table/000. Statement 1/effect/menuButton",
+		"click Event_Standard/outcomesPanel/expressionMenu/ClickedSetNews", "click News_Overlay/uploadIconButton", "click News_Overlay/okButton" };
+
+	/// <summary>The uploaded icons saved in the folder of the scenario "events".</summary>
+	static string[] SavedIcons() => Directory.GetFiles(Path.Combine(ScenarioCreatorAPI.Instance.GetScenarioDataPath(), "events"), "custom_*").Select(Path.GetFileName).Order().ToArray();
 
 	static GameEvent Named(string name) => ScenarioCreatorAPI.Instance.GameEvents.Single(e => e.name == name);
 
@@ -175,20 +189,40 @@ public class EventTests
 	});
 
 	[Fact]
-	public void ANewsIconUploadedAgainReleasesTheOneBefore() => Isolated.Run(() =>
+	public void ANewsIconUploadedAgainReleasesTheOneBeforeAndOneCancelledKeepsTheAppliedOne() => Isolated.Run(() =>
 	{
 		Session s = Events("First");
-		string[] icons = { Path.Combine(s.home, "a.png"), Path.Combine(s.home, "b.png") };
-		foreach (string icon in icons)
-			File.WriteAllBytes(icon, new Texture2D(8, 8).EncodeToPNG());
-		System.Console.SetIn(new StringReader(string.Join("\n", icons) + "\n"));
+		Icons(s, "a", "b", "c");
 		s.Do("click " + Event("First"), "click Event_Standard/addOutcomeButton", "click " + Effects + "000. Statement 1/effect/menuButton",
-			"click Event_Standard/outcomesPanel/expressionMenu/ClickedSetNews", "click News_Overlay/uploadIconButton", "click News_Overlay/uploadIconButton");
+			"click Event_Standard/outcomesPanel/expressionMenu/ClickedSetNews", "click News_Overlay/uploadIconButton", "click News_Overlay/uploadIconButton", "click News_Overlay/okButton",
+			"click " + Effects + "000. Statement 1/effect/menuButton", "click News_Overlay/uploadIconButton", "click News_Overlay/cancelButton");
 
-		Dictionary<string, Texture2D> uploaded = ScenarioCreatorAPI.Instance.ExportData.GetCustomIcons();
-		Assert.Contains("custom_b.png", uploaded.Keys);
-		Assert.DoesNotContain("custom_a.png", uploaded.Keys);
+		Assert.Equal(new[] { "custom_b.png" }, ScenarioCreatorAPI.Instance.ExportData.GetCustomIcons().Keys.Where(icon => icon.StartsWith("custom_")));
 	});
+
+	[Fact]
+	public void TheNewsOfTwoOutcomesKeepTheirOwnPopupIconsThroughSaveAndLoad()
+	{
+		Isolated.Run(() =>
+		{
+			Session s = Events("First");
+			Icons(s, "a", "b");
+			string menu = "click Event_Standard/addOutcomeButton/toggle";
+			s.Do("click " + Event("First"), "click Event_Standard/addOutcomeButton", "click Event_Standard/advancedModeToggle", "click Confirmation_Modal/Button_Action_A",
+				menu, "click Event_Standard/tab_add_outcome/addIfOutcomeButton", menu, menu, "click Event_Standard/tab_add_outcome/addElseIfOutcomeButton");
+			s.Do(NewsWithIcon(Outcome));
+			s.Do(NewsWithIcon("Event_Standard/outcomesPanel/container/table/001. Statement 2/elses/table/000. Statement 3/"));
+			Assert.Equal(new[] { EventOutcome.ELogicalOp.ALWAYS, EventOutcome.ELogicalOp.IF, EventOutcome.ELogicalOp.ELSEIF }, Named("First").eventOutcomes.Select(o => o.logicalOp));
+			Save(s);
+			Assert.Equal(new[] { "custom_a.png", "custom_b.png" }, SavedIcons());
+		});
+		Isolated.Run(() =>
+		{
+			Session s = new Session(sameHome: true);
+			s.Do("click Title_Screen/loadScenarioButton", "set Load_Overlay/m_filenameInput events", "click Load_Overlay/m_loadButton", "menu CallFunction SaveScenario");
+			Assert.Equal(new[] { "custom_a.png", "custom_b.png" }, SavedIcons());
+		});
+	}
 
 	[Fact]
 	public void AnIfLoadedWithItsElseTakesNoSecondElse() => Isolated.Run(() =>
