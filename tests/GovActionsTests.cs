@@ -67,22 +67,35 @@ public class GovActionsTests
 			.Intersect(ScenarioCreatorAPI.Instance.GetGovActionsList(Type.SIMIAN_FLU).Select(a => a.id)));
 	});
 
+	static readonly string[] standardShipped = { "Close Airports", "Close Ports", "Hand Washing Campaign", "Fund Cure Research" };
+
 	[Fact]
-	public void ClearIsAskedFirstAndResetBringsBackTheShippedActions() => Isolated.Run(() =>
+	public void ClearIsAskedFirstResetBringsBackTheShippedActionsAndAClearedListLoadsBackEmpty()
 	{
-		string[] shipped = { "Close Airports", "Close Ports", "Hand Washing Campaign", "Fund Cure Research" };
-		Session s = Session.NewScenario("governmentToggle");
-		s.Do("menu OpenScreen Gov_Actions_Standard", "click Gov_Actions_Standard/clearAllButton", "click Confirmation_Modal/Button_Action_B");
-		Assert.Equal(shipped, Names(Type.STANDARD));
+		Isolated.Run(() =>
+		{
+			Session s = Session.NewScenario("governmentToggle");
+			s.Do("menu OpenScreen Gov_Actions_Standard", "click Gov_Actions_Standard/clearAllButton", "click Confirmation_Modal/Button_Action_B");
+			Assert.Equal(standardShipped, Names(Type.STANDARD));
 
-		s.Do("click " + Standard + "ClickedDeleteAll", "click Confirmation_Modal/Button_Action_A");
-		Assert.Empty(Names(Type.STANDARD));
-		Assert.Contains("Game Item: Close Airports (hidden)", s.Do("show " + Standard + "table"));
+			s.Do("click " + Standard + "ClickedDeleteAll", "click Confirmation_Modal/Button_Action_A");
+			Assert.Empty(Names(Type.STANDARD));
+			Assert.Contains("Game Item: Close Airports (hidden)", s.Do("show " + Standard + "table"));
 
-		s.Do("click Gov_Actions_Standard/resetAllButton", "click Confirmation_Modal/Button_Action_A");
-		Assert.Equal(shipped, Names(Type.STANDARD));
-		Assert.Contains("Game Item: Fund Cure Research: button", s.Do("show " + Standard + "table"));
-	});
+			s.Do("click Gov_Actions_Standard/resetAllButton", "click Confirmation_Modal/Button_Action_A");
+			Assert.Equal(standardShipped, Names(Type.STANDARD));
+			Assert.Contains("Game Item: Fund Cure Research: button", s.Do("show " + Standard + "table"));
+
+			s.Do("menu OpenScreen Gov_Actions_Necroa", "click Gov_Actions_Necroa/clearAllButton", "click Confirmation_Modal/Button_Action_A",
+				"menu CallFunction SaveScenario", "set Save_Overlay/m_filenameInput Cleared", "click Save_Overlay/m_saveButton");
+		});
+		Isolated.Run(() =>
+		{
+			Reloaded("Cleared");
+			Assert.Empty(Names(Type.NECROA));
+			Assert.Equal(standardShipped, Names(Type.STANDARD));
+		});
+	}
 
 	[Fact]
 	public void TheLabTurnedOffStaysOffAfterSaveAndLoad()
