@@ -2438,9 +2438,12 @@ public class ScenarioCreatorAPI
 
         var culledCurrent = new Dictionary<string, string>();
         var culledImported = new Dictionary<string, string>();
+        // Keys loaded from a file are lower-cased (CLocalisationManager.LanguageDataToPairs), the scenario's are not.
+        var importedKeys = new HashSet<string>(imported.Keys, StringComparer.CurrentCultureIgnoreCase);
+        var currentKeys = new HashSet<string>(current.Keys, StringComparer.CurrentCultureIgnoreCase);
         foreach (var pair in current)
         {
-            if (!imported.ContainsKey(pair.Key))
+            if (!importedKeys.Contains(pair.Key))
             {
                 culledCurrent[pair.Key] = pair.Value;
             }
@@ -2448,7 +2451,7 @@ public class ScenarioCreatorAPI
 
         foreach (var pair in imported)
         {
-            if (current.ContainsKey(pair.Key))
+            if (currentKeys.Contains(pair.Key))
             {
                 culledImported[pair.Key] = pair.Value;
             }

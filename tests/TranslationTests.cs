@@ -9,10 +9,10 @@ public class TranslationTests
 {
 	static string Folder(string name) => Path.Combine(ScenarioCreatorAPI.Instance.GetScenarioDataPath(), name);
 
-	/// <summary>A new scenario saved as "Mine", its main language locked on the translations panel.</summary>
-	static Session Locked()
+	/// <summary>A new scenario with the named labs on, saved as "Mine", its main language locked on the translations panel.</summary>
+	static Session Locked(params string[] labToggles)
 	{
-		Session session = Session.NewScenario();
+		Session session = Session.NewScenario(labToggles);
 		session.Do("menu CallFunction SaveScenario", "set Save_Overlay/m_filenameInput Mine", "click Save_Overlay/m_saveButton", "click Error_Modal/Button_Action_A",
 			"menu OpenScreen Translations_Panel", "click Translations_Panel/masterLanguageLockButton", "click Confirmation_Modal/Button_Action_B");
 		return session;
@@ -29,8 +29,16 @@ public class TranslationTests
 	static void ExportAndImportGerman(Session session, string file)
 	{
 		WithFile(session, file, "click Translations_Panel/variableTable/01_Language_German/enableButton", "click Confirmation_Modal/Button_Action_B");
-		File.WriteAllText(file, File.ReadAllText(file).Replace("\"Bolivia\" = \" \";", "\"Bolivia\" = \"Bolivien\";"));
+		File.WriteAllText(file, File.ReadAllText(file).Replace("\"Bolivia\" = \" \";", "\"Bolivia\" = \"Bolivien\";").Replace("\"Nippon\" = \" \";", "\"Nippon\" = \"Japan auf Deutsch\";"));
 		WithFile(session, file, "click Translations_Panel/variableTable/01_Language_German/importButton");
+	}
+
+	/// <summary>Exports German again, to a file of its own, and gives the file's text.</summary>
+	static string ExportGermanAgain(Session session)
+	{
+		string file = Path.Combine(session.home, "again.txt");
+		WithFile(session, file, "click Translations_Panel/variableTable/01_Language_German/exportButton");
+		return File.ReadAllText(file);
 	}
 
 	/// <summary>The path of the dropdown row that holds the value, as "show" prints it.</summary>
@@ -64,6 +72,18 @@ public class TranslationTests
 			Assert.Equal("button enabled", session.Widget("Translations_Panel/variableTable/01_Language_German/importButton"));
 		});
 	}
+
+	[Fact]
+	public void AnExportAfterAnImportKeepsTheImportedTexts() => Isolated.Run(() =>
+	{
+		Session session = Locked("worldToggle");
+		session.Do("menu OpenScreen Country_Data_Panel", "click Country_Data_Panel/countryTable/japan", "set Country_Data_Panel/countryName Nippon", "menu OpenScreen Translations_Panel");
+		ExportAndImportGerman(session, Path.Combine(session.home, "german.txt"));
+
+		string again = ExportGermanAgain(session);
+		Assert.Contains("\"bolivia\" = \"Bolivien\";", again);
+		Assert.Contains("\"nippon\" = \"Japan auf Deutsch\";", again);
+	});
 
 	[Fact]
 	public void DefaultLanguageAndTagsChosenAreSaved() => Isolated.Run(() =>
