@@ -714,19 +714,19 @@ public static class CLocalisationManager
 
     public static bool ImportCustomLanguageFile(string languageName, string localpath, string path, string comparitor = "\r\n", string backup = "\n", string backup2 = "\r")
     {
-        string data = LoadCustomLanguageFile(languageName, path, comparitor, backup, backup2);
+        string data = File.Exists(path) ? File.ReadAllText(path) : null;
         if (data == null)
         {
             return false;
         }
-        // Parsed a second time so that reported problems name localpath. Returns false when the
-        // file is missing or yields no pairs, but once the file exists the import table has
-        // already been updated.
+        // Reported problems name localpath. Returns false when the file is missing or yields no
+        // pairs, and the import table is then left as it was.
         Dictionary<string, string> pairs = LanguageDataToPairs(localpath, data, comparitor, backup, backup2);
         if (pairs == null || pairs.Count == 0)
         {
             return false;
         }
+        importedCustomLocalisations[languageName] = pairs;
         data = LanguagePairsToData(languageName, pairs, null);
         // Overwrites localpath with the normalised export format.
         File.WriteAllText(localpath, data);

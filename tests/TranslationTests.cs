@@ -124,16 +124,19 @@ public class TranslationTests
 	});
 
 	[Fact]
-	public void ImportingAFileWithoutTextsShowsTheImportError() => Isolated.Run(() =>
+	public void ImportingAFileWithoutTextsShowsTheImportErrorAndKeepsTheTextsImportedBefore() => Isolated.Run(() =>
 	{
 		Session session = Locked();
 		string file = Path.Combine(session.home, "german.txt");
-		WithFile(session, file, "click Translations_Panel/variableTable/01_Language_German/enableButton", "click Confirmation_Modal/Button_Action_B");
+		ExportAndImportGerman(session, file);
 		File.WriteAllText(file, "# nothing translated\n");
 		Console.SetIn(new StringReader(file + "\n"));
 		session.Do("click Translations_Panel/variableTable/01_Language_German/importButton");
 		Assert.Equal("label \"ui_import_error_text\"", session.Widget("Confirmation_Modal/Text_Content"));
-		Assert.False(File.Exists(Path.Combine(Folder("Mine"), "de.txt")));
+		Assert.Contains("\"bolivia\" = \"Bolivien\";", File.ReadAllText(Path.Combine(Folder("Mine"), "de.txt")));
+
+		session.Do("click Confirmation_Modal/Button_Action_A");
+		Assert.Contains("\"bolivia\" = \"Bolivien\";", ExportGermanAgain(session));
 	});
 
 	[Fact]
