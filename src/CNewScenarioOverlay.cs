@@ -106,6 +106,13 @@ public class CNewScenarioOverlay : COverlayWithActions {
         CUIManager.instance.HideOverlay("New_Overlay");
     }
 
+    public override void Exit() {
+        base.Exit();
+        // Left without creating: the sidebar that the title screen showed for it goes too.
+        if(!ScenarioCreatorAPI.Instance.scenarioCreated)
+            CUIManager.instance.HideOverlay(sidebarOverlay);
+    }
+
     protected void Update() {
 
         // Hovering a lab updates the description; lastSelectedLab keeps the last hovered lab even

@@ -57,6 +57,16 @@ public class ScenarioDataTests
 	});
 
 	[Fact]
+	public void BackFromNewLeavesTheTitleScreenWithoutTheSidebar() => Isolated.Run(() =>
+	{
+		Session s = new Session().AcceptTerms();
+		s.Do("click Title_Screen/createScenarioButton", "click New_Overlay/worldToggle", "key Escape");
+
+		Assert.True(s.Shown("Title_Screen"));
+		Assert.False(s.Shown("Sidebar"));
+	});
+
+	[Fact]
 	public void SaveAsWritesTheChangedSectionsAndAsksBeforeOverwriting() => Isolated.Run(() =>
 	{
 		Session s = Session.NewScenario("diseaseToggle", "worldToggle");
