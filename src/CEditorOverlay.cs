@@ -139,7 +139,7 @@ public class CEditorOverlay : CNewScenarioOverlay {
     /// </summary>
     private void ResetAndDisableDisease(bool isDisabled) {
         if(!isDisabled) {
-            diseaseToggle.value = sidebarOverlay.diseaseSection.activeInHierarchy;
+            RunWithoutEvents(() => diseaseToggle.value = sidebarOverlay.diseaseSection.activeInHierarchy);
             return;
         }
         messageDisease = false;

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -31,6 +32,23 @@ public class LabsAndDiseaseTests
 
 		Assert.False(s.Shown("Gov_Actions_Vampire"));
 		Assert.True(s.Shown("Meta_Data_Panel"));
+	});
+
+	[Fact]
+	public void NoToTurningTheDiseaseLabOffKeepsTheDiseaseAndTheEvents() => Isolated.Run(() =>
+	{
+		Session s = Session.NewScenario("diseaseToggle", "eventsToggle");
+		s.Do("menu OpenScreen Event_Standard", "click Select_Default_Events_Overlay/acceptButton",
+			"click Event_Standard/eventList/table/ZZ_Action_Add", "set Create_New_Event_Modal/nameEntry Outbreak",
+			"menu OpenScreen Disease_Panel", "click Disease_Panel/diseaseTemplateButton", "click Disease_Select_Overlay/NECROA",
+			"click Disease_Select_Overlay/selectPlagueButton", "click Confirmation_Modal/Button_Action_A");
+
+		s.Do("menu OpenOverlay Editor_Overlay", "click Editor_Overlay/diseaseToggle", "click Confirmation_Modal/Button_Action_B", "key Escape",
+			"menu OpenOverlay Save_Overlay", "set Save_Overlay/m_filenameInput Kept", "click Save_Overlay/m_saveButton");
+
+		Assert.Equal("label \"necroa virus\"", s.Widget("Disease_Panel/diseaseName").ToLower());
+		Assert.Contains("scen_plague_type:NECROA", File.ReadAllText(Path.Combine(ScenarioCreatorAPI.Instance.GetScenarioDataPath(), "Kept", "scenario.txt")));
+		Assert.Equal(new[] { Disease.EDiseaseType.NECROA }, ScenarioCreatorAPI.Instance.GameEvents.Single().typeCondition.types);
 	});
 
 	[Fact]
