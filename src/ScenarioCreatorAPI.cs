@@ -1366,10 +1366,6 @@ public class ScenarioCreatorAPI
 		
 		Debug.Log("Save Meta Data: "+ filename + " " + metaDataWrite);
 		
-		if(string.IsNullOrEmpty(metaDataWrite))
-		{
-			return;
-		}
 		WriteDeleteFile(metaDataWrite, scenarioDir, filename + "_metadata.txt");
 	}
 	

@@ -150,6 +150,21 @@ public class ScenarioDataTests
 	});
 
 	[Fact]
+	public void ClearedEmailsAreRemovedFromTheMetadataFile() => Isolated.Run(() =>
+	{
+		string[] emails = { "Meta_Data_Panel/privateEmail", "Meta_Data_Panel/01AAAAA_Public_Email/publicEmail" };
+		Session s = Session.NewScenario();
+		s.Do(emails.Select(e => "set " + e + " me@example.com").ToArray());
+		SaveAs(s, "Mail");
+		s.Do("click Error_Modal/Button_Action_A", "menu OpenOverlay Load_Overlay", "click Load_Overlay/m_scenarioListContainer/Scenario Button", "click Load_Overlay/m_loadButton");
+
+		s.Do(emails.Select(e => "set " + e + " ").ToArray());
+		s.Do("menu CallFunction SaveScenario");
+
+		Assert.False(File.Exists(Folder("Mail_metadata.txt")));
+	});
+
+	[Fact]
 	public void DeleteRemovesTheFolderAndItsMetadataFile() => Isolated.Run(() =>
 	{
 		Session s = Session.NewScenario();
