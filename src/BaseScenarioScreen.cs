@@ -344,6 +344,7 @@ public class BaseScenarioScreen : CGameScreen
     {
         NGUITools.SetActive(m_scenarioDetailsContainer, state);
         NGUITools.SetActive(m_nothingSelectedContainer, !state);
+        m_settingsTab.SetActive(state);
     }
 
     /// <summary>

@@ -179,6 +179,24 @@ public class ScenarioDataTests
 	});
 
 	[Fact]
+	public void DeletePressedAgainAfterADeleteLeavesTheOtherScenario() => Isolated.Run(() =>
+	{
+		Session s = Session.NewScenario();
+		s.Do("set Meta_Data_Panel/privateEmail author@example.com");
+		SaveAs(s, "Kept");
+		s.Do("click Error_Modal/Button_Action_A");
+		SaveAs(s, "Gone");
+		s.Do("click Error_Modal/Button_Action_A", "menu OpenOverlay Load_Overlay", "click Load_Overlay/m_scenarioListContainer/Scenario Button");
+
+		for (int i = 0; i < 2; i++)
+			s.Do("click Load_Overlay/m_settingsTab/TabDelete", "click Confirmation_Modal/Button_Action_A");
+
+		Assert.False(Directory.Exists(Folder("Gone")));
+		Assert.NotEmpty(Files("Kept"));
+		Assert.True(File.Exists(Folder("Kept_metadata.txt")));
+	});
+
+	[Fact]
 	public void LoadAndDeleteNeedTheNameOfASavedScenario() => Isolated.Run(() =>
 	{
 		Session s = Session.NewScenario();
