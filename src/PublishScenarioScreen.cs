@@ -485,9 +485,6 @@ public class PublishScenarioScreen : BaseScenarioScreen
                 // Send a delete to publishing service
                 ScenarioCreatorAPI.Instance.ElvotixUpdateVisibility(this, (() =>
                 {
-                    // After a successful unpublish the selection is cleared, so later actions have
-                    // no file until one is picked.
-                    m_filename = string.Empty;
                     HandleGeneric();
                 }));
             }

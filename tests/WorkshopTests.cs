@@ -119,7 +119,21 @@ public class WorkshopTests
 		Assert.False(ScenarioCreatorAPI.Instance.IsLocalFilePublished("First"));
 		Assert.Contains(id, server.Requests.Last().Text);
 		Assert.False(s.Shown("Status_Modal"));
-		Assert.Equal("button enabled", s.Widget("Publish_Overlay/m_publishButton"));
+		Assert.Equal("button enabled", s.Widget("Publish_Overlay/m_scenarioListContainer/Scenario Button"));
+	});
+
+	[Fact]
+	public void PublishAfterAnUnpublishPublishesThatScenarioAsANewItem() => Isolated.Run(() =>
+	{
+		using WebServerStandIn server = WebServerStandIn.Start();
+		Session s = Published();
+		string first = PublishId("First");
+
+		s.Do("click Publish_Overlay/m_settingsTab/TabUnpublish", "click Publish_Overlay/m_publishButton");
+
+		Assert.Equal(new[] { first, PublishId("First") }, Directory.GetDirectories(Items(s)).Select(Path.GetFileName).Order());
+		Assert.False(File.Exists(Scenario("publish.txt")));
+		Assert.False(s.Shown("Status_Modal"));
 	});
 
 	[Fact]
