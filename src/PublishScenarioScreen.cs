@@ -44,8 +44,10 @@ public class PublishScenarioScreen : BaseScenarioScreen
 
         PopulateScenarioList();
 
-        // Hide the settings until a scenario is selected
+        // Hide the settings and the publish buttons until a scenario is selected
         m_settingsTab.gameObject.SetActive(false);
+        m_publishButton.gameObject.SetActive(false);
+        m_republishButton.gameObject.SetActive(false);
 
         m_timer = 0.0f;
 

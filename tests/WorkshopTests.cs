@@ -137,6 +137,19 @@ public class WorkshopTests
 	});
 
 	[Fact]
+	public void PublishIsOfferedOnlyOnceAScenarioIsPicked() => Isolated.Run(() =>
+	{
+		Session s = SavedScenarioOnThePublishList();
+		s.Do("key Escape", "click Title_Screen/publishScenarioButton");
+
+		string list = s.Do("show Publish_Overlay");
+		Assert.Contains("Publish_Overlay/m_publishButton (hidden)", list);
+		Assert.Contains("Publish_Overlay/m_republishButton (hidden)", list);
+		s.Do("click Publish_Overlay/m_scenarioListContainer/Scenario Button");
+		Assert.Equal("button enabled", s.Widget("Publish_Overlay/m_publishButton"));
+	});
+
+	[Fact]
 	public void DeletingAPublishedScenarioDeletesItsItemAndItsFolder()
 	{
 		Isolated.Run(() =>
