@@ -174,8 +174,9 @@ public class PublishScenarioScreen : BaseScenarioScreen
         // publish ID.
         bool isPublished = pdata != null ? !string.IsNullOrEmpty(pdata.publishId) : false;
 
-        m_publishButton.gameObject.SetActive(!isPublished);
-        m_republishButton.gameObject.SetActive(isPublished);
+        // Offered only with a scenario's details shown, as they are in the scene
+        m_publishButton.gameObject.SetActive(!isPublished && m_scenarioDetailsContainer.activeSelf);
+        m_republishButton.gameObject.SetActive(isPublished && m_scenarioDetailsContainer.activeSelf);
 
         if (isPublished)
         {

@@ -175,6 +175,7 @@ public class WorkshopTests
 
 			Assert.False(Directory.Exists(Scenario("First")));
 			Assert.False(s.Shown("Status_Modal"));
+			Assert.Contains("Publish_Overlay/m_publishButton (hidden)", s.Do("show Publish_Overlay"));
 		});
 	}
 
