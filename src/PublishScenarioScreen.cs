@@ -44,8 +44,10 @@ public class PublishScenarioScreen : BaseScenarioScreen
 
         PopulateScenarioList();
 
-        // Hide the settings until a scenario is selected
+        // Hide the settings and the publish buttons until a scenario is selected
         m_settingsTab.gameObject.SetActive(false);
+        m_publishButton.gameObject.SetActive(false);
+        m_republishButton.gameObject.SetActive(false);
 
         m_timer = 0.0f;
 
@@ -172,8 +174,9 @@ public class PublishScenarioScreen : BaseScenarioScreen
         // publish ID.
         bool isPublished = pdata != null ? !string.IsNullOrEmpty(pdata.publishId) : false;
 
-        m_publishButton.gameObject.SetActive(!isPublished);
-        m_republishButton.gameObject.SetActive(isPublished);
+        // Offered only with a scenario's details shown, as they are in the scene
+        m_publishButton.gameObject.SetActive(!isPublished && m_scenarioDetailsContainer.activeSelf);
+        m_republishButton.gameObject.SetActive(isPublished && m_scenarioDetailsContainer.activeSelf);
 
         if (isPublished)
         {
@@ -485,9 +488,6 @@ public class PublishScenarioScreen : BaseScenarioScreen
                 // Send a delete to publishing service
                 ScenarioCreatorAPI.Instance.ElvotixUpdateVisibility(this, (() =>
                 {
-                    // After a successful unpublish the selection is cleared, so later actions have
-                    // no file until one is picked.
-                    m_filename = string.Empty;
                     HandleGeneric();
                 }));
             }

@@ -1371,10 +1371,6 @@ public class ScenarioCreatorAPI
 		
 		Debug.Log("Save Meta Data: "+ filename + " " + metaDataWrite);
 		
-		if(string.IsNullOrEmpty(metaDataWrite))
-		{
-			return;
-		}
 		WriteDeleteFile(metaDataWrite, scenarioDir, filename + "_metadata.txt");
 	}
 	

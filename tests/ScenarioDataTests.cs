@@ -57,6 +57,16 @@ public class ScenarioDataTests
 	});
 
 	[Fact]
+	public void BackFromNewLeavesTheTitleScreenWithoutTheSidebar() => Isolated.Run(() =>
+	{
+		Session s = new Session().AcceptTerms();
+		s.Do("click Title_Screen/createScenarioButton", "click New_Overlay/worldToggle", "key Escape");
+
+		Assert.True(s.Shown("Title_Screen"));
+		Assert.False(s.Shown("Sidebar"));
+	});
+
+	[Fact]
 	public void SaveAsWritesTheChangedSectionsAndAsksBeforeOverwriting() => Isolated.Run(() =>
 	{
 		Session s = Session.NewScenario("diseaseToggle", "worldToggle");
@@ -140,6 +150,21 @@ public class ScenarioDataTests
 	});
 
 	[Fact]
+	public void ClearedEmailsAreRemovedFromTheMetadataFile() => Isolated.Run(() =>
+	{
+		string[] emails = { "Meta_Data_Panel/privateEmail", "Meta_Data_Panel/01AAAAA_Public_Email/publicEmail" };
+		Session s = Session.NewScenario();
+		s.Do(emails.Select(e => "set " + e + " me@example.com").ToArray());
+		SaveAs(s, "Mail");
+		s.Do("click Error_Modal/Button_Action_A", "menu OpenOverlay Load_Overlay", "click Load_Overlay/m_scenarioListContainer/Scenario Button", "click Load_Overlay/m_loadButton");
+
+		s.Do(emails.Select(e => "set " + e + " ").ToArray());
+		s.Do("menu CallFunction SaveScenario");
+
+		Assert.False(File.Exists(Folder("Mail_metadata.txt")));
+	});
+
+	[Fact]
 	public void DeleteRemovesTheFolderAndItsMetadataFile() => Isolated.Run(() =>
 	{
 		Session s = Session.NewScenario();
@@ -151,6 +176,24 @@ public class ScenarioDataTests
 		Assert.False(Directory.Exists(Folder("Gone")));
 		Assert.False(File.Exists(Folder("Gone_metadata.txt")));
 		Assert.DoesNotContain("Scenario Button", s.Do("show Load_Overlay/m_scenarioListContainer"));
+	});
+
+	[Fact]
+	public void DeletePressedAgainAfterADeleteLeavesTheOtherScenario() => Isolated.Run(() =>
+	{
+		Session s = Session.NewScenario();
+		s.Do("set Meta_Data_Panel/privateEmail author@example.com");
+		SaveAs(s, "Kept");
+		s.Do("click Error_Modal/Button_Action_A");
+		SaveAs(s, "Gone");
+		s.Do("click Error_Modal/Button_Action_A", "menu OpenOverlay Load_Overlay", "click Load_Overlay/m_scenarioListContainer/Scenario Button");
+
+		for (int i = 0; i < 2; i++)
+			s.Do("click Load_Overlay/m_settingsTab/TabDelete", "click Confirmation_Modal/Button_Action_A");
+
+		Assert.False(Directory.Exists(Folder("Gone")));
+		Assert.NotEmpty(Files("Kept"));
+		Assert.True(File.Exists(Folder("Kept_metadata.txt")));
 	});
 
 	[Fact]
