@@ -10,6 +10,8 @@ public class StartTests
 
 		Assert.True(session.Shown("Steam_Error_Modal"));
 		Assert.Contains("blocked by Steam_Error_Modal", session.Do("click Title_Screen/createScenarioButton"));
+		Assert.Contains("blocked by Steam_Error_Modal", session.Do("menu CallFunction BackToStartMenu"));
+		Assert.False(session.Shown("Confirmation_Modal"));
 		Assert.False(Application.quitRequested);
 		session.Do("click Steam_Error_Modal/quitButton");
 		Assert.True(Application.quitRequested);

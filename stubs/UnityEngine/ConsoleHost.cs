@@ -76,10 +76,18 @@ namespace UnityEngine
                 t = t.children.FirstOrDefault(c => c.name == part && c.gameObject.activeInHierarchy) ?? t.children.FirstOrDefault(c => c.name == part);
                 if (t == null) { output.WriteLine("no object " + path); return null; }
             }
-            Transform modal = Root().children.LastOrDefault(c => c.gameObject.activeSelf && (c.name.Contains("Modal") || c.name == "Blocker_Modal"));
-            if (input && modal != null && !t.IsChildOf(modal)) { output.WriteLine("blocked by " + modal.name); return null; }
+            if (input && Blocked(t, output)) return null;
             if (input && !t.gameObject.activeInHierarchy) { output.WriteLine("not shown " + path); return null; }
             return t.gameObject;
+        }
+
+        /// <summary>True, and says so, when a modal is shown and the object is not in it.</summary>
+        private static bool Blocked(Transform t, TextWriter output)
+        {
+            Transform modal = Root().children.LastOrDefault(c => c.gameObject.activeSelf && c.name.Contains("Modal"));
+            if (modal == null || t.IsChildOf(modal)) return false;
+            output.WriteLine("blocked by " + modal.name);
+            return true;
         }
 
         private static void Click(GameObject go, int touch)
@@ -109,6 +117,7 @@ namespace UnityEngine
         /// <summary>Acts as a menu item: a TabItem with the action type and data, clicked, so the program's own menu code runs.</summary>
         private static void Menu(string actionType, string data, TextWriter output)
         {
+            if (Blocked(Root(), output)) return; // the menus lie behind any modal
             Type tabItem = Root().GetComponentsInChildren<MonoBehaviour>(true).Select(c => c.GetType().Assembly).Distinct()
                 .Select(a => a.GetType("TabItem")).FirstOrDefault(t => t != null);
             GameObject go = new GameObject("Menu_Item");
