@@ -31,6 +31,7 @@ public class CTermsScreen : CGameScreen
         EventDelegate.Add(quitButton.onClick, OnCloseClicked);
         EventDelegate.Add(closeButton.onClick, OnCloseClicked);
         EventDelegate.Add(continueButton.onClick, OnCloseClicked);
+        EventDelegate.Add(acceptToggle.onChange, OnAcceptToggled);
 
         // check if user has accepted the current terms
         bool hasAccepted = PlayerPrefs.GetString("userTermsVersion", "0.0") == termsVersion;

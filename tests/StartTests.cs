@@ -20,7 +20,7 @@ public class StartTests
 	[Fact]
 	public void TitleScreenShowsBothVersionsAndOpensNewLoadAndPublish() => Isolated.Run(() =>
 	{
-		Session session = new Session();
+		Session session = new Session().AcceptTerms();
 
 		Assert.True(session.Shown("Title_Screen"));
 		Assert.Equal("label \"ui_meta_game_version_number: 1.16.7\"", session.Widget("Title_Screen/gameVersionNumber"));
@@ -36,7 +36,7 @@ public class StartTests
 	[Fact]
 	public void BackKeyClosesTheOverlayOnTop() => Isolated.Run(() =>
 	{
-		Session session = new Session();
+		Session session = new Session().AcceptTerms();
 		session.Do("click Title_Screen/loadScenarioButton");
 		Assert.True(session.Shown("Load_Overlay"));
 
@@ -49,7 +49,10 @@ public class StartTests
 	{
 		Isolated.Run(() =>
 		{
-		Session session = new Session();
+			Session session = new Session();
+			Assert.True(session.Shown("Terms_Overlay"));
+			Assert.Contains("blocked by Terms_Overlay", session.Do("click Title_Screen/createScenarioButton"));
+			session.Do("click Terms_Overlay/acceptToggle", "click Terms_Overlay/acceptToggle", "click Terms_Overlay/acceptButton");
 			Assert.True(session.Shown("Terms_Overlay"));
 			session.Do("click Terms_Overlay/quitButton");
 			Assert.True(Application.quitRequested);

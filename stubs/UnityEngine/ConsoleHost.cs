@@ -81,10 +81,10 @@ namespace UnityEngine
             return t.gameObject;
         }
 
-        /// <summary>True, and says so, when a modal is shown and the object is not in it.</summary>
+        /// <summary>True, and says so, when a modal (or the terms overlay, which covers the screen) is shown and the object is not in it.</summary>
         private static bool Blocked(Transform t, TextWriter output)
         {
-            Transform modal = Root().children.LastOrDefault(c => c.gameObject.activeSelf && c.name.Contains("Modal"));
+            Transform modal = Root().children.LastOrDefault(c => c.gameObject.activeSelf && (c.name.Contains("Modal") || c.name == "Terms_Overlay"));
             if (modal == null || t.IsChildOf(modal)) return false;
             output.WriteLine("blocked by " + modal.name);
             return true;
