@@ -138,13 +138,17 @@ public class TechTreeTests
 	});
 
 	[Fact]
-	public void APositionOfZeroOrLessMovesTheTechToTheFirstHex() => Isolated.Run(() =>
+	public void ABadPositionIsLoggedAndOneOfZeroOrLessMovesTheTechToTheFirstHexAndTheScenarioIsSaved() => Isolated.Run(() =>
 	{
 		Session s = NewScenario();
 		ClickHex(s, 23);
+		s.Do("set " + Panel + "TechGrid abc");
+		Assert.Contains(Debug.errors, e => e.StartsWith("System.FormatException"));
 		s.Do("set " + Panel + "TechGrid 0");
 
 		Assert.Equal("air_1", At(1).id);
+		s.Do("menu CallFunction SaveScenario", "set Save_Overlay/m_filenameInput Trees", "click Save_Overlay/m_saveButton");
+		Assert.True(File.Exists(Path.Combine(ScenarioCreatorAPI.Instance.GetScenarioDataPath(), "Trees", "scenario.txt")));
 	});
 
 	[Fact]

@@ -30,22 +30,26 @@ namespace UnityEngine
             string arg = words.Length > 1 ? words[1] : "";
             string rest = words.Length > 2 ? words[2] : "";
             string path = line.Trim().Substring(words[0].Length).Trim(); // the rest of the line, as object names hold spaces
-            switch (words[0])
+            try
             {
-                case "screens": foreach (Transform t in Root()) output.WriteLine(t.name + (t.gameObject.activeSelf ? " shown" : "")); break;
-                case "show": Show(Lookup(path, output, false), path.Contains('/') ? path.Substring(0, path.LastIndexOf('/') + 1) : "", output); break;
-                case "click": Click(Lookup(path, output, true), -1); break;
-                case "rclick": Click(Lookup(path, output, true), -2); break;
-                case "set": // the longest start of the line that names an object is the path, as names hold spaces
-                    int cut = path.Length;
-                    while ((cut = path.LastIndexOf(' ', cut - 1)) > 0 && Lookup(path.Substring(0, cut), TextWriter.Null, false) == null) { }
-                    Set(Lookup(cut > 0 ? path.Substring(0, cut) : arg, output, true), cut > 0 ? path.Substring(cut + 1) : rest, output); break;
-                case "menu": Menu(arg, rest, output); break;
-                case "key": Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
-                case "wait": for (int i = int.TryParse(arg, out int n) ? n : 30; i > 0; i--) Engine.RunFrame(); break;
-                case "quit": Application.Quit(); break;
-                default: output.WriteLine(Help); return;
+                switch (words[0])
+                {
+                    case "screens": foreach (Transform t in Root()) output.WriteLine(t.name + (t.gameObject.activeSelf ? " shown" : "")); break;
+                    case "show": Show(Lookup(path, output, false), path.Contains('/') ? path.Substring(0, path.LastIndexOf('/') + 1) : "", output); break;
+                    case "click": Click(Lookup(path, output, true), -1); break;
+                    case "rclick": Click(Lookup(path, output, true), -2); break;
+                    case "set": // the longest start of the line that names an object is the path, as names hold spaces
+                        int cut = path.Length;
+                        while ((cut = path.LastIndexOf(' ', cut - 1)) > 0 && Lookup(path.Substring(0, cut), TextWriter.Null, false) == null) { }
+                        Set(Lookup(cut > 0 ? path.Substring(0, cut) : arg, output, true), cut > 0 ? path.Substring(cut + 1) : rest, output); break;
+                    case "menu": Menu(arg, rest, output); break;
+                    case "key": Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
+                    case "wait": for (int i = int.TryParse(arg, out int n) ? n : 30; i > 0; i--) Engine.RunFrame(); break;
+                    case "quit": Application.Quit(); break;
+                    default: output.WriteLine(Help); return;
+                }
             }
+            catch (Exception e) { Debug.LogException(e is TargetInvocationException t ? t.InnerException : e); } // as the engine logs a handler's, and goes on
             Settle();
         }
 
