@@ -18,13 +18,15 @@ public class WorkshopTests
 		System.Console.SetIn(new StringReader(icon + "\n"));
 		s.AcceptTerms();
 		s.Do(first);
-		s.Do("click Title_Screen/createScenarioButton", "click New_Overlay/createScenarioButton",
-			"click Meta_Data_Panel/ScenarioIconSelection/uploadButton",
-			"menu CallFunction SaveScenario", "set Save_Overlay/m_filenameInput First", "click Save_Overlay/m_saveButton", "click Error_Modal/Button_Action_A",
-			"menu CallFunction BackToStartMenu", "click Confirmation_Modal/Button_Action_A",
-			"click Title_Screen/publishScenarioButton", "click Publish_Overlay/m_scenarioListContainer/Scenario Button");
+		s.Do(NewSaved("First", "click Meta_Data_Panel/ScenarioIconSelection/uploadButton"));
+		s.Do("click Title_Screen/publishScenarioButton", "click Publish_Overlay/m_scenarioListContainer/Scenario Button");
 		return s;
 	}
+
+	/// <summary>From the title screen, a new scenario, changed by the commands, saved under the name, and back to the title screen.</summary>
+	static string[] NewSaved(string name, params string[] changes) => new[] { "click Title_Screen/createScenarioButton", "click New_Overlay/createScenarioButton" }
+		.Concat(changes).Concat(new[] { "menu CallFunction SaveScenario", "set Save_Overlay/m_filenameInput " + name, "click Save_Overlay/m_saveButton",
+			"click Error_Modal/Button_Action_A", "menu CallFunction BackToStartMenu", "click Confirmation_Modal/Button_Action_A" }).ToArray();
 
 	static string Scenario(string name) => Path.Combine(ScenarioCreatorAPI.Instance.GetScenarioDataPath(), name);
 
@@ -69,6 +71,18 @@ public class WorkshopTests
 		Assert.Contains(id, server.Requests[0].Text);
 		Assert.Equal((byte)'P', server.Requests[1].Files["data"][0]);
 		Assert.Equal(File.ReadAllBytes(Path.Combine(Scenario("First"), "icon.png")), server.Requests[2].Files["data"]);
+	});
+
+	[Fact]
+	public void TheSecondRowOfThePublishAndLoadListsIsPickedByItsNumber() => Isolated.Run(() =>
+	{
+		using WebServerStandIn server = WebServerStandIn.Start();
+		Session s = SavedScenarioOnThePublishList(NewSaved("Older"));
+
+		s.Do("click Publish_Overlay/m_scenarioListContainer/Scenario Button#2", "click Publish_Overlay/m_publishButton");
+		Assert.Equal(new[] { true, false }, new[] { "Older", "First" }.Select(name => ScenarioCreatorAPI.Instance.IsLocalFilePublished(name)));
+		s.Do("key Escape", "click Title_Screen/loadScenarioButton", "click Load_Overlay/m_scenarioListContainer/Scenario Button#2", "click Load_Overlay/m_loadButton");
+		Assert.Equal("Older", ScenarioCreatorAPI.Instance.currentlyEditingScenarioFileName);
 	});
 
 	[Fact]

@@ -71,13 +71,20 @@ namespace UnityEngine
             return root == null ? new GameObject().transform : root.transform;
         }
 
-        /// <summary>A path under the UI root's camera; while a modal is shown, input reaches only that modal.</summary>
+        /// <summary>
+        /// A path under the UI root's camera, a part "name#n" naming the n-th child of that name (in the order show
+        /// lists them); while a modal is shown, input reaches only that modal.
+        /// </summary>
         private static GameObject Lookup(string path, TextWriter output, bool input)
         {
             Transform t = Root();
             foreach (string part in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                t = t.children.FirstOrDefault(c => c.name == part && c.gameObject.activeInHierarchy) ?? t.children.FirstOrDefault(c => c.name == part);
+                int hash = part.LastIndexOf('#');
+                if (hash > 0 && int.TryParse(part.Substring(hash + 1), out int n))
+                    t = t.children.Where(c => c.name == part.Substring(0, hash)).ElementAtOrDefault(n - 1);
+                else
+                    t = t.children.FirstOrDefault(c => c.name == part && c.gameObject.activeInHierarchy) ?? t.children.FirstOrDefault(c => c.name == part);
                 if (t == null) { output.WriteLine("no object " + path); return null; }
             }
             if (input && Blocked(t, output)) return null;
