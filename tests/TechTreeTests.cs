@@ -16,12 +16,10 @@ public class TechTreeTests
 		return s;
 	}
 
-	/// <summary>The mouse is put on the hex at that grid position of the tree and the button pressed there.</summary>
-	static void ClickHex(Session s, int position, KeyCode button = KeyCode.Mouse0, string tree = "Transmissions_Panel")
+	/// <summary>Clicks (or right-clicks) the hex at that grid position of the tree, the hexes being made in grid order.</summary>
+	static void ClickHex(Session s, int position, string click = "click", string tree = "Transmissions_Panel")
 	{
-		TechHex hex = GameObject.Find(Program.UIRootName + "/Camera/" + tree).GetComponent<TechTree>().GetHexFromID(position);
-		Input.mousePosition = Camera.main.WorldToScreenPoint(hex.transform.position);
-		s.Do("key " + button);
+		s.Do(click + " " + tree + "/techTreeContainer/techHexPrefab(Clone)#" + position);
 	}
 
 	/// <summary>Picks the tech of that id (or "ui_none") in a requirement row's list.</summary>
@@ -42,17 +40,20 @@ public class TechTreeTests
 	}
 
 	[Fact]
-	public void ATechIsAddedOnAnEmptyHexMovedByItsPositionAndRemoved() => Isolated.Run(() =>
+	public void TechsAreAddedOnTheClickedHexesMovedByTheirPositionAndRemoved() => Isolated.Run(() =>
 	{
 		Session s = NewScenario();
 		Assert.Equal(new[] { "air_1", "air_2", "water_1" }, Tree().Select(t => t.id));
 
-		ClickHex(s, 1);
+		ClickHex(s, 5);
 		s.Do("click " + Panel + "AddTechHexButton");
-		Technology added = At(1);
-		Assert.Equal(4, Tree().Length);
-		s.Do("set " + Panel + "TechGrid 5");
-		Assert.Equal(5, added.gridPosition);
+		ClickHex(s, 9);
+		s.Do("click " + Panel + "AddTechHexButton");
+		Technology added = At(9);
+		Assert.Equal(5, Tree().Length);
+		Assert.NotNull(At(5));
+		s.Do("set " + Panel + "TechGrid 1");
+		Assert.Equal(1, added.gridPosition);
 		s.Do("click " + Panel + "RemoveTechHexButton");
 		Assert.DoesNotContain(added, ScenarioCreatorAPI.Instance.CurrentDisease.technologies);
 		Assert.Empty(Debug.errors);
@@ -80,15 +81,15 @@ public class TechTreeTests
 		Technology copy = At(2);
 		Assert.Equal(new[] { "Cough", "icon_cough" }, new[] { copy.name, copy.baseGraphic });
 		Assert.NotEqual("cough", copy.id);
-		ClickHex(s, 4, KeyCode.Mouse1);
+		ClickHex(s, 4, "rclick");
 		s.Do("click " + Panel + "contextDefaultTechList/containerTable/Element - air_2");
 		Assert.Equal(new[] { "Air 2", "tech_2" }, new[] { At(4).name, At(4).techOverlay });
 		Assert.Empty(At(4).requiredTechAND);
 
-		ClickHex(s, 3, KeyCode.Mouse1);
+		ClickHex(s, 3, "rclick");
 		s.Do("menu CallFunction AddEmptyTech");
 		Assert.NotNull(At(3));
-		ClickHex(s, 2, KeyCode.Mouse1);
+		ClickHex(s, 2, "rclick");
 		s.Do("menu CallFunction DeleteSelectedTech");
 		Assert.DoesNotContain(copy, ScenarioCreatorAPI.Instance.CurrentDisease.technologies);
 	});

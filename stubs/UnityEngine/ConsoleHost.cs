@@ -109,6 +109,12 @@ namespace UnityEngine
             UICamera.selectedObject = go;
             go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
             UICamera.currentTouchID = -1;
+            // An object with a collider (a tech hex) is picked by the program's own raycast: the mouse goes onto it
+            // and its button goes down there for a frame and up the next.
+            Collider collider = go.GetComponents<Collider>().FirstOrDefault(c => c.enabled);
+            if (collider == null) return;
+            Input.mousePosition = Camera.main.WorldToScreenPoint(collider.bounds.center);
+            Input.Press(touch == -1 ? KeyCode.Mouse0 : KeyCode.Mouse1);
         }
 
         private static void Set(GameObject go, string value, TextWriter output)
