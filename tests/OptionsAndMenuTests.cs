@@ -64,10 +64,11 @@ public class OptionsAndMenuTests
 	});
 
 	[Fact]
-	public void HelpLinksOpenOnlyWhenConfirmed() => Isolated.Run(() =>
+	public void TheHelpTabOpensHelpWhoseLinksOpenOnlyWhenConfirmed() => Isolated.Run(() =>
 	{
 		Session session = new Session().AcceptTerms();
-		session.Do("menu OpenOverlay Help_Overlay");
+		Assert.Contains("GA: screen PC Help clicked under Scenario Creator", Printed(session, "click Taskbar/helpTab"));
+		Assert.True(session.Shown("Help_Overlay"));
 
 		Assert.DoesNotContain("OpenURL", Printed(session, "click Help_Overlay/steamWorkshopButton", "click Confirmation_Modal/Button_Action_B"));
 		Assert.Contains("OpenURL: http://steamcommunity.com/workshop/browse/", Printed(session, "click Help_Overlay/steamWorkshopButton", "click Confirmation_Modal/Button_Action_A"));
