@@ -101,7 +101,7 @@ public class WorkshopTests
 	});
 
 	[Fact]
-	public void VisibilityChangesToFriendsOnlyAndToPrivate() => Isolated.Run(() =>
+	public void VisibilityChangesToFriendsOnlyToPrivateAndBackToPublic() => Isolated.Run(() =>
 	{
 		using WebServerStandIn server = WebServerStandIn.Start();
 		Session s = Published();
@@ -117,6 +117,10 @@ public class WorkshopTests
 		Assert.Equal(2, Visibility(s, id));
 		Assert.Equal(VisibilityStatus.Private, ScenarioCreatorAPI.Instance.LocalLoadPublish("First").visibility);
 		Assert.Equal(5, server.Requests.Count);
+
+		s.Do("click Publish_Overlay/changeVisibilityModal/publicVisibilityToggle");
+		Assert.Equal(0, Visibility(s, id));
+		Assert.Equal(VisibilityStatus.Public, ScenarioCreatorAPI.Instance.LocalLoadPublish("First").visibility);
 	});
 
 	[Fact]
