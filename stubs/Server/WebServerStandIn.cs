@@ -7,13 +7,14 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
 
 /// <summary>
 /// Listens on a free port of 127.0.0.1 and sets the <see cref="Setting"/> environment variable to its
 /// URL, which the start reads to point the program's server URLs here; disposing stops it and clears
-/// the setting. Answers: a post to .../gamesupport.php gets "ok"; a post to .../plague/scenarios gets
+/// the setting. Started by a user on its own (Main), it prints its URL, then a line for each request. Answers: a post to .../gamesupport.php gets "ok"; a post to .../plague/scenarios gets
 /// {"ok":true} (the data and icon uploads, ?type=data / ?type=icon, get {"ok":"True"}); anything else 404.
 /// </summary>
 public sealed class WebServerStandIn : IDisposable
@@ -38,10 +39,12 @@ public sealed class WebServerStandIn : IDisposable
 
 	readonly HttpListener listener = new HttpListener();
 	readonly List<Request> received = new List<Request>();
+	readonly TextWriter log;
 	public readonly string Url;
 
-	WebServerStandIn()
+	WebServerStandIn(TextWriter log = null)
 	{
+		this.log = log;
 		for (int attempt = 0; ; attempt++)
 		{
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -54,6 +57,13 @@ public sealed class WebServerStandIn : IDisposable
 			catch (HttpListenerException) when (attempt < 5) { listener.Prefixes.Clear(); }
 		}
 		Task.Run(Serve);
+	}
+
+	/// <summary>Run by a user (dotnet run --project stubs/Server): prints the URL, then each request's method, path and form fields, until stopped.</summary>
+	public static void Main()
+	{
+		Console.WriteLine(new WebServerStandIn(Console.Out).Url);
+		Thread.Sleep(Timeout.Infinite);
 	}
 
 	public static WebServerStandIn Start()
@@ -78,6 +88,7 @@ public sealed class WebServerStandIn : IDisposable
 			catch (Exception) { return; }
 			Request request = Read(context.Request);
 			lock (received) received.Add(request);
+			if (log != null) log.WriteLine(request.Method + " /" + request.Path + string.Concat(request.Fields.Select(f => " " + f.Key + "=" + f.Value)));
 			string answer = Answer(request);
 			context.Response.StatusCode = answer == null ? 404 : 200;
 			byte[] bytes = Encoding.UTF8.GetBytes(answer ?? "not found");
