@@ -10,6 +10,8 @@ public class StartTests
 
 		Assert.True(session.Shown("Steam_Error_Modal"));
 		Assert.Contains("blocked by Steam_Error_Modal", session.Do("click Title_Screen/createScenarioButton"));
+		Assert.Contains("blocked by Steam_Error_Modal", session.Do("menu CallFunction BackToStartMenu"));
+		Assert.False(session.Shown("Confirmation_Modal"));
 		Assert.False(Application.quitRequested);
 		session.Do("click Steam_Error_Modal/quitButton");
 		Assert.True(Application.quitRequested);
@@ -18,7 +20,7 @@ public class StartTests
 	[Fact]
 	public void TitleScreenShowsBothVersionsAndOpensNewLoadAndPublish() => Isolated.Run(() =>
 	{
-		Session session = new Session();
+		Session session = new Session().AcceptTerms();
 
 		Assert.True(session.Shown("Title_Screen"));
 		Assert.Equal("label \"ui_meta_game_version_number: 1.16.7\"", session.Widget("Title_Screen/gameVersionNumber"));
@@ -34,7 +36,7 @@ public class StartTests
 	[Fact]
 	public void BackKeyClosesTheOverlayOnTop() => Isolated.Run(() =>
 	{
-		Session session = new Session();
+		Session session = new Session().AcceptTerms();
 		session.Do("click Title_Screen/loadScenarioButton");
 		Assert.True(session.Shown("Load_Overlay"));
 
@@ -47,7 +49,10 @@ public class StartTests
 	{
 		Isolated.Run(() =>
 		{
-		Session session = new Session();
+			Session session = new Session();
+			Assert.True(session.Shown("Terms_Overlay"));
+			Assert.Contains("blocked by Terms_Overlay", session.Do("click Title_Screen/createScenarioButton"));
+			session.Do("click Terms_Overlay/acceptToggle", "click Terms_Overlay/acceptToggle", "click Terms_Overlay/acceptButton");
 			Assert.True(session.Shown("Terms_Overlay"));
 			session.Do("click Terms_Overlay/quitButton");
 			Assert.True(Application.quitRequested);

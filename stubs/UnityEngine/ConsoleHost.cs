@@ -30,22 +30,26 @@ namespace UnityEngine
             string arg = words.Length > 1 ? words[1] : "";
             string rest = words.Length > 2 ? words[2] : "";
             string path = line.Trim().Substring(words[0].Length).Trim(); // the rest of the line, as object names hold spaces
-            switch (words[0])
+            try
             {
-                case "screens": foreach (Transform t in Root()) output.WriteLine(t.name + (t.gameObject.activeSelf ? " shown" : "")); break;
-                case "show": Show(Lookup(path, output, false), path.Contains('/') ? path.Substring(0, path.LastIndexOf('/') + 1) : "", output); break;
-                case "click": Click(Lookup(path, output, true), -1); break;
-                case "rclick": Click(Lookup(path, output, true), -2); break;
-                case "set": // the longest start of the line that names an object is the path, as names hold spaces
-                    int cut = path.Length;
-                    while ((cut = path.LastIndexOf(' ', cut - 1)) > 0 && Lookup(path.Substring(0, cut), TextWriter.Null, false) == null) { }
-                    Set(Lookup(cut > 0 ? path.Substring(0, cut) : arg, output, true), cut > 0 ? path.Substring(cut + 1) : rest, output); break;
-                case "menu": Menu(arg, rest, output); break;
-                case "key": Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
-                case "wait": for (int i = int.TryParse(arg, out int n) ? n : 30; i > 0; i--) Engine.RunFrame(); break;
-                case "quit": Application.Quit(); break;
-                default: output.WriteLine(Help); return;
+                switch (words[0])
+                {
+                    case "screens": foreach (Transform t in Root()) output.WriteLine(t.name + (t.gameObject.activeSelf ? " shown" : "")); break;
+                    case "show": Show(Lookup(path, output, false), path.Contains('/') ? path.Substring(0, path.LastIndexOf('/') + 1) : "", output); break;
+                    case "click": Click(Lookup(path, output, true), -1); break;
+                    case "rclick": Click(Lookup(path, output, true), -2); break;
+                    case "set": // the longest start of the line that names an object is the path, as names hold spaces
+                        int cut = path.Length;
+                        while ((cut = path.LastIndexOf(' ', cut - 1)) > 0 && Lookup(path.Substring(0, cut), TextWriter.Null, false) == null) { }
+                        Set(Lookup(cut > 0 ? path.Substring(0, cut) : arg, output, true), cut > 0 ? path.Substring(cut + 1) : rest, output); break;
+                    case "menu": Menu(arg, rest, output); break;
+                    case "key": Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
+                    case "wait": for (int i = int.TryParse(arg, out int n) ? n : 30; i > 0; i--) Engine.RunFrame(); break;
+                    case "quit": Application.Quit(); break;
+                    default: output.WriteLine(Help); return;
+                }
             }
+            catch (Exception e) { Debug.LogException(e is TargetInvocationException t ? t.InnerException : e); } // as the engine logs a handler's, and goes on
             Settle();
         }
 
@@ -67,19 +71,34 @@ namespace UnityEngine
             return root == null ? new GameObject().transform : root.transform;
         }
 
-        /// <summary>A path under the UI root's camera; while a modal is shown, input reaches only that modal.</summary>
+        /// <summary>
+        /// A path under the UI root's camera, a part "name#n" naming the n-th child of that name (in the order show
+        /// lists them); while a modal is shown, input reaches only that modal.
+        /// </summary>
         private static GameObject Lookup(string path, TextWriter output, bool input)
         {
             Transform t = Root();
             foreach (string part in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                t = t.children.FirstOrDefault(c => c.name == part && c.gameObject.activeInHierarchy) ?? t.children.FirstOrDefault(c => c.name == part);
+                int hash = part.LastIndexOf('#');
+                if (hash > 0 && int.TryParse(part.Substring(hash + 1), out int n))
+                    t = t.children.Where(c => c.name == part.Substring(0, hash)).ElementAtOrDefault(n - 1);
+                else
+                    t = t.children.FirstOrDefault(c => c.name == part && c.gameObject.activeInHierarchy) ?? t.children.FirstOrDefault(c => c.name == part);
                 if (t == null) { output.WriteLine("no object " + path); return null; }
             }
-            Transform modal = Root().children.LastOrDefault(c => c.gameObject.activeSelf && (c.name.Contains("Modal") || c.name == "Blocker_Modal"));
-            if (input && modal != null && !t.IsChildOf(modal)) { output.WriteLine("blocked by " + modal.name); return null; }
+            if (input && Blocked(t, output)) return null;
             if (input && !t.gameObject.activeInHierarchy) { output.WriteLine("not shown " + path); return null; }
             return t.gameObject;
+        }
+
+        /// <summary>True, and says so, when a modal (or the terms overlay, which covers the screen) is shown and the object is not in it.</summary>
+        private static bool Blocked(Transform t, TextWriter output)
+        {
+            Transform modal = Root().children.LastOrDefault(c => c.gameObject.activeSelf && (c.name.Contains("Modal") || c.name == "Terms_Overlay"));
+            if (modal == null || t.IsChildOf(modal)) return false;
+            output.WriteLine("blocked by " + modal.name);
+            return true;
         }
 
         private static void Click(GameObject go, int touch)
@@ -90,6 +109,12 @@ namespace UnityEngine
             UICamera.selectedObject = go;
             go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
             UICamera.currentTouchID = -1;
+            // An object with a collider (a tech hex) is picked by the program's own raycast: the mouse goes onto it
+            // and its button goes down there for a frame and up the next.
+            Collider collider = go.GetComponents<Collider>().FirstOrDefault(c => c.enabled);
+            if (collider == null) return;
+            Input.mousePosition = Camera.main.WorldToScreenPoint(collider.bounds.center);
+            Input.Press(touch == -1 ? KeyCode.Mouse0 : KeyCode.Mouse1);
         }
 
         private static void Set(GameObject go, string value, TextWriter output)
@@ -109,6 +134,7 @@ namespace UnityEngine
         /// <summary>Acts as a menu item: a TabItem with the action type and data, clicked, so the program's own menu code runs.</summary>
         private static void Menu(string actionType, string data, TextWriter output)
         {
+            if (Blocked(Root(), output)) return; // the menus lie behind any modal
             Type tabItem = Root().GetComponentsInChildren<MonoBehaviour>(true).Select(c => c.GetType().Assembly).Distinct()
                 .Select(a => a.GetType("TabItem")).FirstOrDefault(t => t != null);
             GameObject go = new GameObject("Menu_Item");
