@@ -212,9 +212,7 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; properties = new Dictionary<string, object>(source.properties); }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public void SetColor(string property, Color value) { properties[property] = value; }
-        public Color GetColor(string property) { return properties.TryGetValue(property, out object v) ? (Color)v : Color.white; }
         public void SetTexture(string property, Texture value) { properties[property] = value; }
         public Texture GetTexture(string property) { return properties.TryGetValue(property, out object v) ? (Texture)v : null; }
         public void SetVector(string property, Vector4 value) { properties[property] = value; }
@@ -225,7 +223,6 @@ namespace UnityEngine
     {
         private Material shared;
         public bool enabled = true;
-        public Material sharedMaterial { get { return shared; } set { shared = value; } }
         public Material material { get { return shared ?? (shared = new Material(Shader.Find("Standard"))); } set { shared = value; } }
     }
     public class MeshRenderer : Renderer { }
@@ -233,20 +230,7 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public virtual Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
-    }
-    public class BoxCollider : Collider
-    {
-        public Vector3 size = Vector3.one;
-        public Vector3 center;
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                return new Bounds(transform.TransformPoint(center), new Vector3(size.x * s.x, size.y * s.y, size.z * s.z));
-            }
-        }
+        public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
 
     public static class Physics
@@ -274,8 +258,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public Rect rect = new Rect(0, 0, 1, 1);
-        public bool orthographic = true;
-        public float orthographicSize = 1f;
         public static Camera main { get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled); } }
         public int pixelWidth { get { return Mathf.RoundToInt(Screen.width * rect.width); } }
         public int pixelHeight { get { return Mathf.RoundToInt(Screen.height * rect.height); } }
