@@ -44,10 +44,8 @@ public class PublishScenarioScreen : BaseScenarioScreen
 
         PopulateScenarioList();
 
-        // Hide the settings and the publish buttons until a scenario is selected
+        // Hide the settings until a scenario is selected
         m_settingsTab.gameObject.SetActive(false);
-        m_publishButton.gameObject.SetActive(false);
-        m_republishButton.gameObject.SetActive(false);
 
         m_timer = 0.0f;
 
@@ -174,9 +172,8 @@ public class PublishScenarioScreen : BaseScenarioScreen
         // publish ID.
         bool isPublished = pdata != null ? !string.IsNullOrEmpty(pdata.publishId) : false;
 
-        // Offered only with a scenario's details shown, as they are in the scene
-        m_publishButton.gameObject.SetActive(!isPublished && m_scenarioDetailsContainer.activeSelf);
-        m_republishButton.gameObject.SetActive(isPublished && m_scenarioDetailsContainer.activeSelf);
+        m_publishButton.gameObject.SetActive(!isPublished);
+        m_republishButton.gameObject.SetActive(isPublished);
 
         if (isPublished)
         {

@@ -162,7 +162,7 @@ public class OptionsAndMenuTests
 		Assert.Contains("GA: screen PC Saved Scenario", Printed(session, "menu CallFunction SaveScenario"));
 
 		session.Do("set Save_Overlay/m_filenameInput Mine", "click Save_Overlay/m_saveButton", "click Error_Modal/Button_Action_A", "menu CallFunction BackToStartMenu", "click Confirmation_Modal/Button_Action_A",
-			"click Title_Screen/publishScenarioButton", "click Publish_Overlay/m_scenarioListContainer/Scenario Button", "click Publish_Overlay/m_publishButton", "click Publish_Overlay/m_settingsTab/TabVisibility");
+			"click Title_Screen/publishScenarioButton", "click Publish_Overlay/m_scenarioListContainer/Scenario Button", "click Publish_Overlay/m_scenarioDetailsContainer/m_publishButton", "click Publish_Overlay/m_settingsTab/TabVisibility");
 		string published = Printed(session, "click Publish_Overlay/changeVisibilityModal/friendsOnlyVisibilityToggle");
 		Assert.Contains("GA: screen PC Scenario published", published);
 		Assert.Contains("GA: screen PC Disease lab only published scenario", published);

@@ -135,14 +135,14 @@ public class ScenarioDataTests
 		SaveAs(s, "Other");
 		s.Do("click Error_Modal/Button_Action_A", "menu OpenOverlay Load_Overlay", "set Load_Overlay/m_filenameInput Open", "click Load_Overlay/m_loadButton");
 		// "Other", the newest, heads the publish list.
-		s.Do("menu OpenScreen Title_Screen", "click Title_Screen/publishScenarioButton", "click Publish_Overlay/m_scenarioListContainer/Scenario Button", "click Publish_Overlay/m_publishButton", "key Escape");
+		s.Do("menu OpenScreen Title_Screen", "click Title_Screen/publishScenarioButton", "click Publish_Overlay/m_scenarioListContainer/Scenario Button", "click Publish_Overlay/m_scenarioDetailsContainer/m_publishButton", "key Escape");
 		s.Do("menu OpenScreen Country_Data_Panel", "click Country_Data_Panel/countryTable/japan", "set Country_Data_Panel/countryName Nippon", "menu CallFunction SaveScenario", "click Error_Modal/Button_Action_A");
 
 		Assert.Contains(" name:Nippon", File.ReadAllText(Path.Combine(Folder("Open"), "countries.txt")));
 		Assert.DoesNotContain("Nippon", File.ReadAllText(Path.Combine(Folder("Other"), "countries.txt")));
 
 		// Now "Open" heads the list: published while open, its next save keeps the link and offers to republish.
-		s.Do("menu OpenScreen Title_Screen", "click Title_Screen/publishScenarioButton", "click Publish_Overlay/m_scenarioListContainer/Scenario Button", "click Publish_Overlay/m_publishButton", "key Escape");
+		s.Do("menu OpenScreen Title_Screen", "click Title_Screen/publishScenarioButton", "click Publish_Overlay/m_scenarioListContainer/Scenario Button", "click Publish_Overlay/m_scenarioDetailsContainer/m_publishButton", "key Escape");
 		string id = ScenarioCreatorAPI.Instance.LocalLoadPublish("Open").publishId;
 		s.Do("menu CallFunction SaveScenario");
 		Assert.True(s.Shown("Comment_Modal"));

@@ -118,7 +118,7 @@ public class TranslationTests
 		Session session = Locked();
 		ExportAndImportGerman(session, Path.Combine(session.home, "german.txt"));
 		session.Do("menu CallFunction BackToStartMenu", "click Confirmation_Modal/Button_Action_A", "click Title_Screen/publishScenarioButton",
-			"click Publish_Overlay/m_scenarioListContainer/Scenario Button", "click Publish_Overlay/m_publishButton", "key Escape",
+			"click Publish_Overlay/m_scenarioListContainer/Scenario Button", "click Publish_Overlay/m_scenarioDetailsContainer/m_publishButton", "key Escape",
 			"menu OpenOverlay Import_Overlay", "click Import_Overlay/scenariosTable/CustomScenario_0", "click Import_Overlay/downloadScenarioButton", "click Loading_Modal_Overlay/acceptButton");
 		Assert.EndsWith(" language_tags:German", File.ReadAllText(Path.Combine(Folder("ui_untitled_scenario"), "publish.txt")));
 	});

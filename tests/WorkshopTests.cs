@@ -39,7 +39,7 @@ public class WorkshopTests
 	static Session Published()
 	{
 		Session s = SavedScenarioOnThePublishList();
-		s.Do("click Publish_Overlay/m_publishButton");
+		s.Do("click Publish_Overlay/m_scenarioDetailsContainer/m_publishButton");
 		return s;
 	}
 
@@ -56,7 +56,7 @@ public class WorkshopTests
 		using WebServerStandIn server = WebServerStandIn.Start();
 		Session s = SavedScenarioOnThePublishList();
 
-		s.Do("click Publish_Overlay/m_categoryDropDown/containerTable/00_04 - Element - Horror", "click Publish_Overlay/m_publishButton");
+		s.Do("click Publish_Overlay/m_categoryDropDown/containerTable/00_04 - Element - Horror", "click Publish_Overlay/m_scenarioDetailsContainer/m_publishButton");
 
 		string id = PublishId("First");
 		Assert.Equal(new[] { id }, Directory.GetDirectories(Items(s)).Select(Path.GetFileName));
@@ -79,7 +79,7 @@ public class WorkshopTests
 		using WebServerStandIn server = WebServerStandIn.Start();
 		Session s = SavedScenarioOnThePublishList(NewSaved("Older"));
 
-		s.Do("click Publish_Overlay/m_scenarioListContainer/Scenario Button#2", "click Publish_Overlay/m_publishButton");
+		s.Do("click Publish_Overlay/m_scenarioListContainer/Scenario Button#2", "click Publish_Overlay/m_scenarioDetailsContainer/m_publishButton");
 		Assert.Equal(new[] { true, false }, new[] { "Older", "First" }.Select(name => ScenarioCreatorAPI.Instance.IsLocalFilePublished(name)));
 		s.Do("key Escape", "click Title_Screen/loadScenarioButton", "click Load_Overlay/m_scenarioListContainer/Scenario Button#2", "click Load_Overlay/m_loadButton");
 		Assert.Equal("Older", ScenarioCreatorAPI.Instance.currentlyEditingScenarioFileName);
@@ -92,7 +92,7 @@ public class WorkshopTests
 		Session s = Published();
 		string id = PublishId("First");
 
-		s.Do("click Publish_Overlay/m_republishButton", "set Comment_Modal/m_input Fixed the start date", "click Comment_Modal/Button_Action_A");
+		s.Do("click Publish_Overlay/m_scenarioDetailsContainer/m_republishButton", "set Comment_Modal/m_input Fixed the start date", "click Comment_Modal/Button_Action_A");
 
 		Assert.Equal(id, PublishId("First"));
 		Assert.Single(Directory.GetDirectories(Items(s)));
@@ -147,7 +147,7 @@ public class WorkshopTests
 		Session s = Published();
 		string first = PublishId("First");
 
-		s.Do("click Publish_Overlay/m_settingsTab/TabUnpublish", "click Publish_Overlay/m_publishButton");
+		s.Do("click Publish_Overlay/m_settingsTab/TabUnpublish", "click Publish_Overlay/m_scenarioDetailsContainer/m_publishButton");
 
 		Assert.Equal(new[] { first, PublishId("First") }, Directory.GetDirectories(Items(s)).Select(Path.GetFileName).Order());
 		Assert.False(File.Exists(Scenario("publish.txt")));
@@ -160,11 +160,10 @@ public class WorkshopTests
 		Session s = SavedScenarioOnThePublishList();
 		s.Do("key Escape", "click Title_Screen/publishScenarioButton");
 
-		string list = s.Do("show Publish_Overlay");
-		Assert.Contains("Publish_Overlay/m_publishButton (hidden)", list);
-		Assert.Contains("Publish_Overlay/m_republishButton (hidden)", list);
+		Assert.StartsWith("not shown", s.Do("click Publish_Overlay/m_scenarioDetailsContainer/m_publishButton"));
+		Assert.StartsWith("not shown", s.Do("click Publish_Overlay/m_scenarioDetailsContainer/m_republishButton"));
 		s.Do("click Publish_Overlay/m_scenarioListContainer/Scenario Button");
-		Assert.Equal("button enabled", s.Widget("Publish_Overlay/m_publishButton"));
+		Assert.Equal("button enabled", s.Widget("Publish_Overlay/m_scenarioDetailsContainer/m_publishButton"));
 	});
 
 	[Fact]
@@ -193,7 +192,7 @@ public class WorkshopTests
 
 			Assert.False(Directory.Exists(Scenario("First")));
 			Assert.False(s.Shown("Status_Modal"));
-			Assert.Contains("Publish_Overlay/m_publishButton (hidden)", s.Do("show Publish_Overlay"));
+			Assert.StartsWith("not shown", s.Do("click Publish_Overlay/m_scenarioDetailsContainer/m_publishButton"));
 		});
 	}
 
@@ -251,7 +250,7 @@ public class WorkshopTests
 		using WebServerStandIn server = WebServerStandIn.Start();
 		Session s = SavedScenarioOnThePublishList("menu OpenOverlay Options_Overlay", "click Options_Overlay/allowElvotixUploadToggle/off", "key Escape");
 
-		s.Do("click Publish_Overlay/m_publishButton");
+		s.Do("click Publish_Overlay/m_scenarioDetailsContainer/m_publishButton");
 
 		Assert.False(string.IsNullOrEmpty(PublishId("First")));
 		Assert.False(s.Shown("Status_Modal"));
@@ -267,7 +266,7 @@ public class WorkshopTests
 			Session s = SavedScenarioOnThePublishList();
 			File.WriteAllText(Path.Combine(s.home, ".scenario-creator", "workshop"), "");
 
-			s.Do("click Publish_Overlay/m_publishButton");
+			s.Do("click Publish_Overlay/m_scenarioDetailsContainer/m_publishButton");
 
 			Assert.True(s.Shown("Confirmation_Modal"));
 			s.Do("click Confirmation_Modal/Button_Action_B");
@@ -281,7 +280,7 @@ public class WorkshopTests
 			string scenario = Path.Combine(Scenario("First"), "scenario.txt");
 			File.WriteAllText(scenario, File.ReadAllText(scenario).Replace("scen_title:ui_untitled_scenario", "scen_title:" + new string('x', 200)));
 
-			s.Do("click Publish_Overlay/m_publishButton");
+			s.Do("click Publish_Overlay/m_scenarioDetailsContainer/m_publishButton");
 
 			Assert.True(s.Shown("Confirmation_Modal"));
 			s.Do("click Confirmation_Modal/Button_Action_B");
