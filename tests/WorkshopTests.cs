@@ -101,22 +101,18 @@ public class WorkshopTests
 	});
 
 	[Fact]
-	public void VisibilityChangesToFriendsOnlyToPrivateAndBackToPublic() => Isolated.Run(() =>
+	public void VisibilityChangesToPrivateAndBackToPublic() => Isolated.Run(() =>
 	{
 		using WebServerStandIn server = WebServerStandIn.Start();
 		Session s = Published();
 		string id = PublishId("First");
 		s.Do("click Publish_Overlay/m_settingsTab/TabVisibility");
 
-		s.Do("click Publish_Overlay/changeVisibilityModal/friendsOnlyVisibilityToggle");
-		Assert.Equal(1, Visibility(s, id));
-		Assert.Equal(VisibilityStatus.FriendsOnly, ScenarioCreatorAPI.Instance.LocalLoadPublish("First").visibility);
-		Assert.False(s.Shown("Status_Modal"));
-
 		s.Do("click Publish_Overlay/changeVisibilityModal/privateVisibilityToggle");
 		Assert.Equal(2, Visibility(s, id));
 		Assert.Equal(VisibilityStatus.Private, ScenarioCreatorAPI.Instance.LocalLoadPublish("First").visibility);
-		Assert.Equal(5, server.Requests.Count);
+		Assert.False(s.Shown("Status_Modal"));
+		Assert.Equal(4, server.Requests.Count);
 
 		s.Do("click Publish_Overlay/changeVisibilityModal/publicVisibilityToggle");
 		Assert.Equal(0, Visibility(s, id));

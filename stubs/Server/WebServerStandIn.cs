@@ -14,8 +14,9 @@ using System.Web;
 /// <summary>
 /// Listens on a free port of 127.0.0.1 and sets the <see cref="Setting"/> environment variable to its
 /// URL, which the start reads to point the program's server URLs here; disposing stops it and clears
-/// the setting. Started by a user on its own (Main), it prints its URL, then a line for each request. Answers: a post to .../gamesupport.php gets "ok"; a post to .../plague/scenarios gets
-/// {"ok":true} (the data and icon uploads, ?type=data / ?type=icon, get {"ok":"True"}); anything else 404.
+/// the setting. Started by a user on its own (Main), it prints its URL, then a line for each request.
+/// Answers: a post to .../gamesupport.php gets "ok"; a post to .../plague/scenarios gets {"ok":true}
+/// (the data and icon uploads, ?type=data / ?type=icon, get {"ok":"True"}); anything else 404.
 /// </summary>
 public sealed class WebServerStandIn : IDisposable
 {
