@@ -113,7 +113,7 @@ namespace BravoVel.UGC
 				}
 
 				//The definition of the callback that is called when a file upload requests completes
-				public delegate void OnUGCItemUpdatedResult (ulong forPublishFileID, bool success, bool notMyFileError);
+				public delegate void OnUGCItemUpdatedResult (ulong forPublishFileID, bool success, bool isMyFile);
 
 				//The definition of the callback that is called when a query operation completes
 				public delegate void OnUGCSteamDetailsQueryCompleted (ulong[] publishedFileIDs, string[] titles,
@@ -856,7 +856,7 @@ namespace BravoVel.UGC
 				public void DeleteItem (ulong forPublishID, OnUGCItemUpdatedResult onDeleteItemCallback)
 				{
 						UnsubscribeUGC (forPublishID);
-								UpdateItemVisibility (forPublishID, PublishedFileVisibility.Private, delegate(ulong __forPublishId, bool success, bool notMyFileError) {
+								UpdateItemVisibility (forPublishID, PublishedFileVisibility.Private, delegate(ulong __forPublishId, bool success, bool isMyFile) {
 										onUGCDeleteItem = onDeleteItemCallback;
 										                
 										// The deleted-file callback only logs; the caller is told
@@ -1451,10 +1451,9 @@ namespace BravoVel.UGC
 								if (currentFileUpdateDescriptor.onUploadCompleteCallback != null) {
 										CSteamID owner = GetCachedUGCFileOwnerSteamID (currentFileUpdateDescriptor.publishFileID);
 										// The flag is true when the cached owner is the current
-										// user, although the delegate names this parameter
-										// notMyFileError.
-										bool isMyFileError = owner.m_SteamID == SteamUser.GetSteamID ().m_SteamID;
-										currentFileUpdateDescriptor.onUploadCompleteCallback (currentFileUpdateDescriptor.publishFileID, false, isMyFileError);
+										// user, as the delegate's isMyFile says.
+										bool isMyFile = owner.m_SteamID == SteamUser.GetSteamID ().m_SteamID;
+										currentFileUpdateDescriptor.onUploadCompleteCallback (currentFileUpdateDescriptor.publishFileID, false, isMyFile);
 								}
 								Debug.LogError (result.m_eResult.ToString ());
 						}
