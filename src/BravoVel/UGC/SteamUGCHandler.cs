@@ -1469,9 +1469,9 @@ namespace BravoVel.UGC
 				{
 						if (!ioFailure) {
 								if (onUGCDeleteItem != null) {
-										// Success is reported whenever there was no I/O failure;
-										// the result code itself is not checked.
-										onUGCDeleteItem (result.m_nPublishedFileId.m_PublishedFileId, !ioFailure, false);
+										// Success is reported only for an OK result; an error
+										// such as access denied is a failure.
+										onUGCDeleteItem (result.m_nPublishedFileId.m_PublishedFileId, result.m_eResult == EResult.k_EResultOK, false);
 								}
 						} else {
 								if (onUGCQueryError != null) {
