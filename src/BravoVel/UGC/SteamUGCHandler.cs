@@ -1482,21 +1482,17 @@ namespace BravoVel.UGC
 
 				void SteamPersonaDownloadCompleted (PersonaStateChange_t result)
 				{
-						// SingleOrDefault throws if two pending requests wait on the same owner,
-						// for example two items by one author.
-						UGCPersonaDownloadDescriptor currentPersonaRequest = ugcPersonaDownloadDescriptors.SingleOrDefault (x => x.steamUserID.m_SteamID == result.m_ulSteamID);
-		       
-						if (currentPersonaRequest != null) {
+						// Every request pending on this owner is answered, for example two items
+						// by one author.
+						foreach (UGCPersonaDownloadDescriptor currentPersonaRequest in ugcPersonaDownloadDescriptors.Where (x => x.steamUserID.m_SteamID == result.m_ulSteamID).ToList ()) {
 								//Anyone can get a steam user name
 								String userName = SteamFriends.GetFriendPersonaName (new CSteamID (result.m_ulSteamID));			
 								if (currentPersonaRequest.onPersonaDetailsDownloaded != null) {
 										currentPersonaRequest.onPersonaDetailsDownloaded (userName, currentPersonaRequest.publishFileID);
 
 								}
+								ugcPersonaDownloadDescriptors.Remove (currentPersonaRequest);
 						}
-						// Removing null when nothing matched is harmless; List.Remove simply
-						// returns false.
-						ugcPersonaDownloadDescriptors.Remove (currentPersonaRequest);
 				}
 
 				void SteamUGCSubscribeCompleted (RemoteStorageSubscribePublishedFileResult_t result, bool ioFailure)
