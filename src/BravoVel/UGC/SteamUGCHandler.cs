@@ -1245,9 +1245,9 @@ namespace BravoVel.UGC
 								// item's votes at index 0.
 								OnUGCSteamDetailsQueryCompleted cacheOnUGCSteamDetailsQueryCompleted = onUGCSteamDetailsQueryCompleted;
 								onUGCSteamDetailsQueryCompleted = delegate(ulong[] publishFileIds, string[] titles, string[] descriptions, uint[] voteUps,uint[] voteDowns, float[] scores, bool[] subscriptionStatuses, uint totalResults) {     
-										if (onUGCFileVoteAndScoreDetailsDownloadedCallback != null) {
-												// Index 0 assumes the query returned at least one
-												// item; an empty result throws inside the handler.
+										if (onUGCFileVoteAndScoreDetailsDownloadedCallback != null && publishFileIds.Length > 0) {
+												// An empty result (the item banned or missing) has
+												// no votes to report.
 												onUGCFileVoteAndScoreDetailsDownloadedCallback.Invoke (publishFileIds[0], (int)voteUps[0], (int)voteDowns[0], 0, scores [0]);
 										}
 										onUGCSteamDetailsQueryCompleted = cacheOnUGCSteamDetailsQueryCompleted;
