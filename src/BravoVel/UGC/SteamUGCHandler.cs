@@ -369,9 +369,8 @@ namespace BravoVel.UGC
 				}
 		   
 				/// <summary>
-				/// A file-not-found result marks the tracked item deleted. Any other outcome,
-				/// including an I/O failure, is treated as success and copies the owner ID from the
-				/// result.
+				/// A file-not-found result marks the tracked item deleted; only an OK result copies
+				/// the owner ID from the result.
 				/// </summary>
 				void SteamRemoteStoragePublishedDetailsCompleted(RemoteStorageGetPublishedFileDetailsResult_t result, bool ioFailure){
 	
@@ -379,7 +378,7 @@ namespace BravoVel.UGC
 								if (result.m_eResult == EResult.k_EResultFileNotFound) {
 										m_publishedQuery.SetIsDeleted(true);
 
-								} else {
+								} else if (!ioFailure && result.m_eResult == EResult.k_EResultOK) {
 										m_publishedQuery.SetOwnerID(result.m_ulSteamIDOwner);
 
 								}
