@@ -102,8 +102,8 @@ public class ExportData : IDisposable
             return;
         }
 
-        // A deserialised bundle has icons but an empty counter; incrementing a name stored before
-        // the counter existed would throw, so counts must be rebuilt first.
+        // A deserialised bundle has icons but an empty counter; a name stored with no count yet
+        // counts from 0 again, which is how the counts are rebuilt.
         if (!m_userUploadedIcons.ContainsKey(name))
         {
             byte[] iconBytes = icon.EncodeToPNG();
@@ -112,17 +112,20 @@ public class ExportData : IDisposable
         }
         else
         {
-            imageCounter[name]++;
+            int count;
+            imageCounter.TryGetValue(name, out count);
+            imageCounter[name] = count + 1;
         }
     }
 
     /// <summary>
     /// Expects AddUserUploadedIcon to have run at least once, since m_userUploadedIcons is not
-    /// null-checked here.
+    /// null-checked here. An icon with no count (a deserialised bundle whose counts are not yet
+    /// rebuilt) is kept, as another item may still use it.
     /// </summary>
     public void RemoveUserUploadedIcon(string name)
     {
-        if (!string.IsNullOrEmpty(name) && m_userUploadedIcons.ContainsKey(name))
+        if (!string.IsNullOrEmpty(name) && m_userUploadedIcons.ContainsKey(name) && imageCounter != null && imageCounter.ContainsKey(name))
         {
             // Two adds then two removes take the count 2, 1, 0, and only at 0 are the bytes and
             // the counter entry removed.
