@@ -57,8 +57,8 @@ public class ImportScenarioCell : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only deactivates the cell. The caller must stop using it and must not destroy it, since it
-	/// stays referenced here.
+	/// Only deactivates the cell. The caller must stop using it; one destroyed later with its
+	/// list is dropped from the pool by CreateObject.
 	/// </summary>
 	public static void PoolObject(ImportScenarioCell importScenarioCellObject)
 	{
@@ -73,6 +73,12 @@ public class ImportScenarioCell : MonoBehaviour
 	public static ImportScenarioCell CreateObject(ImportScenarioCell prefab)
 	{
 		ImportScenarioCell importScenarioCell;
+
+		// Cells destroyed with the list or scene that held them are dropped, not reused.
+		while (importScenarioCellObjectPool.Count > 0 && importScenarioCellObjectPool[0] == null)
+		{
+			importScenarioCellObjectPool.RemoveAt(0);
+		}
 
 		if (importScenarioCellObjectPool.Count > 0)
 		{
