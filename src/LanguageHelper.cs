@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 
 /// <summary>
@@ -157,8 +158,9 @@ public class LanguageHelper : RecycleHelper
 		// Only the short date goes into the file name, with slashes replaced since they cannot
 		// appear in a file name.
 		string date = DateTime.Now.ToShortDateString ().Replace ("/","_");
-		// Stored in the same dd/MM/yyyy HH:mm:ss layout that GetDateTimeFromString expects back.
-		string fulldate = DateTime.Now.ToString ("dd/MM/yyyy HH:mm:ss");
+		// Stored in the same dd/MM/yyyy HH:mm:ss layout that GetDateTimeFromString expects back,
+		// with its slashes and colons whatever the culture's separators.
+		string fulldate = DateTime.Now.ToString ("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
 
 		string scenarioName = api.currentlyEditingScenarioFileName;
 
@@ -223,7 +225,7 @@ public class LanguageHelper : RecycleHelper
 			string path = Path.Combine (api.GetScenarioDataPath (), api.currentlyEditingScenarioFileName);
 			path = Path.Combine (path, CLocalisationManager.GetLanguageCode (languageName) + ".txt");
 			if (CLocalisationManager.ImportCustomLanguageFile (languageName, path, pathToFile, "\r\n","\n", "\r")) {
-                string fulldate = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
+                string fulldate = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
                 api.ExportPublishData.AddImportData (languageName, fulldate);
 				// Resetting hasPublished marks the scenario as changed since publishing, which
 				// clears the publish tick in ScenarioButton.

@@ -104,12 +104,14 @@ public class PublishData {
     }
 
     /// <summary>
-    /// The text fields are not rewritten here, so a later CreateLanguageData brings the removed
-    /// language back from exportText and importText.
+    /// Rewrites exportText and importText too, so a later CreateLanguageData does not bring the
+    /// removed language back.
     /// </summary>
     public void RemoveData(string language) {
         exportData.Remove(language);
         importData.Remove(language);
+        exportText = DataToString(exportData);
+        importText = DataToString(importData);
     }
 
     /// <summary>

@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
@@ -57,15 +59,30 @@ public class TranslationTests
 			Assert.Equal("label \"English\"", session.Widget("Translations_Panel/lockdLanguageName"));
 			Assert.True(File.Exists(Path.Combine(Folder("Mine"), "en.txt")));
 
+			// Under a culture whose separators differ, the dates are still kept in the dd/MM/yyyy HH:mm:ss the row reads back.
 			string file = Path.Combine(session.home, "german.txt");
-			ExportAndImportGerman(session, file);
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try { ExportAndImportGerman(session, file); } finally { CultureInfo.CurrentCulture = culture; }
+			Assert.Matches(@" export_text:German,\d\d/\d\d/\d{4} \d\d:\d\d:\d\d,False;\s+ import_text:German,\d\d/\d\d/\d{4} \d\d:\d\d:\d\d,False;",
+				File.ReadAllText(Path.Combine(Folder("Mine"), "publish.txt")));
 			Assert.Contains("\"Brazil\" = \" \";", File.ReadAllText(file));
 			Assert.Equal("Bolivien", CLocalisationManager.GetImportedLanguagePairs("German")["bolivia"]);
 			Assert.Contains("\"bolivia\" = \"Bolivien\";", File.ReadAllText(Path.Combine(Folder("Mine"), "de.txt")));
 		});
 		Isolated.Run(() =>
 		{
+			// A copy without its German file loses German on load, and keeps it lost once saved.
+			Directory.CreateDirectory(Folder("Copy"));
+			foreach (string f in Directory.GetFiles(Folder("Mine")).Where(f => Path.GetFileName(f) != "de.txt"))
+				File.Copy(f, Path.Combine(Folder("Copy"), Path.GetFileName(f)));
 			Session session = new Session(sameHome: true);
+			session.Do("click Title_Screen/loadScenarioButton", "set Load_Overlay/m_filenameInput Copy", "click Load_Overlay/m_loadButton",
+				"menu CallFunction SaveScenario", "click Error_Modal/Button_Action_A", "menu CallFunction BackToStartMenu", "click Confirmation_Modal/Button_Action_A");
+			string[] publish = File.ReadAllLines(Path.Combine(Folder("Copy"), "publish.txt"));
+			Assert.Contains(" export_text:", publish);
+			Assert.Contains(" import_text:", publish);
+
 			session.Do("click Title_Screen/loadScenarioButton", "set Load_Overlay/m_filenameInput Mine", "click Load_Overlay/m_loadButton", "menu OpenScreen Translations_Panel");
 			Assert.Equal("Bolivien", CLocalisationManager.GetImportedLanguagePairs("German")["bolivia"]);
 			Assert.Equal("label \"English\"", session.Widget("Translations_Panel/lockdLanguageName"));
