@@ -1120,9 +1120,11 @@ public class ScenarioCreatorAPI
 			string desc = uploadedInfo.scenDescription;
 			if(!string.IsNullOrEmpty(languageName))
 			{
+				// Keys loaded from a file are lower-cased, and a text not yet translated holds " ".
 				Dictionary<string, string> langPairs = CLocalisationManager.GetImportedLanguagePairs(languageName);
-				if(langPairs.ContainsKey(title)) { title = langPairs[title]; }
-				if(langPairs.ContainsKey(desc)) { desc = langPairs[desc]; }
+				string text;
+				if(langPairs.TryGetValue(title.ToLower(), out text) && !string.IsNullOrWhiteSpace(text)) { title = text; }
+				if(langPairs.TryGetValue(desc.ToLower(), out text) && !string.IsNullOrWhiteSpace(text)) { desc = text; }
 			}
 			
 			
@@ -1155,8 +1157,8 @@ public class ScenarioCreatorAPI
 			SteamUGCHandler.FileParams fileParams = new SteamUGCHandler.FileParams();
 			fileParams.folderPath = scenarioDir;
 			fileParams.previewPath = iconFileIfExists;
-			fileParams.title = uploadedInfo.scenTitle;
-			fileParams.description = uploadedInfo.scenDescription;
+			fileParams.title = title;
+			fileParams.description = desc;
 			
 			fileParams.visibility = (SteamUGCHandler.PublishedFileVisibility)uploadedPublish.visibility;
 			fileParams.tags = GetTagsFromExport(uploadedExport, uploadedPublish);

@@ -105,8 +105,10 @@ public class TranslationTests
 	[Fact]
 	public void DefaultLanguageAndTagsChosenAreSaved() => Isolated.Run(() =>
 	{
+		using WebServerStandIn server = WebServerStandIn.Start();
 		Session session = Locked();
-		ExportAndImportGerman(session, Path.Combine(session.home, "german.txt"));
+		string file = Path.Combine(session.home, "german.txt");
+		ExportAndImportGerman(session, file);
 
 		string german = Row(session, "Translations_Panel/defaultLanguageList", "German");
 		Assert.Equal("label \"Deutsch\"", session.Widget(german + "/nameLabel"));
@@ -114,6 +116,18 @@ public class TranslationTests
 			"menu CallFunction SaveScenario", "click Error_Modal/Button_Action_A");
 		Assert.Contains(" scen_default_language:German", File.ReadAllLines(Path.Combine(Folder("Mine"), "scenario.txt")));
 		Assert.EndsWith(" language_tags:German", File.ReadAllText(Path.Combine(Folder("Mine"), "publish.txt")));
+
+		// Published, the item's title is the German one (its key found whatever its case); the untranslated description stays.
+		string scenario = Path.Combine(Folder("Mine"), "scenario.txt");
+		File.WriteAllText(scenario, File.ReadAllText(scenario).Replace("scen_title:ui_untitled_scenario", "scen_title:Zombie Outbreak"));
+		File.AppendAllText(file, "\n\"Zombie Outbreak\" = \"Zombie-Ausbruch\";\n");
+		WithFile(session, file, "click Translations_Panel/variableTable/01_Language_German/importButton");
+		session.Do("menu CallFunction BackToStartMenu", "click Confirmation_Modal/Button_Action_A", "click Title_Screen/publishScenarioButton",
+			"click Publish_Overlay/m_scenarioListContainer/Scenario Button", "click Publish_Overlay/m_scenarioDetailsContainer/m_publishButton");
+		string item = Directory.GetDirectories(Path.Combine(session.home, ".scenario-creator", "workshop", "items")).Single();
+		JsonElement published = JsonDocument.Parse(File.ReadAllText(Path.Combine(item, "item.json"))).RootElement;
+		Assert.Equal("Zombie-Ausbruch", published.GetProperty("Title").GetString());
+		Assert.Equal("ui_scene_default_description", published.GetProperty("Description").GetString());
 	});
 
 	[Fact]
