@@ -2009,7 +2009,8 @@ public class ScenarioCreatorAPI
 
     public bool IsLocalFileVisibility(string filename, VisibilityStatus status)
     {
-        return LocalLoadPublish(filename).visibility == status;
+        PublishData data = LocalLoadPublish(filename);
+        return data != null && data.visibility == status;
     }
 
     public ScenarioInformation GetScenarioInformation(string filename)
