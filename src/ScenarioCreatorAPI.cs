@@ -1279,8 +1279,8 @@ public class ScenarioCreatorAPI
 		PublishData publishData = LocalLoadPublish(filename);
 		if(publishData == null) { return; }
 		
-		int publishId = 0;
-		if(int.TryParse(publishData.publishId, out publishId))
+		ulong publishId = 0;
+		if(ulong.TryParse(publishData.publishId, out publishId))
 		{
 			Debug.Log("Trying to download: " + filename);
 			
@@ -1298,8 +1298,8 @@ public class ScenarioCreatorAPI
 	public void RemotePreviewFileDownload(string filename)
 	{
 		PublishData publishData = LocalLoadPublish(filename);
-		int publishId = 0;
-		if(int.TryParse(publishData.publishId, out publishId))
+		ulong publishId = 0;
+		if(ulong.TryParse(publishData.publishId, out publishId))
 		{	
 			steamUGCHandler.onUGCSteamDetailsQueryCompleted = delegate(ulong[] publishFileIds, string[] titles, string[] descriptions, uint[] voteUps, uint[] voteDowns, float[] scores, bool[] subscriptionStatuses, uint totalResults) {
 				steamUGCHandler.DownloadPreviewFile((ulong)publishId, 0, delegate(byte[] data, ulong forPublishFileID) {
@@ -1316,8 +1316,8 @@ public class ScenarioCreatorAPI
 	public float? RemoteDownloadProgress(string filename)
 	{
 		PublishData publishData = LocalLoadPublish(filename);
-		int publishId = 0;
-		if(publishData != null && int.TryParse(publishData.publishId, out publishId))
+		ulong publishId = 0;
+		if(publishData != null && ulong.TryParse(publishData.publishId, out publishId))
 		{
 			if(steamUGCHandler.IsItemDownloading((ulong)publishId))
 			{
@@ -1331,8 +1331,8 @@ public class ScenarioCreatorAPI
 	public void RemoteGetVoteTest(string filename)
 	{
 		PublishData publishData = LocalLoadPublish(filename);
-		int publishId = 0;
-		if(int.TryParse(publishData.publishId, out publishId))
+		ulong publishId = 0;
+		if(ulong.TryParse(publishData.publishId, out publishId))
 		{	
 			steamUGCHandler.onUGCSteamDetailsQueryCompleted = delegate(ulong[] publishFileIds, string[] titles, string[] descriptions, uint[] voteUps, uint[] voteDowns, float[] scores, bool[] subscriptionStatuses, uint totalResults) {
 				steamUGCHandler.GetUGCUserPublishedItemVoteType((ulong)publishId, delegate(int vote, ulong forPublishFileID) {
@@ -1348,8 +1348,8 @@ public class ScenarioCreatorAPI
 	public void RemoteSetVoteTest(string filename, int vote)
 	{
 		PublishData publishData = LocalLoadPublish(filename);
-		int publishId = 0;
-		if(int.TryParse(publishData.publishId, out publishId))
+		ulong publishId = 0;
+		if(ulong.TryParse(publishData.publishId, out publishId))
 		{
 			steamUGCHandler.SetItemVote((ulong)publishId, vote, delegate(ulong forPublishFileID) {
 				
