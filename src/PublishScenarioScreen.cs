@@ -596,6 +596,7 @@ public class PublishScenarioScreen : BaseScenarioScreen
             }
             else if (isMyFile)
             {
+                StatusModal.Instance.ForceHide();
                 ConfirmationModal.Instance.ForceShow(
                     "UI_Publish_Retry_Title",
                     "UI_Publish_Retry_Content",

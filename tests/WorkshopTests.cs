@@ -117,6 +117,12 @@ public class WorkshopTests
 		s.Do("click Publish_Overlay/changeVisibilityModal/publicVisibilityToggle");
 		Assert.Equal(0, Visibility(s, id));
 		Assert.Equal(VisibilityStatus.Public, ScenarioCreatorAPI.Instance.LocalLoadPublish("First").visibility);
+
+		// The item deleted elsewhere, the change fails on one's own file: the retry is offered without the progress over it.
+		Directory.Delete(Path.Combine(Items(s), id), true);
+		s.Do("click Publish_Overlay/changeVisibilityModal/privateVisibilityToggle", "click Confirmation_Modal/Button_Action_B");
+		Assert.False(s.Shown("Confirmation_Modal"));
+		Assert.False(s.Shown("Status_Modal"));
 	});
 
 	[Fact]
