@@ -16,6 +16,7 @@ public class PublishScenarioScreen : BaseScenarioScreen
 
     public VisibilityStatus defaultVisibilityStatus;
     private string _last_comment;
+    private Coroutine m_publishRoutine;
 
     public ChangeVisibilityModal changeVisibilityModal;
 
@@ -217,10 +218,10 @@ public class PublishScenarioScreen : BaseScenarioScreen
 
     protected void OnPublishClicked()
     {
-        // Cancelling the status modal stops the DoPublish coroutine by name and unlocks the UI.
+        // Cancelling the status modal stops the DoPublish coroutine started below and unlocks the UI.
         StatusModal.Instance.ForceShow("UI_Progress_Message_Status", "UI_Publish_Scen", true, () =>
         {
-            StopCoroutine("DoPublish");
+            if (m_publishRoutine != null) { StopCoroutine(m_publishRoutine); }
             UnlockUI();
         });
         LockUI();
@@ -251,7 +252,7 @@ public class PublishScenarioScreen : BaseScenarioScreen
         }
         else
         {
-            StartCoroutine(
+            m_publishRoutine = StartCoroutine(
                 DoPublish(m_filename)
             );
         }
