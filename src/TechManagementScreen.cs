@@ -404,11 +404,10 @@ public class TechManagementScreen : BaseDiseaseScreen {
 			index++;
 		}
 
-		// Each removal shifts later items one place left, but the recorded indices were taken
-		// before any removal. With two or more gaps the later indices point at the wrong slot.
-		// Example: ["", "", "x"] records 0 and 1; removing 0 gives ["", "x", ""], and removing 1
-		// then takes "x".
-		for(index=0;index<d.Count;index++) {
+		// The recorded indices are removed from the last to the first, so each removal shifts
+		// only items that have already been handled. Example: ["", "", "x"] records 0 and 1;
+		// removing 1 gives ["", "x", ""], and removing 0 then gives ["x", "", ""].
+		for(index=d.Count-1;index>=0;index--) {
 			requirementList.RemoveAt( d[index]);
 			requirementList.Add( string.Empty);
 		}
