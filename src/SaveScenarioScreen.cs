@@ -28,7 +28,7 @@ public class SaveScenarioScreen : BaseScenarioScreen
 
         if (string.IsNullOrEmpty(m_filename))
         {
-            m_filename = ScenarioCreatorAPI.Instance.ScenarioData.scenTitle;
+            m_filename = string.Empty;
             // The name is read back from the input so m_filename holds the value the input
             // actually kept.
             m_filenameInput.value = m_filename;
@@ -41,12 +41,12 @@ public class SaveScenarioScreen : BaseScenarioScreen
         }
 
         // Set defaults for the main scenario values if they're not set
-        if (string.IsNullOrEmpty(scenario.scenTitle))
+        if (scenario != null && string.IsNullOrEmpty(scenario.scenTitle))
         {
             scenario.scenTitle = CLocalisationManager.GetText("UI_Untitled_Scenario");
         }
 
-        if (string.IsNullOrEmpty(scenario.scenDescription))
+        if (scenario != null && string.IsNullOrEmpty(scenario.scenDescription))
         {
             scenario.scenDescription = CLocalisationManager.GetText("UI_Scene_Default_Description");
         }

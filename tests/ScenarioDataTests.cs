@@ -57,13 +57,18 @@ public class ScenarioDataTests
 	});
 
 	[Fact]
-	public void BackFromNewLeavesTheTitleScreenWithoutTheSidebar() => Isolated.Run(() =>
+	public void BackFromNewLeavesTheTitleScreenWithoutTheSidebarAndNothingToSave() => Isolated.Run(() =>
 	{
 		Session s = new Session().AcceptTerms();
 		s.Do("click Title_Screen/createScenarioButton", "click New_Overlay/worldToggle", "key Escape");
 
 		Assert.True(s.Shown("Title_Screen"));
 		Assert.False(s.Shown("Sidebar"));
+
+		// With no scenario, Save opens with no name and nothing to save until one is typed.
+		s.Do("menu CallFunction SaveScenario");
+		Assert.Empty(UnityEngine.Debug.errors);
+		Assert.Equal("button disabled", s.Widget("Save_Overlay/m_saveButton"));
 	});
 
 	[Fact]
