@@ -367,7 +367,8 @@ public class CAirRoutesScreen : CBaseCountryScreen
     private TravelRoute FindRouteOrReciprocal(string sourceID, string destID)
     {
         // Lookup is by source and destination, then the reverse direction; a "-" destination only
-        // matches random routes from this source.
+        // matches random routes from this source. Routes with no source match nothing, as
+        // PopulateRoutes skips them.
         if (sourceID == "-")
         {
             return null;
@@ -376,15 +377,15 @@ public class CAirRoutesScreen : CBaseCountryScreen
         TravelRoute route;
         if (destID == "-")
         {
-            route = ScenarioCreatorAPI.Instance.SelectedAirRoutes.Find(tr => (sourceID == tr.source.id && tr.destination == null));
+            route = ScenarioCreatorAPI.Instance.SelectedAirRoutes.Find(tr => (tr.source != null && sourceID == tr.source.id && tr.destination == null));
         }
         else
         {
-            route = ScenarioCreatorAPI.Instance.SelectedAirRoutes.Find(tr => (tr.destination != null && tr.destination.id == destID && tr.source.id == sourceID));
+            route = ScenarioCreatorAPI.Instance.SelectedAirRoutes.Find(tr => (tr.destination != null && tr.source != null && tr.destination.id == destID && tr.source.id == sourceID));
 
             if (route == null)
             {
-                route = ScenarioCreatorAPI.Instance.SelectedAirRoutes.Find(tr => (tr.destination != null && tr.source.id == destID && tr.destination.id == sourceID));
+                route = ScenarioCreatorAPI.Instance.SelectedAirRoutes.Find(tr => (tr.destination != null && tr.source != null && tr.source.id == destID && tr.destination.id == sourceID));
             }
         }
         return route;
