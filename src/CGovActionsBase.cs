@@ -121,6 +121,7 @@ public class CGovActionsBase : CSimpleBindingScreen
         // duplicates.
         allowGovActions.Clear();
         allTechs.Clear();
+        unlockedDiseaseTypes.Clear();
         seaBorders.Clear();
         airBorders.Clear();
         landBorders.Clear();
@@ -330,7 +331,7 @@ public class CGovActionsBase : CSimpleBindingScreen
 
 				for (int i = 0; i < diseaseTypes.Length; i++)
 				{
-                    // The set is never cleared, so types from an earlier scenario stay in it.
+                    // InitialiseUIFromData clears the set first, so only this scenario's types are in it.
                     unlockedDiseaseTypes.Add((Disease.EDiseaseType)Enum.Parse(typeof(Disease.EDiseaseType), diseaseTypes[i]));
 				}
 			}
