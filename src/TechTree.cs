@@ -28,6 +28,7 @@ public class TechTree : CGameScreen {
         }
         this.techScreen = this.GetComponent<TechManagementScreen>();
         this.CreateHexes();
+        this.ClearHexes();
         this.SetHexes( ScenarioCreatorAPI.Instance.CurrentDisease);
     }
 
