@@ -137,7 +137,7 @@ public class CContactUsScreen : COverlayWithActions
 
 	static bool IsValidEmail(string email)
 	{
-		bool valid = Regex.IsMatch(email, @"\A[a-z0-9]+([-._][a-z0-9]+)*@([a-z0-9]+(-[a-z0-9]+)*\.)+[a-z]{2,4}\z");
+		bool valid = Regex.IsMatch(email, @"\A[a-z0-9]+([-._][a-z0-9]+)*@([a-z0-9]+(-[a-z0-9]+)*\.)+[a-z]{2,4}\z", RegexOptions.IgnoreCase);
 		// Limits the part before @ to 1–64 characters, the part after @ to 4–64, and the whole
 		// address to 6–100.
 		valid &= Regex.IsMatch(email, @"^(?=.{1,64}@.{4,64}$)(?=.{6,100}$).*");

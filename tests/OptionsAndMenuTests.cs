@@ -19,7 +19,7 @@ public class OptionsAndMenuTests
 
 	static void SendContactForm(Session session)
 	{
-		session.Do("menu OpenOverlay Contact_Overlay", "set Contact_Overlay/emailInput me@example.com",
+		session.Do("menu OpenOverlay Contact_Overlay", "set Contact_Overlay/emailInput Me@Example.com",
 			"click Contact_Overlay/reportCatagoryList/containerTable/00_01 - Element - Bug", "set Contact_Overlay/textInput It broke", "click Contact_Overlay/sendButton");
 	}
 
@@ -85,7 +85,7 @@ public class OptionsAndMenuTests
 
 		WebServerStandIn.Request sent = Assert.Single(server.Requests);
 		Assert.Equal("gamesupport.php", sent.Path);
-		Assert.Equal(("me@example.com", "Bug", "It broke", "0"), (sent.Fields["email"], sent.Fields["cat"], sent.Fields["desc"], sent.Fields["news"]));
+		Assert.Equal(("Me@Example.com", "Bug", "It broke", "0"), (sent.Fields["email"], sent.Fields["cat"], sent.Fields["desc"], sent.Fields["news"]));
 		Assert.True(session.Shown("Confirmation_Modal"));
 		Assert.Equal("input \"\"", session.Widget("Contact_Overlay/emailInput"));
 
