@@ -64,8 +64,8 @@ public class CDiseaseSelectOverlay : COverlayWithActions {
             return;
         }
         selectedDiseaseType = d;
-        diseaseName.text = CGameManager.GetDiseaseName(selectedDiseaseType) + ":";
-        diseaseDescription.text = ScenarioCreatorAPI.Instance.GetDiseaseDescription(selectedDiseaseType);
+        diseaseName.text = CLocalisationManager.GetText(CGameManager.GetDiseaseName(selectedDiseaseType)) + ":";
+        diseaseDescription.text = CLocalisationManager.GetText(ScenarioCreatorAPI.Instance.GetDiseaseDescription(selectedDiseaseType));
     }
 
     private void CreatePlague() {

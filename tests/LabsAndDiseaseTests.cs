@@ -60,7 +60,9 @@ public class LabsAndDiseaseTests
 		Assert.Equal(new[] { Disease.EDiseaseType.BACTERIA }, ScenarioCreatorAPI.Instance.GameEvents.Single().typeCondition.types);
 
 		s.Do("menu OpenScreen Disease_Panel", "click Disease_Panel/diseaseTemplateButton", "click Disease_Select_Overlay/NECROA");
-		Assert.Equal("label \"Necroa Virus:\"", s.Widget("Disease_Select_Overlay/diseaseName"));
+		// Name and description are localised, as on the disease panel.
+		Assert.Equal("label \"" + CLocalisationManager.GetText("Necroa Virus") + ":\"", s.Widget("Disease_Select_Overlay/diseaseName"));
+		Assert.Equal("label \"" + CLocalisationManager.GetText(ScenarioCreatorAPI.Instance.GetDiseaseDescription(Disease.EDiseaseType.NECROA)) + "\"", s.Widget("Disease_Select_Overlay/diseaseDescription"));
 		s.Do("click Disease_Select_Overlay/selectPlagueButton", "click Confirmation_Modal/Button_Action_A");
 
 		Assert.Equal(Disease.EDiseaseType.NECROA, ScenarioCreatorAPI.Instance.CurrentDisease.diseaseType);
