@@ -46,7 +46,7 @@ public class ScenarioButton : MonoBehaviour {
 		// SetImage may later overwrite the texture and the icon cached in info.
 		ScenarioCreatorAPI.Instance.GetLocalImageFromFile (fname, info.scenIcon, SetImage);
 
-		if (info.customScenIcon == null)
+		if (info.customScenIcon != null)
 		{
 			sprite.gameObject.SetActive (false);
 			texture.gameObject.SetActive (true);
@@ -108,6 +108,12 @@ public class ScenarioButton : MonoBehaviour {
 	{
 		info.customScenIcon = tex;
 		texture.mainTexture = tex;
+		// An icon loaded from the scenario's folder takes the place of the atlas sprite.
+		if (tex != null)
+		{
+			sprite.gameObject.SetActive (false);
+			texture.gameObject.SetActive (true);
+		}
 	}
 
 }

@@ -170,6 +170,21 @@ public class ScenarioDataTests
 	});
 
 	[Fact]
+	public void TheLoadListShowsAScenariosIconFileAndItsAtlasIconWhenTheFileIsMissing() => Isolated.Run(() =>
+	{
+		Session s = Session.NewScenario();
+		SaveAs(s, "Drawn");
+		s.Do("click Error_Modal/Button_Action_A");
+		SaveAs(s, "Bare");
+		File.Delete(Path.Combine(Folder("Bare"), "scenario_DEFAULT.png"));
+		s.Do("click Error_Modal/Button_Action_A", "menu OpenOverlay Load_Overlay", "wait 2");
+
+		// "Bare", the newest, heads the list.
+		Assert.Contains("/texture (hidden)", s.Do("show Load_Overlay/m_scenarioListContainer/Scenario Button#1"));
+		Assert.Contains("/sprite (hidden)", s.Do("show Load_Overlay/m_scenarioListContainer/Scenario Button#2"));
+	});
+
+	[Fact]
 	public void DeleteRemovesTheFolderAndItsMetadataFile() => Isolated.Run(() =>
 	{
 		Session s = Session.NewScenario();
