@@ -286,8 +286,8 @@ public class TechManagementScreen : BaseDiseaseScreen {
             // If the dropdown is not in orRequirements, IndexOf returns -1, the padding is
             // skipped, and this write throws.
             m_currentTech.requiredTechOR[index] = req;
-            // The joined string is built before sortList runs, so it follows the order of the
-            // slots as the user filled them, not the compacted order.
+            // The joined string is built before sortList runs; it leaves out empty slots, so it
+            // follows the compacted order.
             m_currentTech.techRequirementOr = (RequiredTechArrayToString(m_currentTech.requiredTechOR));
 			Debug.Log("REQUIREMENTS: " + m_currentTech.techRequirementOr);
             // Compaction only moves null or empty entries to the end. The "UI_None" padding counts
@@ -1236,9 +1236,9 @@ public class TechManagementScreen : BaseDiseaseScreen {
 			if (requiredTechArray[i] == CLocalisationManager.GetText("UI_None",false, string.Empty)) continue;
 
 			string text = requiredTechArray[i].Replace(" ", "_");
-			// The separator depends on i == 0 and not on whether text has already been written.
-			// Example: slots ["", "a", "b"] give ",a,b".
-			if( i == 0) {
+			// The separator depends on whether text has already been written, not on i.
+			// Example: slots ["", "a", "b"] give "a,b".
+			if( requiredTechs.Length == 0) {
 				requiredTechs = text;
 			} else {
 				requiredTechs += "," + text;
