@@ -52,8 +52,8 @@ public class MinimapView : MonoBehaviour {
         float yPos = (w.y - cornerWorldTopLeft.y) / (cornerWorldBottomRight.y - cornerWorldTopLeft.y);
 
         // A zero-sized texture divides by zero; a 0/0 result is NaN and is not caught by this
-        // check.
-        if(float.IsInfinity(xPos) || float.IsInfinity(yPos))
+        // check. A position off the texture selects nothing.
+        if(float.IsInfinity(xPos) || float.IsInfinity(yPos) || xPos < 0f || xPos > 1f || yPos < 0f || yPos > 1f)
             return;
 
         // Y is flipped because yPos grows downward from the top edge while screen pixels grow
