@@ -25,7 +25,7 @@ public class CGameScreen : MonoBehaviour
 	public bool blockTaskbar = false;
 	public float mfFadeOutTime = -1f; // time in seconds to fade instead of disappear; -1 = off
 	public float mfFadeInTime = -1f; // time in seconds to fade instead of disappear; -1 = off
-	private int m_lastRun; // counts the runs of DoActionWithoutEvents started
+	private int m_lastRun; // counts the runs of DoActionWithoutEvents started, and the exits
 
 	// Need to implement this function to do any setup needed on all child objects
 	// of this game screen..
@@ -46,6 +46,8 @@ public class CGameScreen : MonoBehaviour
 	{
 		if (blockTaskbar)
 			((CTaskbar)CUIManager.instance.GetOverlay("Taskbar")).SetBlocker(false);
+		// A run still pending from Enter is no longer the last, so it does not add them back.
+		m_lastRun++;
 		RemoveEventDelegates();
 	}
 
