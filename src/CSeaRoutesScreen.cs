@@ -78,9 +78,9 @@ public class CSeaRoutesScreen : CBaseCountryScreen
 			// selected.
 			TravelRoute route = ScenarioCreatorAPI.Instance.SelectedSeaRoutes.Find(tr => (tr.source.id == otherCountry && tr.destination.id == CurrentCountry.id) || (tr.destination.id == otherCountry && tr.source.id == CurrentCountry.id));
 
-			// Only a frequency of at least 1 counts as open; for example a frequency of 1 gives a
-			// count of 1.
-			bool open = route != null && route.frequency >= 1.0f;
+			// A positive frequency is an open route, as SeaRoutePrefab reads it; -1 marks a closed
+			// one. For example a frequency of 0.25 gives a count of 4.
+			bool open = route != null && route.frequency > 0f;
 			if (open)
 			{
 				int counts = Mathf.RoundToInt(1.0f / route.frequency);
