@@ -55,6 +55,10 @@ public class TechHex : MonoBehaviour {
 		// Ensure we are active
 		NGUITools.SetActive(gameObject, true);
 		NGUITools.SetActive(background.gameObject, true);
+		if (expensiveBackground)
+		{
+			NGUITools.SetActive(expensiveBackground.gameObject, false);
+		}
 
 		UpdateBackground();
 
