@@ -199,6 +199,7 @@ public class AAPanel : MonoBehaviour
             {
                 Debug.Log("Error loading Image - Not correct format (78x78 ARGB32)");
                 ErrorModal.Instance.ForceShow("UI_Icon_Warning_Title", "UI_Icon_Warning_Text_Disease", "UI_OK");
+                newTexture.Dispose();
                 yield break;
             }
 

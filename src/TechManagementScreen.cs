@@ -1092,8 +1092,9 @@ public class TechManagementScreen : BaseDiseaseScreen {
             {
 				Debug.Log("Error loading Image - Not correct format (78x78 ARGB32)");
                 ErrorModal.Instance.ForceShow("UI_Icon_Warning_Title", "UI_Icon_Warning_Text_Disease", "UI_OK");
-                // On rejection the WWW is not disposed, because yield break skips the Dispose call
+                // On rejection the WWW is disposed here, because yield break skips the Dispose call
                 // below.
+                newTexture.Dispose();
                 yield break;
 			}
 			
