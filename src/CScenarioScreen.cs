@@ -1712,10 +1712,10 @@ public class CScenarioScreen : CGameScreen
 	//REGEX, USED TO CHECK IF THE STRING OF GIVEN TO A GAME OBJECT IS AN ACTUAL EMAIL
 	static bool IsValidEmail(string email)
 	{
-		// Matching is case-sensitive to lower-case letters, and the top-level domain is limited to
+		// Letters match in either case, and the top-level domain is limited to
 		// 2 to 4 letters. The second pattern adds length limits: 1 to 64 characters before '@', 4
 		// to 64 after it, and 6 to 100 in total.
-		return (System.Text.RegularExpressions.Regex.IsMatch(email, @"\A[a-z0-9]+([-._][a-z0-9]+)*@([a-z0-9]+(-[a-z0-9]+)*\.)+[a-z]{2,4}\z")
+		return (System.Text.RegularExpressions.Regex.IsMatch(email, @"\A[a-z0-9]+([-._][a-z0-9]+)*@([a-z0-9]+(-[a-z0-9]+)*\.)+[a-z]{2,4}\z", System.Text.RegularExpressions.RegexOptions.IgnoreCase)
 		        && System.Text.RegularExpressions.Regex.IsMatch(email, @"^(?=.{1,64}@.{4,64}$)(?=.{6,100}$).*"));
 
 	}

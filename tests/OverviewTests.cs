@@ -14,7 +14,7 @@ public class OverviewTests
 		s.Do("click " + Panel + "dateToggle/on", "click " + Panel + "monthsList/containerTable/00_03 - Element - March",
 			"set " + Panel + "startYear 2030", "set " + Panel + "startDay 31", "set " + Panel + "scenarioMultiplier 150",
 			"click " + Panel + "difficultyLockToggle/on", "click " + Panel + "brutal/off",
-			"set " + Panel + "privateEmail me@example.com", "set " + Panel + "01AAAAA_Public_Email/publicEmail not an address",
+			"set " + Panel + "privateEmail Me@Example.com", "set " + Panel + "01AAAAA_Public_Email/publicEmail not an address",
 			"click " + Panel + "startCountryToggle/on", "click " + Panel + "startCountryList/containerTable/Element - Brazil", "set " + Panel + "nexusInfected 10");
 
 		ScenarioInformation data = ScenarioCreatorAPI.Instance.ScenarioData;
@@ -22,7 +22,7 @@ public class OverviewTests
 		Assert.Equal(99f, data.scenScoreMultiplier);
 		Assert.Equal("input \"99\"", s.Widget(Panel + "scenarioMultiplier"));
 		Assert.Equal("casual,normal,mega-brutal", data.scenDifficulty);
-		Assert.Equal("me@example.com", ScenarioCreatorAPI.Instance.GetMetaDataValue(MetaKeyType.PrivateEmail));
+		Assert.Equal("Me@Example.com", ScenarioCreatorAPI.Instance.GetMetaDataValue(MetaKeyType.PrivateEmail));
 		Assert.Equal("", ScenarioCreatorAPI.Instance.GetMetaDataValue(MetaKeyType.PublicEmail));
 		Assert.Equal("brazil", data.scenNexus);
 		Assert.Equal(21200000, data.scenNexusPopInfected);
