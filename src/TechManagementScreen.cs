@@ -286,8 +286,8 @@ public class TechManagementScreen : BaseDiseaseScreen {
             // If the dropdown is not in orRequirements, IndexOf returns -1, the padding is
             // skipped, and this write throws.
             m_currentTech.requiredTechOR[index] = req;
-            // The joined string is built before sortList runs, so it follows the order of the
-            // slots as the user filled them, not the compacted order.
+            // The joined string is built before sortList runs; it leaves out empty slots, so it
+            // follows the compacted order.
             m_currentTech.techRequirementOr = (RequiredTechArrayToString(m_currentTech.requiredTechOR));
 			Debug.Log("REQUIREMENTS: " + m_currentTech.techRequirementOr);
             // Compaction only moves null or empty entries to the end. The "UI_None" padding counts
@@ -404,11 +404,10 @@ public class TechManagementScreen : BaseDiseaseScreen {
 			index++;
 		}
 
-		// Each removal shifts later items one place left, but the recorded indices were taken
-		// before any removal. With two or more gaps the later indices point at the wrong slot.
-		// Example: ["", "", "x"] records 0 and 1; removing 0 gives ["", "x", ""], and removing 1
-		// then takes "x".
-		for(index=0;index<d.Count;index++) {
+		// The recorded indices are removed from the last to the first, so each removal shifts
+		// only items that have already been handled. Example: ["", "", "x"] records 0 and 1;
+		// removing 1 gives ["", "x", ""], and removing 0 then gives ["x", "", ""].
+		for(index=d.Count-1;index>=0;index--) {
 			requirementList.RemoveAt( d[index]);
 			requirementList.Add( string.Empty);
 		}
@@ -1093,8 +1092,9 @@ public class TechManagementScreen : BaseDiseaseScreen {
             {
 				Debug.Log("Error loading Image - Not correct format (78x78 ARGB32)");
                 ErrorModal.Instance.ForceShow("UI_Icon_Warning_Title", "UI_Icon_Warning_Text_Disease", "UI_OK");
-                // On rejection the WWW is not disposed, because yield break skips the Dispose call
+                // On rejection the WWW is disposed here, because yield break skips the Dispose call
                 // below.
+                newTexture.Dispose();
                 yield break;
 			}
 			
@@ -1237,9 +1237,9 @@ public class TechManagementScreen : BaseDiseaseScreen {
 			if (requiredTechArray[i] == CLocalisationManager.GetText("UI_None",false, string.Empty)) continue;
 
 			string text = requiredTechArray[i].Replace(" ", "_");
-			// The separator depends on i == 0 and not on whether text has already been written.
-			// Example: slots ["", "a", "b"] give ",a,b".
-			if( i == 0) {
+			// The separator depends on whether text has already been written, not on i.
+			// Example: slots ["", "a", "b"] give "a,b".
+			if( requiredTechs.Length == 0) {
 				requiredTechs = text;
 			} else {
 				requiredTechs += "," + text;

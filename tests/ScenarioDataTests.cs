@@ -57,13 +57,18 @@ public class ScenarioDataTests
 	});
 
 	[Fact]
-	public void BackFromNewLeavesTheTitleScreenWithoutTheSidebar() => Isolated.Run(() =>
+	public void BackFromNewLeavesTheTitleScreenWithoutTheSidebarAndNothingToSave() => Isolated.Run(() =>
 	{
 		Session s = new Session().AcceptTerms();
 		s.Do("click Title_Screen/createScenarioButton", "click New_Overlay/worldToggle", "key Escape");
 
 		Assert.True(s.Shown("Title_Screen"));
 		Assert.False(s.Shown("Sidebar"));
+
+		// With no scenario, Save opens with no name and nothing to save until one is typed.
+		s.Do("menu CallFunction SaveScenario");
+		Assert.Empty(UnityEngine.Debug.errors);
+		Assert.Equal("button disabled", s.Widget("Save_Overlay/m_saveButton"));
 	});
 
 	[Fact]
@@ -162,6 +167,21 @@ public class ScenarioDataTests
 		s.Do("menu CallFunction SaveScenario");
 
 		Assert.False(File.Exists(Folder("Mail_metadata.txt")));
+	});
+
+	[Fact]
+	public void TheLoadListShowsAScenariosIconFileAndItsAtlasIconWhenTheFileIsMissing() => Isolated.Run(() =>
+	{
+		Session s = Session.NewScenario();
+		SaveAs(s, "Drawn");
+		s.Do("click Error_Modal/Button_Action_A");
+		SaveAs(s, "Bare");
+		File.Delete(Path.Combine(Folder("Bare"), "scenario_DEFAULT.png"));
+		s.Do("click Error_Modal/Button_Action_A", "menu OpenOverlay Load_Overlay", "wait 2");
+
+		// "Bare", the newest, heads the list.
+		Assert.Contains("/texture (hidden)", s.Do("show Load_Overlay/m_scenarioListContainer/Scenario Button#1"));
+		Assert.Contains("/sprite (hidden)", s.Do("show Load_Overlay/m_scenarioListContainer/Scenario Button#2"));
 	});
 
 	[Fact]
