@@ -27,6 +27,8 @@ public class PNGLoader : MonoBehaviour
 		string filepath = Path.Combine (path, filename);
 
 		yield return null;
+		// Counted down before the file is read, so a missing or unreadable file does not keep it above zero.
+		iconsLoading--;
         try
         {
 			if (File.Exists(filepath) == false && filepath.EndsWith(".png") == false)
@@ -37,7 +39,6 @@ public class PNGLoader : MonoBehaviour
 			{
 				byte[] imageData = File.ReadAllBytes(filepath);
 
-				iconsLoading--;
 				Texture2D texture = new Texture2D(1, 1);
 				texture.LoadImage(imageData);
 				if ((maxWidth != -1 && texture.width > maxWidth) || (maxHeight != -1 && texture.height > maxHeight) || texture.format != format)

@@ -200,6 +200,9 @@ public class WorkshopTests
 		string id = PublishId("First");
 		s.Do(LoadList);
 		s.Do("click Load_Overlay/m_loadButton");
+		// An icon upload whose file is not there is refused, and the republish still goes ahead.
+		System.Console.SetIn(new StringReader(Path.Combine(s.home, "missing.png") + "\n"));
+		s.Do("click Meta_Data_Panel/ScenarioIconSelection/uploadButton", "click Error_Modal/Button_Action_A");
 
 		s.Do("menu CallFunction SaveScenario", "set Comment_Modal/m_input Balanced the cure", "click Comment_Modal/Button_Action_A");
 
