@@ -162,11 +162,12 @@ public class AppendOverwriteModal : ModalMessageBox
 
 
 	/// <summary>
-	/// Callbacks run in the order they were queued, and exactly one flag is true.
+	/// Callbacks run in the order they were queued, and exactly one flag is true. One that a callback
+	/// queues by showing the dialog again waits for the next click.
 	/// </summary>
 	private void DoCallbacks(bool buttonA, bool buttonB, bool buttonC)
 	{
-		while (callbacks.Count > 0)
+		for (int i = callbacks.Count; i > 0; i--)
 		{
 			callbacks.Dequeue().Invoke(buttonA, buttonB, buttonC);
 		}

@@ -146,11 +146,12 @@ public class CommentModal : ModalMessageBox
         DoCallbacks(false, m_input.text);
     }
     /// <summary>
-    /// Empties the queue, so callbacks queued during this loop also run with this same result.
+    /// Runs the callbacks queued before the click; one that a callback queues by showing the dialog
+    /// again waits for the next click.
     /// </summary>
     void DoCallbacks(bool withResult, string text)
     {
-        while (m_callbacks.Count > 0)
+        for (int i = m_callbacks.Count; i > 0; i--)
         {
             m_callbacks.Dequeue().Invoke(withResult, text);
         }

@@ -117,11 +117,12 @@ public class ConfirmationModal : ModalMessageBox
 		DoCallbacks(false);
 	}
 	/// <summary>
-	/// Drains the whole queue, including callbacks added while it runs.
+	/// Runs the callbacks queued before the click; one that a callback queues by showing the dialog
+	/// again waits for the next click.
 	/// </summary>
 	void DoCallbacks(bool withResult)
 	{
-		while (m_callbacks.Count > 0)
+		for (int i = m_callbacks.Count; i > 0; i--)
 		{
 			m_callbacks.Dequeue().Invoke(withResult);
 		}
