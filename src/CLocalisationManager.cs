@@ -263,7 +263,13 @@ public static class CLocalisationManager
 		{
 			// The path is "Data/Languages/" plus the code, such as "Data/Languages/de". Only
 			// registered languages that are not yet loaded are loaded.
-			mpLocalisedTexts[languageName] = LoadLanguageFile( "Data/Languages/" + mpLanguageCodes[languageName] );
+			Dictionary<string, string> languagePairs = LoadLanguageFile( "Data/Languages/" + mpLanguageCodes[languageName] );
+			// A file that is missing or fails to load is not stored, so the language stays not found.
+			if( languagePairs == null )
+			{
+				return;
+			}
+			mpLocalisedTexts[languageName] = languagePairs;
 			mpLowerTags[languageName] = new HashSet<string>();
 			foreach( KeyValuePair<string,string> kvp in mpLocalisedTexts[languageName] )
 			{
