@@ -35,12 +35,12 @@ public class FloatMultiplierSetter : StringSetter
         {
             if (shouldClampMin)
             {
-                val = Mathf.Min(val, minVal);
+                val = Mathf.Max(val, minVal);
             }
 
             if (shouldClampMax)
             {
-                val = Mathf.Max(val, maxVal);
+                val = Mathf.Min(val, maxVal);
             }
             // The value is divided by 100 before it is stored, which undoes the scaling in
             // SetState.

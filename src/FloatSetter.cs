@@ -55,6 +55,8 @@ public class FloatSetter : StringSetter
         {
             val *= 100f;
         }
+        // The sign flip of InputText is undone too, so the field shows what the user typed.
+        val = flipOutput ? -val : val;
 
         if (input == null)
         {

@@ -29,4 +29,15 @@ public class IntSetter : StringSetter
             SetValue(flipOutput ? -val : val);
         }
     }
+
+    public override void SetState(object o)
+    {
+        // The sign flip of InputText is undone, so the field shows what the user typed.
+        int val;
+        if (flipOutput && o != null && int.TryParse(o.ToString(), out val))
+        {
+            o = -val;
+        }
+        base.SetState(o);
+    }
 }
