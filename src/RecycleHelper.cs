@@ -20,7 +20,9 @@ public class RecycleHelper : MonoBehaviour
 		if(buffer.ContainsKey(type) && buffer[type].Count>0)
 		{
 			ret = buffer[type][0];
-			ret.SetActive(true);
+			// A pooled object destroyed since (with its parent or scene) is dropped and a new one made below.
+			if(ret != null)
+				ret.SetActive(true);
 			buffer[type].RemoveAt(0);
 		}
 		
