@@ -55,6 +55,8 @@ public class UIToggledObjectStates : UIToggledObjects
 			if(debugOutput) Debug.Log("On");
 			foreach(GameObject go in activate)
 			{
+				// Empty slots are skipped, as in Initialise.
+				if(go == null) continue;
 				if(debugOutput)
 				Debug.Log(go.name + " " + go.activeSelf);
 				onStates.Add(go, go.activeSelf);
@@ -66,6 +68,7 @@ public class UIToggledObjectStates : UIToggledObjects
 			if(debugOutput)Debug.Log("Off");
 			foreach(GameObject go in deactivate)
 			{
+				if(go == null) continue;
 				if(debugOutput)
 				Debug.Log(go.name + " " + go.activeSelf);
 				offStates.Add(go, go.activeSelf);
@@ -89,11 +92,11 @@ public class UIToggledObjectStates : UIToggledObjects
 		{
 			// An object is shown only when its side is active and its recorded state is true. For
 			// example, with val true, an activate object recorded as inactive stays hidden.
-			Set(activate[i], val && onStates[activate[i]]);
+			Set(activate[i], val && activate[i] != null && onStates[activate[i]]);
 		}
 		for(int i = 0; i < deactivate.Count; i ++)
 		{
-			Set(deactivate[i], (!val) && offStates[deactivate[i]]);
+			Set(deactivate[i], (!val) && deactivate[i] != null && offStates[deactivate[i]]);
 		}
 		if(table != null) 
 		{
@@ -116,14 +119,14 @@ public class UIToggledObjectStates : UIToggledObjects
 		{
 			onStates[go] = state;
 			// Hiding takes effect at once; showing takes effect at once only while the toggle is
-			// checked.
+			// checked (unchecked for a deactivate object).
 			if(toggleState || !state)
 			go.SetActive(state);
 		}
 		else if(offStates.ContainsKey(go))
 		{
 			offStates[go] = state;
-			if(toggleState || !state)
+			if(!toggleState || !state)
 			go.SetActive(state);
 		}
 		else go.SetActive(state);
