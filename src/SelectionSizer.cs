@@ -57,7 +57,7 @@ public class SelectionSizer : MonoBehaviour
 
 		if (wid != null)
 		{
-			return transform.position.y + wid.CalculateBounds().max.y;
+			return transform.position.y + wid.CalculateBounds().min.y;
 		}
 
 		return transform.position.y;
