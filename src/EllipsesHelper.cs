@@ -24,11 +24,11 @@ public class EllipsesHelper : MonoBehaviour
         // Waits a physics step so the label has the input's new text before it is measured.
         yield return new WaitForFixedUpdate();
 
-        if (label.text.Length > input.characterLimit)
+        if (input.characterLimit > 0 && label.text.Length > input.characterLimit)
         {
             string newText = label.text;
             // For example, with a limit of 10 and 14 characters, 7 are removed and "..." is added,
-            // giving 10 in total. A limit below 3 would make Substring throw.
+            // giving 10 in total. A limit of 0 means none; one of 1 or 2 would make Substring throw.
             int charToRemove = (newText.Length - input.characterLimit) + 3;
 
             newText = newText.Substring(0, (newText.Length - charToRemove)) + "...";
@@ -40,7 +40,7 @@ public class EllipsesHelper : MonoBehaviour
 
     public void ManualTextLengthChecker()
     {
-        if (label.text.Length > input.characterLimit)
+        if (input.characterLimit > 0 && label.text.Length > input.characterLimit)
         {
             string newText = label.text;
             int charToRemove = (newText.Length - input.characterLimit) + 3;
