@@ -8,14 +8,16 @@ using UnityEngine;
 namespace JsonDotNet.Extras.CustomConverters
 {
 	/// <summary>
-	/// Write-only converter. It outputs the normal object for a Vector2 with a leading "Keys" array
-	/// naming the x and y properties present.
+	/// Write-only converter. It outputs a Vector2's x and y with a leading "Keys" array naming them.
 	/// </summary>
 	public class Vector2Converter : JsonConverter
 	{
 		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
 		{
-			JToken jToken = JToken.FromObject(value);
+			// Only x and y are taken: the plain conversion would also walk normalized, which gives a
+			// Vector2 again, and stop on a self-referencing loop.
+			Vector2 vector = (Vector2)value;
+			JToken jToken = new JObject(new JProperty("x", vector.x), new JProperty("y", vector.y));
 			if (jToken.Type != JTokenType.Object)
 			{
 				jToken.WriteTo(writer);
@@ -24,7 +26,7 @@ namespace JsonDotNet.Extras.CustomConverters
 			JObject jObject = (JObject)jToken;
 			IList<string> content = jObject.Properties().Where((JProperty p) => p.Name == "x" || p.Name == "y").Select((JProperty p) => p.Name)
 				.ToList();
-			// Example: {"x":1.0,"y":2.0,...} becomes {"Keys":["x","y"],"x":1.0,"y":2.0,...}.
+			// Example: {"x":1.0,"y":2.0} becomes {"Keys":["x","y"],"x":1.0,"y":2.0}.
 			jObject.AddFirst(new JProperty("Keys", new JArray(content)));
 			jObject.WriteTo(writer);
 		}
