@@ -79,7 +79,8 @@ public class PNGLoader : MonoBehaviour
 			filePathCharacterToSplitOn = '\\';
 			#endif
 			
-			int lastBackslashIndex = filePath.LastIndexOf (filePathCharacterToSplitOn);
+			// A forward slash ends a folder name on every platform.
+			int lastBackslashIndex = filePath.LastIndexOfAny (new char[] { '/', filePathCharacterToSplitOn });
 			string filename = filePath.Substring (lastBackslashIndex + 1, filePath.Length - lastBackslashIndex - 1);
 			
 			if (newTexture.texture.width > maxWidth ||
@@ -88,6 +89,7 @@ public class PNGLoader : MonoBehaviour
             {
 				Debug.Log ("Error loading Image - Not correct format (78x78 ARGB32)");
 				ErrorModal.Instance.ForceShow ("UI_Icon_Warning_Title", errorText, "UI_OK");
+				newTexture.Dispose ();
 				yield break;
 			} else {
 				onComplete.Invoke (preview, newTexture.texture, filename);
