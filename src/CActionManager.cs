@@ -102,6 +102,8 @@ public class CActionManager : MonoBehaviour {
 			// Two releases under 0.3 s apart, such as at 1.00 and 1.25, count as a double-click.
 			if(Time.time - rightClickTime < DOUBLE_CLICK_THRESHOLD)
 			{
+				// Reset so that a third quick release starts a new pair instead of firing again.
+				rightClickTime = -1;
 				List<ActionDelegate> backgroundDelegates = delegates["INPUT_GOBACK"];
 				foreach(var d in backgroundDelegates)
 				{
