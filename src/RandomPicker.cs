@@ -27,7 +27,8 @@ public class RandomPicker<T>
 		// at least one item.
 		float r = ModelUtils.FloatRand(0, totalWeight);
 		int i = 0;
-		for ( ; i < weights.Count && r > weights[i]; r -= weights[i], i++);
+		// The last item takes what rounding leaves over.
+		for ( ; i < weights.Count - 1 && r > weights[i]; r -= weights[i], i++);
 		return objects[i];
 	}
 	
