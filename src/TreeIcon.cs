@@ -167,10 +167,10 @@ public class TreeIcon : MonoBehaviour
 
 	public virtual void OnDestroy()
 	{
-		// If no bridge was made yet, reading Bridge creates one just so it can be destroyed.
-		if (bridgeConnectors)
+		// Only a bridge already made is destroyed; none is made during teardown.
+		if (bridgeConnectors && bridge_ != null)
 		{
-			UnityEngine.Object.Destroy(Bridge.gameObject);
+			UnityEngine.Object.Destroy(bridge_.gameObject);
 		}
 	}
 }
