@@ -16,7 +16,7 @@ public class UILabelAutoformatNumber : MonoBehaviour {
         if(label != null){
             label.onChangeText += FormatNumberText;
         }
-        input =NGUITools.FindInParents<UIInput>(label.transform);
+        input =NGUITools.FindInParents<UIInput>(transform);
         // Only an input whose own label is this label is kept, so a parent input for some other
         // label is never overwritten.
         if(input && input.label != label) input = null;
