@@ -23,6 +23,8 @@ public class VariableSetter : MonoBehaviour {
         targetObject = to;
 
         objectType = targetObject.GetType();
+        // A field bound to an earlier target is dropped, so it never serves this one.
+        fieldInfo = null;
         // A property with this name wins over a field with the same name.
         propInfo = objectType.GetProperty(variable);
         if(propInfo == null){
