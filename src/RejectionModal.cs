@@ -104,8 +104,9 @@ public class RejectionModal : ModalMessageBox
 	}
 	void DoCallbacks(bool withResult)
 	{
-		// Every queued callback gets the same result and the queue is left empty.
-		while (m_callbacks.Count > 0)
+		// Every callback queued before the click gets the same result; one that a callback queues by
+		// showing the dialog again waits for the next click.
+		for (int i = m_callbacks.Count; i > 0; i--)
 		{
 			m_callbacks.Dequeue().Invoke(withResult);
 		}
