@@ -27,6 +27,8 @@ public class PNGLoader : MonoBehaviour
 		string filepath = Path.Combine (path, filename);
 
 		yield return null;
+		// Counted down before the file is read, so a missing or unreadable file does not keep it above zero.
+		iconsLoading--;
         try
         {
 			if (File.Exists(filepath) == false && filepath.EndsWith(".png") == false)
@@ -37,7 +39,6 @@ public class PNGLoader : MonoBehaviour
 			{
 				byte[] imageData = File.ReadAllBytes(filepath);
 
-				iconsLoading--;
 				Texture2D texture = new Texture2D(1, 1);
 				texture.LoadImage(imageData);
 				if ((maxWidth != -1 && texture.width > maxWidth) || (maxHeight != -1 && texture.height > maxHeight) || texture.format != format)
@@ -78,7 +79,8 @@ public class PNGLoader : MonoBehaviour
 			filePathCharacterToSplitOn = '\\';
 			#endif
 			
-			int lastBackslashIndex = filePath.LastIndexOf (filePathCharacterToSplitOn);
+			// A forward slash ends a folder name on every platform.
+			int lastBackslashIndex = filePath.LastIndexOfAny (new char[] { '/', filePathCharacterToSplitOn });
 			string filename = filePath.Substring (lastBackslashIndex + 1, filePath.Length - lastBackslashIndex - 1);
 			
 			if (newTexture.texture.width > maxWidth ||
@@ -87,6 +89,7 @@ public class PNGLoader : MonoBehaviour
             {
 				Debug.Log ("Error loading Image - Not correct format (78x78 ARGB32)");
 				ErrorModal.Instance.ForceShow ("UI_Icon_Warning_Title", errorText, "UI_OK");
+				newTexture.Dispose ();
 				yield break;
 			} else {
 				onComplete.Invoke (preview, newTexture.texture, filename);
