@@ -332,11 +332,15 @@ public class OutcomeExpressionEditorOverlay : HandleEditorOverlay
                 tooltip.localisationTag = var.tooltip;
             }
             propType = var.Type;
-            comparatorDropdown.items.Clear();
             string[] ops;
             // A comma-separated outcomeOperations limits the allowed operators, e.g. "SET,PLUS"
-            // gives two; otherwise all EOperator names are used.
+            // gives two; otherwise all EOperator names are used. The comparator dropdown shows
+            // only the items of those operators.
             ops = !string.IsNullOrEmpty(var.outcomeOperations) ? var.outcomeOperations.Split(',') : Enum.GetNames(typeof(ParameterEffect.EOperator));
+            foreach(TabItem item in comparatorDropdown.items)
+            {
+                item.gameObject.SetActive(Array.IndexOf(ops, GetEnumMapping(item.dataParams[0])) >= 0);
+            }
             if(var.outcomeNoExpression == "1")
             {
                 // The placeholder node uses the variable's ID as its Type and "null" as Data;
@@ -390,7 +394,7 @@ public class OutcomeExpressionEditorOverlay : HandleEditorOverlay
             {
                if(EditState != ExpressionEditorOverlay.State.Expression)
                {
-                    SetExpressionMode(expression.SyntaxTree);
+                    SetExpressionMode(name);
                }
             }
             else

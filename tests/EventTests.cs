@@ -158,7 +158,10 @@ public class EventTests
 				"click " + Handle("Condition_Editor_Overlay/globalConditionsPanel/", 0), "click Condition_Editor_Overlay/globalConditionsPanel/expressionMenu/ClickedRandomChancePreset",
 				"click " + Expressions + "okButton", "click Condition_Editor_Overlay/okButton");
 			s.Do("click " + Effects + "000. Statement 1/effect/menuButton", "click Event_Standard/outcomesPanel/expressionMenu/ClickedAssignment",
-				"click Outcome_Expression_Editor_Overlay/variable", "click " + Picker("Category: country") + "/toggle", "click " + Picker("Row: medicalBudget") + "/toggle", "click Variable_Select_Overlay/okButton",
+				"click Outcome_Expression_Editor_Overlay/variable", "click " + Picker("Category: country") + "/toggle", "click " + Picker("Row: wealthy") + "/toggle", "click Variable_Select_Overlay/okButton");
+			// A variable that may only be set offers only "="; the one picked after it is kept.
+			Assert.Contains("+= (hidden)", s.Do("show Outcome_Expression_Editor_Overlay/comparatorDropdown/+="));
+			s.Do("click Outcome_Expression_Editor_Overlay/variable", "click " + Picker("Category: country") + "/toggle", "click " + Picker("Row: medicalBudget") + "/toggle", "click Variable_Select_Overlay/okButton",
 				"click Outcome_Expression_Editor_Overlay/comparatorDropdownButton", "click Outcome_Expression_Editor_Overlay/comparatorDropdown/+=",
 				"click Outcome_Expression_Editor_Overlay/expression/table/1. Expression Row/variableView/variable", "click Outcome_Expression_Editor_Overlay/expressionDropdown/ClickedLiteral",
 				"set Outcome_Expression_Editor_Overlay/expression/table/1. Expression Row/literalEditor/input 2", "click Outcome_Expression_Editor_Overlay/okButton");
