@@ -77,9 +77,7 @@ public class ConditionPanel : BlockPanel {
 		CEventScreen.instance.DisableAdvancedModeToggle();
 		OrBlock selfOr = CEventScreen.instance.SelectedBlock as OrBlock;
 		if (selfOr == null || selfOr.Panel != this) {
-			if (container.Last != null) {
-				selfOr = container.Last as OrBlock;
-			}
+			selfOr = container.Last as OrBlock;
 		}
 		if (selfOr != null) {
 			selfOr.Expressions.InstantiateBlock<ExpressionBlock>(force: false);
