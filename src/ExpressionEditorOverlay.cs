@@ -150,15 +150,14 @@ public class ExpressionEditorOverlay : HandleEditorOverlay {
 
             // Check event variable for value
             var eventVar = ScenarioCreatorAPI.Instance.GetEventVariable(condition.fieldName, condition.target.ToString());
-            // eventVar is used without a null check, so a field name that the API cannot resolve
-            // throws here.
-            if (eventVar.appearance == "bool" && eventVar.Type == typeof(int))
+            // A field name that the API cannot resolve keeps its stored value as a literal.
+            if (eventVar != null && eventVar.appearance == "bool" && eventVar.Type == typeof(int))
             {
                 // Only "1" reads back as True; any other stored value shows as False, which
                 // mirrors the "1"/"0" encoding on write.
                 opNode.Children.Add(new EventNode("literal",(condition.val == "1") ? "True" : "False"));
             }
-            else if (eventVar.outcomeListData == "country")
+            else if (eventVar != null && eventVar.outcomeListData == "country")
             {
                 opNode.Children.Add(new EventNode("country", condition.val));
             }
