@@ -335,10 +335,14 @@ public class CEventScreen : CGameScreen
 		{
 			SetAdvancedMode();
 			// A tree with non-simple content cannot be shown in simple mode, so the toggle is
-			// locked on.
+			// locked on; otherwise it is free unless every event is advanced.
 			if (!SyntaxTree.Simple)
 			{
 				DisableAdvancedModeToggle();
+			}
+			else if (!allEventsAdvanced)
+			{
+				EnableAdvancedModeToggle();
 			}
 		}
 		else

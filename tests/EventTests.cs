@@ -268,6 +268,30 @@ public class EventTests
 	});
 
 	[Fact]
+	public void AnAdvancedEventOfSimpleContentGoesBackToSimpleAnOrStaysInItsPanelAndAnUnknownFieldLoads() => Isolated.Run(() =>
+	{
+		Session s = Events("First", "Second");
+		s.Do("click " + Event("First"), "click Event_Standard/advancedModeToggle", "click Confirmation_Modal/Button_Action_A",
+			"click Event_Standard/addOutcomeButton/toggle", "click Event_Standard/tab_add_outcome/addIfOutcomeButton",
+			"click " + Event("Second"), "click Event_Standard/advancedModeToggle", "click Confirmation_Modal/Button_Action_A",
+			"click " + Event("First"), "click " + Event("Second"), "click Event_Standard/advancedModeToggle");
+		Assert.False(Named("Second").advancedEvent);
+
+		// An or for a panel without rows is added nowhere, though a row of another panel is selected.
+		const string Global = "Event_Standard/globalConditionsPanel/";
+		s.Do("click " + Global + "addAndButton", "rclick " + Row(Global, 0) + "selectionHandle/handle", "click " + Local + "addOrButton", "click " + Event("First"));
+		Assert.Null(Named("Second").diseaseCondition.parameterConditions.Single().parameterConditions);
+
+		// A stored comparison of a field that the variable list does not hold loads as it is.
+		s.Do("click " + Local + "addAndButton", "click " + Handle(Local, 0), "click " + Local + "expressionMenu/ClickedExpressionPreset");
+		s.Do(Pick(Left, "country", "wealthy"));
+		s.Do("click " + Expressions + "okButton", "click " + Event("Second"));
+		Named("First").localCondition.parameterConditions.Single().fieldName = "gone";
+		s.Do("click " + Event("First"));
+		Assert.StartsWith("label \"gone", s.Widget(Row(Local, 0) + "table/subconditions/inlineCondition/summary"));
+	});
+
+	[Fact]
 	public void AnOrAddedToARowMovesUpIntoTheRowAbove() => Isolated.Run(() =>
 	{
 		Session s = Events("First");
