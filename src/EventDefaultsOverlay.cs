@@ -145,6 +145,7 @@ public class EventDefaultsOverlay : CGameScreen {
 	}
 		
 	private void ReadFromString() {
+		catagories.Clear();
 		catagoryData = ScenarioCreatorAPI.Instance.ScenarioData.scenDefaultEvents;
 		if (string.IsNullOrEmpty(catagoryData)) { return; }
 		string[] data = catagoryData.Split(',');

@@ -117,6 +117,14 @@ public class EventTests
 
 		s.Do("click " + List + "ClickedDeleteAll", "click Confirmation_Modal/Button_Action_A");
 		Assert.Empty(ScenarioCreatorAPI.Instance.GameEvents);
+
+		// A category ticked after a save is no longer chosen once that save is loaded back.
+		const string Defaults = "Select_Default_Events_Overlay";
+		s.Do("menu CallFunction SaveScenario", "set Save_Overlay/m_filenameInput events", "click Save_Overlay/m_saveButton", "click Error_Modal/Button_Action_A",
+			"menu OpenOverlay " + Defaults, "click " + Defaults + "/table/001 news/toggle", "click " + Defaults + "/acceptButton",
+			"menu OpenOverlay Load_Overlay", "set Load_Overlay/m_filenameInput events", "click Load_Overlay/m_loadButton",
+			"menu OpenOverlay " + Defaults, "click " + Defaults + "/table/003 cure/toggle", "click " + Defaults + "/acceptButton");
+		Assert.DoesNotContain("news", ScenarioCreatorAPI.Instance.ScenarioData.scenDefaultEvents.Split(','));
 	});
 
 	[Fact]
