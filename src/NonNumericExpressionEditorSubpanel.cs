@@ -122,8 +122,8 @@ public class NonNumericExpressionEditorSubpanel : MonoBehaviour
 
 	/// <summary>
 	/// Walks down the first child of each operator to find the left-most operand; only a
-	/// non-numeric variable found there keeps the tree in this subpanel, anything else falls back
-	/// to expression mode with no tree.
+	/// non-numeric variable found there keeps the tree in this subpanel, a numeric one hands the
+	/// tree to the overlay, and anything else falls back to expression mode with no tree.
 	/// </summary>
 	public void CheckExpressionSyntaxTree(EventNode value)
 	{
@@ -144,7 +144,7 @@ public class NonNumericExpressionEditorSubpanel : MonoBehaviour
 			{
 				if (eventVariable.NumberType)
 				{
-					Overlay.SetExpressionMode(variableDropdown.SyntaxTree);
+					Overlay.SyntaxTree = value;
 				}
 				else
 				{
