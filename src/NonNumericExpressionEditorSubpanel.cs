@@ -256,15 +256,17 @@ public class NonNumericExpressionEditorSubpanel : MonoBehaviour
 					}
 				}
 			}
-			if (type != null)
+			// A name that is neither a type nor "country" is a comma-separated list of the values.
+			if (type != null || eventVariable.outcomeListData != "country")
 			{
-				if (type.IsEnum)
+				if (type != null && type.IsEnum)
 				{
 					expressionList.Clear();
 					expressionList.CreateNameListFromEnum(type, "UI_Enum_");
 				}
 				else
 				{
+					expressionList.Clear();
 					string[] array2 = eventVariable.outcomeListData.Split(new char[1]
 					{
 						','
