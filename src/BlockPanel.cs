@@ -93,11 +93,14 @@ public class BlockPanel : MonoBehaviour
             backgroundPosition.y = offset;
             this.background.transform.localPosition = backgroundPosition;
 
-            Vector3 explanationPosition = this.explanation.transform.position;
-            // The explanation sits 22 local units below the background, converted to world units
-            // by the explanation's scale.
-            explanationPosition.y = this.background.transform.position.y - 22 * this.explanation.transform.lossyScale.y;
-            this.explanation.transform.position = explanationPosition;
+            if (this.explanation != null)
+            {
+                Vector3 explanationPosition = this.explanation.transform.position;
+                // The explanation sits 22 local units below the background, converted to world units
+                // by the explanation's scale.
+                explanationPosition.y = this.background.transform.position.y - 22 * this.explanation.transform.lossyScale.y;
+                this.explanation.transform.position = explanationPosition;
+            }
             this.ResetPosition();
         }
     }
