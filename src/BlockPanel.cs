@@ -172,7 +172,10 @@ public class BlockPanel : MonoBehaviour
     protected virtual void ClickedToggleCollapse()
     {
         this.scrollView.gameObject.SetActive(!this.collapseToggle.value);
-        this.explanation.SetActive(!this.collapseToggle.value && this.container.Empty);
+        if (this.explanation != null)
+        {
+            this.explanation.SetActive(!this.collapseToggle.value && this.container.Empty);
+        }
         CEventScreen.instance.UpdateHeights();
     }
 }
