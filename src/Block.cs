@@ -65,14 +65,14 @@ public class Block : MonoBehaviour
 
     /// <summary>
     /// Children found by GetComponentsInChildren include this block itself, so the count is nested
-    /// blocks plus two; DuplicateChild compares it against FreeBlocks.
+    /// blocks plus one, the blocks a copy creates; DuplicateChild compares it against FreeBlocks.
     /// </summary>
     public int BlockCount
     {
         get
         {
             int count = this.GetComponentsInChildren<Block>().Length;
-            return count + 1;
+            return count;
         }
     }
 
