@@ -494,7 +494,7 @@ public class CEventScreen : CGameScreen
 			RemoveEventDelegates();
 			enableAllEventsAdvanced.enabled = false;
 			enableAllEventsAdvanced.transform.GetComponent<UIButton>().isEnabled = false;
-			advancedModeToggle.value = true;
+			SetAdvancedMode();
 			advancedModeToggle.enabled = false;
 			AddEventDelegates();
 		}
