@@ -353,8 +353,8 @@ public class EventNode
         {"-=",3},
         {"*=",3},
         {"/=",3},
-        {"or",2},
-        {"and",1},
+        {"or",1},
+        {"and",2},
         {string.Empty,0},
     };
     /// <summary>
