@@ -453,8 +453,8 @@ public class ExpressionEditorSubpanel : MonoBehaviour {
             this.CorrectBrackets();
         }
 
-        // Uses equality, so a count already past the limit leaves the button enabled.
-        bool limitReached = (this.rows.Count == this.rowLimit);
+        // A count at or past the limit disables the button.
+        bool limitReached = (this.rows.Count >= this.rowLimit);
         
         this.newRowButton.GetComponent<Collider>().enabled = !limitReached;
 
