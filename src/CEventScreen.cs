@@ -335,10 +335,14 @@ public class CEventScreen : CGameScreen
 		{
 			SetAdvancedMode();
 			// A tree with non-simple content cannot be shown in simple mode, so the toggle is
-			// locked on.
+			// locked on; otherwise it is free unless every event is advanced.
 			if (!SyntaxTree.Simple)
 			{
 				DisableAdvancedModeToggle();
+			}
+			else if (!allEventsAdvanced)
+			{
+				EnableAdvancedModeToggle();
 			}
 		}
 		else
@@ -490,7 +494,7 @@ public class CEventScreen : CGameScreen
 			RemoveEventDelegates();
 			enableAllEventsAdvanced.enabled = false;
 			enableAllEventsAdvanced.transform.GetComponent<UIButton>().isEnabled = false;
-			advancedModeToggle.value = true;
+			SetAdvancedMode();
 			advancedModeToggle.enabled = false;
 			AddEventDelegates();
 		}

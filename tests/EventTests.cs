@@ -117,6 +117,14 @@ public class EventTests
 
 		s.Do("click " + List + "ClickedDeleteAll", "click Confirmation_Modal/Button_Action_A");
 		Assert.Empty(ScenarioCreatorAPI.Instance.GameEvents);
+
+		// A category ticked after a save is no longer chosen once that save is loaded back.
+		const string Defaults = "Select_Default_Events_Overlay";
+		s.Do("menu CallFunction SaveScenario", "set Save_Overlay/m_filenameInput events", "click Save_Overlay/m_saveButton", "click Error_Modal/Button_Action_A",
+			"menu OpenOverlay " + Defaults, "click " + Defaults + "/table/001 news/toggle", "click " + Defaults + "/acceptButton",
+			"menu OpenOverlay Load_Overlay", "set Load_Overlay/m_filenameInput events", "click Load_Overlay/m_loadButton",
+			"menu OpenOverlay " + Defaults, "click " + Defaults + "/table/003 cure/toggle", "click " + Defaults + "/acceptButton");
+		Assert.DoesNotContain("news", ScenarioCreatorAPI.Instance.ScenarioData.scenDefaultEvents.Split(','));
 	});
 
 	[Fact]
@@ -158,7 +166,10 @@ public class EventTests
 				"click " + Handle("Condition_Editor_Overlay/globalConditionsPanel/", 0), "click Condition_Editor_Overlay/globalConditionsPanel/expressionMenu/ClickedRandomChancePreset",
 				"click " + Expressions + "okButton", "click Condition_Editor_Overlay/okButton");
 			s.Do("click " + Effects + "000. Statement 1/effect/menuButton", "click Event_Standard/outcomesPanel/expressionMenu/ClickedAssignment",
-				"click Outcome_Expression_Editor_Overlay/variable", "click " + Picker("Category: country") + "/toggle", "click " + Picker("Row: medicalBudget") + "/toggle", "click Variable_Select_Overlay/okButton",
+				"click Outcome_Expression_Editor_Overlay/variable", "click " + Picker("Category: country") + "/toggle", "click " + Picker("Row: wealthy") + "/toggle", "click Variable_Select_Overlay/okButton");
+			// A variable that may only be set offers only "="; the one picked after it is kept.
+			Assert.Contains("+= (hidden)", s.Do("show Outcome_Expression_Editor_Overlay/comparatorDropdown/+="));
+			s.Do("click Outcome_Expression_Editor_Overlay/variable", "click " + Picker("Category: country") + "/toggle", "click " + Picker("Row: medicalBudget") + "/toggle", "click Variable_Select_Overlay/okButton",
 				"click Outcome_Expression_Editor_Overlay/comparatorDropdownButton", "click Outcome_Expression_Editor_Overlay/comparatorDropdown/+=",
 				"click Outcome_Expression_Editor_Overlay/expression/table/1. Expression Row/variableView/variable", "click Outcome_Expression_Editor_Overlay/expressionDropdown/ClickedLiteral",
 				"set Outcome_Expression_Editor_Overlay/expression/table/1. Expression Row/literalEditor/input 2", "click Outcome_Expression_Editor_Overlay/okButton");
@@ -262,6 +273,30 @@ public class EventTests
 			"click " + Picker("Category: country") + "/toggle");
 		Assert.Contains(Picker("Row: wealthy") + " (hidden)", s.Do("show " + Picker("Row: wealthy")));
 		Assert.DoesNotContain(Picker("Row: medicalBudget") + " (hidden)", s.Do("show " + Picker("Row: medicalBudget")));
+	});
+
+	[Fact]
+	public void AnAdvancedEventOfSimpleContentGoesBackToSimpleAnOrStaysInItsPanelAndAnUnknownFieldLoads() => Isolated.Run(() =>
+	{
+		Session s = Events("First", "Second");
+		s.Do("click " + Event("First"), "click Event_Standard/advancedModeToggle", "click Confirmation_Modal/Button_Action_A",
+			"click Event_Standard/addOutcomeButton/toggle", "click Event_Standard/tab_add_outcome/addIfOutcomeButton",
+			"click " + Event("Second"), "click Event_Standard/advancedModeToggle", "click Confirmation_Modal/Button_Action_A",
+			"click " + Event("First"), "click " + Event("Second"), "click Event_Standard/advancedModeToggle");
+		Assert.False(Named("Second").advancedEvent);
+
+		// An or for a panel without rows is added nowhere, though a row of another panel is selected.
+		const string Global = "Event_Standard/globalConditionsPanel/";
+		s.Do("click " + Global + "addAndButton", "rclick " + Row(Global, 0) + "selectionHandle/handle", "click " + Local + "addOrButton", "click " + Event("First"));
+		Assert.Null(Named("Second").diseaseCondition.parameterConditions.Single().parameterConditions);
+
+		// A stored comparison of a field that the variable list does not hold loads as it is.
+		s.Do("click " + Local + "addAndButton", "click " + Handle(Local, 0), "click " + Local + "expressionMenu/ClickedExpressionPreset");
+		s.Do(Pick(Left, "country", "wealthy"));
+		s.Do("click " + Expressions + "okButton", "click " + Event("Second"));
+		Named("First").localCondition.parameterConditions.Single().fieldName = "gone";
+		s.Do("click " + Event("First"));
+		Assert.StartsWith("label \"gone", s.Widget(Row(Local, 0) + "table/subconditions/inlineCondition/summary"));
 	});
 
 	[Fact]
